@@ -1,0 +1,20 @@
+using Xamarin.Forms;
+
+namespace Sage.BelviVan.VelbeLix.Controls
+{
+    public class RoundedLayout : StackLayout
+    {
+        public RoundedLayout()
+            :base()
+        {
+        }
+    }
+
+    public class GreenRoundedStLayout : StackLayout
+    {
+        public GreenRoundedStLayout()
+            : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace Sage.BelviVan.VelbeLix.Controls
+{
+    public class CustomListView : ListView
+    {
+        public CustomListView()
+            : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Sage.BelviVan.VelbeLix.BDL.Helpers;
+
+namespace Sage.BelviVan.VelbeLix.BDL.Model.Businesses.Extensions
+{
+    public class DE : Extension
+    {
+        public DE()
+        {
+        }
+    }
+}

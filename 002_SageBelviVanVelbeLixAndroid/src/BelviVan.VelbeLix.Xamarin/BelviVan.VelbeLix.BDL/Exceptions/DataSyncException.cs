@@ -1,0 +1,9 @@
+using System;
+
+namespace Sage.BelviVan.VelbeLix.BDL.Exceptions
+{
+    public class DataSyncException : Exception
+    {
+        public DataSyncException() { }
+    }
+}

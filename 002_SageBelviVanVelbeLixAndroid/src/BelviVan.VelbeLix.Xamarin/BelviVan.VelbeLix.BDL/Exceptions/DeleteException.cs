@@ -1,0 +1,9 @@
+using System;
+
+namespace Sage.BelviVan.VelbeLix.BDL.Exceptions
+{
+    class DeleteException : Exception
+    {
+        public DeleteException() { }
+    }
+}

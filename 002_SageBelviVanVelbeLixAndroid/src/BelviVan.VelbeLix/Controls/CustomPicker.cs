@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace Sage.BelviVan.VelbeLix.Controls
+{
+    public class CustomPicker : Picker
+    {
+        public CustomPicker()
+            : base()
+        {
+           
+        }
+    }
+}

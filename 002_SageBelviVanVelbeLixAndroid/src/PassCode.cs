@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Sage.BelviVan.VelbeLix.Controls
+{
+    public class PassCodeEntry : Entry
+    {
+        public PassCodeEntry()
+        {
+        }
+    }
+}

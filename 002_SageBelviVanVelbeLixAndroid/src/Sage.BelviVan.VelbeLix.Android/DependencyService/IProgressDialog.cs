@@ -1,0 +1,21 @@
+using System;
+
+namespace Sage.BelviVan.VelbeLix.DependencyService
+    {
+        public interface IProgressDialog : IDisposable
+        {
+            string Title { get; set; }
+
+            int PercentComplete { get; set; }
+
+            bool IsDeterministic { get; set; }
+
+            bool IsShowing { get; }
+
+            void SetCancel(Action onCancel, string cancelText = "Cancel");
+
+            void Show();
+
+            void Hide();
+        }
+    }

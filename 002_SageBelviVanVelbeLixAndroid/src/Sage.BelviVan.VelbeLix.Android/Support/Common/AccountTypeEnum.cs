@@ -1,0 +1,10 @@
+namespace Sage.BelviVan.VelbeLix.Support.Common
+{
+    public enum AccountTypeEnum
+    {
+        AccountsUser,
+        AccountsExtraUser,
+        BelviVanInvoicing,
+        BelviVanStandard,
+    }
+}

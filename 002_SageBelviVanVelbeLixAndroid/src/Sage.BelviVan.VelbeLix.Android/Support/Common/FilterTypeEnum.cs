@@ -1,0 +1,9 @@
+namespace Sage.BelviVan.VelbeLix.Support.Common
+{
+    public enum FilterTypeEnum
+    {
+        SalesInvoice = 1,
+        ProductAndService,
+        Expenditure,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Sage.BelviVan.VelbeLix.Support.Common
+{
+    public enum ReceiptTypeEnum
+    {
+        BankReceipt,
+        CashReceipt,
+        CashInHand,
+        All,
+    }
+}

@@ -1,0 +1,32 @@
+using Android.Views;
+using Xamarin.Forms.Platform.Android;
+
+namespace Sage.BelviVan.VelbeLix.Android.View
+{
+    /// <summary>
+    /// Renders a button with its text centred.
+    /// </summary>
+    public class RoundedButtonRenderer : ButtonRenderer
+    {
+        public RoundedButtonRenderer()
+            : base()
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Button> e)
+        {
+            base.OnElementChanged(e);
+            if (e.OldElement == null)
+            {
+                var button = Control;
+                button.Gravity = GravityFlags.Center;
+            }
+        }
+
+        public override void ChildDrawableStateChanged(global::Android.Views.View child)
+        {
+            base.ChildDrawableStateChanged(child);
+            Control.Text = Control.Text;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Sage.BelviVan.VelbeLix.Controls
+{
+    public class AutoCapsEntry : Entry
+    {
+        public AutoCapsEntry()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Sage.BelviVan.VelbeLix.View.Login
+{
+    public class LoginWeb : ContentPage
+    {
+        public LoginWeb()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Sage.BelviVan.VelbeLix.View;
+
+namespace Sage.BelviVan.VelbeLix.ViewModel
+{
+    public abstract class OptionItem
+    {
+        public abstract BasePage CreateNewPage();
+
+        public abstract string Title { get; }
+
+        public bool Selected { get; set; }
+
+    }
+}

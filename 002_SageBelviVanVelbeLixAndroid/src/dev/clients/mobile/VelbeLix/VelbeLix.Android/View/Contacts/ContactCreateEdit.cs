@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
+using Sage.BelviVan.VelbeLix.Support.Common;
+using Sage.BelviVan.VelbeLix.View.TaxProfile;
+using Xamarin.Forms;
+
+namespace Sage.BelviVan.VelbeLix.View.Contacts
+{
+    internal partial class ContactCreateEdit : CreateEditPage
+    {
+        #region private methods
+
+        private async Task GetSalesInvoicesToFilter()
+        {
+            //get the list of associated sales invoices
+            _associatedInvoices = await Task.Run(() => _invoicesService.GetSalesInvoiceByContact(_contactId.ToString()));
+
+            #region keep only the invoices that are not paid
+
+            _associatedInvoices = _associatedInvoices.Where(salesInvoice => salesInvoice.Status.Status != BelviVanEnum.Paid.ToString()).ToList();
+
+            #endregion
+        }
+
+        /// <summary>
+        /// Called when the cancel button is clicked.
+        /// </summary>
+        protected override async void BackButtonClicked()
+        {
+            _deviceDetails.HideKeyboard();
+
+            #region set temp contact into view model if we are editing
+
+            if (_tempContact != null && _contactViewModel.IsExistingContact)
+                _contactViewModel.Contact = _tempContact;
+
+            #endregion
+
+            if (_contactCancelDelegate != null)
+                _contactCancelDelegate();
+            await Navigation.PopModalAsync();
+        }
+
+        /// <summary>
+        /// call the tax Rate list page.
+        /// </summary>
+        protected override async void SelectTaxRate()
+        {
+            if (!_contactViewModel.IsClicked)
+            {
+                _contactViewModel.IsClicked = true;
+                var taxRateList = new TaxRateList(_contactViewModel.Contact.TaxRate);
+                taxRateList.SetTaxRateSaveDelegate(OnNewTaxRateSelected);
+                taxRateList.TaxRateSelectedEvent += TaxSelected;
+
+                await Navigation.PushAsync(taxRateList);
+            }
+        }
+
+        #endregion
+    }
+}
