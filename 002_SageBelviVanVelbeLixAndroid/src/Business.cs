@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Sage.BelviVan.Authentication;
-using Sage.BelviVan.VelbeLix.BDL.Authentication;
 using Sage.BelviVan.VelbeLix.BDL.Managers;
 using Sage.BelviVan.VelbeLix.BDL.Model.Businesses.Extensions;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;

@@ -1,10 +1,7 @@
 using System;
 using Newtonsoft.Json;
-using Sage.BelviVan.Authentication;
-using Sage.BelviVan.VelbeLix.BDL.Authentication;
 using Sage.BelviVan.VelbeLix.BDL.Helpers;
 using Sage.BelviVan.VelbeLix.Support.Managers;
-using Sage.BelviVan.VelbeLix.Support.Managers.Abstract;
 
 namespace Sage.BelviVan.VelbeLix.BDL.Model.Businesses.Extensions
 {

@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using Sage.BelviVan.Authentication.Entities;
-using Sage.BelviVan.VelbeLix.BDL.Authentication;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Managers;
 using Sage.BelviVan.VelbeLix.BDL.Managers.Abstract;

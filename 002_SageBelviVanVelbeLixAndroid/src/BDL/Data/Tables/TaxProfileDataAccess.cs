@@ -26,7 +26,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 			// Save the data to database
 			SaveTaxProfiles(taxProfilesList);
 			// Save the last sync date time
-			SaveLastSync(DataSyncTableIdEnum.TaxProfiles, lastSyncDateTime);
+			SaveLastSync((int)ModelEntityEnum.TaxProfiles, lastSyncDateTime);
 		}
 
         public static IReadOnlyList<TaxProfiles> GetTaxProfiles()

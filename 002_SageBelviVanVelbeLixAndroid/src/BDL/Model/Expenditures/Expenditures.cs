@@ -483,7 +483,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Expenditures
         /// <returns></returns>
         public override int GetEntityId()
         {
-            return (int)(Support.Common.EntityEnum.Expense);
+            return (int)(Support.Common.ModelEntityEnum.Expenditures);
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Expenditures
         /// <returns></returns>
         public override int GetEntityId()
         {
-            return (int)(Support.Common.EntityEnum.ExpenseMethod);
+            return (int)(Support.Common.ModelEntityEnum.ExpenseMethods);
         }
 
         /// <summary>

@@ -52,7 +52,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Expenditures
         /// <returns></returns>
         public override int GetEntityId()
         {
-            return (int)(Support.Common.EntityEnum.ExpenseType);
+            return (int)(Support.Common.ModelEntityEnum.ExpenseTypes);
         }
 
         /// <summary>

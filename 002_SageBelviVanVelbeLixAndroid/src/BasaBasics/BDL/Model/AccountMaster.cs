@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using ModernHttpClient;
 
 using Sage.BelviVan.VelbeLix.BDL.Data;
-using Sage.BelviVan.VelbeLix.BDL.Data.Builders;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Managers;
 using Sage.BelviVan.VelbeLix.BDL.Managers.Abstract;

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 
 using ModernHttpClient;
 
-using Sage.BelviVan.VelbeLix.BDL.Data.Builders;
 using Sage.BelviVan.VelbeLix.BDL.Managers;
 using Sage.BelviVan.VelbeLix.BDL.Managers.Abstract;
 
@@ -67,6 +66,18 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model {
 
         [JsonProperty(PropertyName="province")]
         public string Province { get; set; }
+
+        protected override bool SupportsDiffSync() {
+            return false;
+        }
+
+        protected override string EntityAPIURL() {
+            return string.Empty;
+        }
+
+        protected override bool SyncDataToDatabase(System.Collections.Generic.IReadOnlyList<APIObject> syncList, System.DateTime lastSyncTime) {
+            return false;
+        }
 
         public override int GetEntityId() {
             return 2;

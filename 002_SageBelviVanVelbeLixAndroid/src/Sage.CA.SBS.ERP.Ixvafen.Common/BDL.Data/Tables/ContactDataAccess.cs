@@ -2,13 +2,11 @@ using Mono.Data.Sqlcipher;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
 using Sage.BelviVan.VelbeLix.Support.Common;
-using Sage.BelviVan.VelbeLix.Support.Date;
 using Sage.BelviVan.VelbeLix.Support.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Sage.BelviVan.VelbeLix.BDL.Events;
 
 namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 {
@@ -72,7 +70,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 		public static void SaveContactDataSync(IReadOnlyList<Contact> contactList, DateTime lastSyncDateTime)
 		{
             SaveContact(contactList);
-			SaveLastSync(EntitiesEnum.Contacts, lastSyncDateTime);
+			SaveLastSync((int)ModelEntityEnum.Contact, lastSyncDateTime);
 		}
 
 		/// <summary>

@@ -1,8 +1,5 @@
 using Vernacular;
 using System.Linq.Expressions;
-using Sage.BelviVan.VelbeLix.BDL.Model.Projects;
-using Sage.BelviVan.VelbeLix.BDL.Model.Projects.Extensions;
-using Sage.BelviVan.VelbeLix.BDL.Model.BankAccount.Extensions;
 using System;
 using Sage.BelviVan.VelbeLix.Support.Common;
 

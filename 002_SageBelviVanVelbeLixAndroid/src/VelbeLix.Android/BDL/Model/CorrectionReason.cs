@@ -84,7 +84,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         /// <returns>The entity identifier.</returns>
         public override int GetEntityId()
         {
-            return (int)EntityTypeEnum.CorrectiveReason;
+            return (int)Support.Common.ModelEntityEnum.CorrectiveReason;
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 		/// <returns>The entity identifier.</returns>
 		public override int GetEntityId()
 		{
-			return (int)EntityTypeEnum.Country;
+			return (int)Support.Common.ModelEntityEnum.Country;
 		}
 
 		/// <summary>

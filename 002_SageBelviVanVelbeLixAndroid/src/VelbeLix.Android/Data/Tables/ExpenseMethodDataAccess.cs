@@ -8,9 +8,7 @@ using System.Collections;
 using System.Data;
 using System.Globalization;
 using Mono.Data.Sqlcipher;
-using Sage.BelviVan.Mobile.Extensions;
 using Sage.BelviVan.VelbeLix.BDL.Model;
-using Sage.BelviVan.VelbeLix.FirstRun;
 using Vernacular;
 
 namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
@@ -34,7 +32,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 		public static void SaveExpenseMethodsDataSync(IReadOnlyList<ExpenseMethods> expenseMethodsList, DateTime lastSyncDateTime)
 		{
 			SaveExpenseMethods(expenseMethodsList);
-			SaveLastSync(SyncBdl.ExpenseMethods, lastSyncDateTime);
+			SaveLastSync((int)Support.Common.ModelEntityEnum.ExpenseMethods, lastSyncDateTime);
 
 		}
 
@@ -106,7 +104,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 		public static void SaveExpenseTypesDataSync(IReadOnlyList<ExpenseTypes> expenseTypesList, DateTime lastSyncDateTime)
 		{
 			SaveExpenseTypes(expenseTypesList);
-			SaveLastSync(SyncBdl.ExpenseTypes, lastSyncDateTime);
+			SaveLastSync((int)Support.Common.ModelEntityEnum.ExpenseTypes, lastSyncDateTime);
 
 		}
 
@@ -220,7 +218,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 
         public static void SaveFinancialSettingsDataSync(IReadOnlyList<FinancialSettings> financialSettingsList, DateTime lastSyncDateTime)
         {
-            SaveLastSync(SyncBdl.FinancialSettings, lastSyncDateTime);
+            SaveLastSync((int)Support.Common.ModelEntityEnum.FinancialSettings, lastSyncDateTime);
         }
 
         public static void SaveFinancialSettings(FinancialSettings financialSettings)
@@ -343,7 +341,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveIdentifierTypeDiffSync(IReadOnlyList<IdentifierType> identifierType, DateTime lastSyncDateTime)
         {
             SaveIdentifierType(identifierType);
-            SaveLastSync(SyncBdl.IdentifierType, lastSyncDateTime);
+            SaveLastSync((int)Support.Common.ModelEntityEnum.IdentifierType, lastSyncDateTime);
         }
 
         public static void SaveIdentifierType(IReadOnlyList<IdentifierType> identifierTypeList)

@@ -53,7 +53,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         {
             ProductDataAccess.SaveProducts(productList);
 
-            ProductDataAccess.SaveLastSync(DifferentialSyncTableType.Products, lastSyncDateTime);
+            ProductDataAccess.SaveLastSync((int)ModelEntityEnum.Product, lastSyncDateTime);
         }
         /// <summary>
         /// Saves the products.

@@ -1,7 +1,6 @@
 using System;
 using System.Data.Common;
 using Mono.Data.Sqlcipher;
-using Sage.BelviVan.VelbeLix.BDL.Model.ProfileTaxCode;
 
 namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 {

@@ -7,7 +7,6 @@ using Newtonsoft.Json.Serialization;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Managers;
 using Sage.BelviVan.VelbeLix.BDL.Managers.Abstract;
-using Sage.BelviVan.VelbeLix.BDL.RestRequest;
 using Sage.BelviVan.VelbeLix.Support;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.Helpers;

@@ -2,7 +2,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
 {
     using System.Linq;
 
-    public abstract class Extension : CountryExtension<Service.Service>
+    public abstract class Extension : CountryExtension<Service>
     {
         protected Extension()
         {

@@ -1,12 +1,12 @@
 namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
 {
-    public class ExtensionCountryHelper : ICountryExtensionHelper<Service.Service>
+    public class ExtensionCountryHelper : ICountryExtensionHelper<Service>
     {
         public ExtensionCountryHelper()
         {
         }
 
-        public CountryExtension<Service.Service> USExtension
+        public CountryExtension<Service> USExtension
         {
             get
             {
@@ -14,7 +14,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
             }
         }
 
-        public CountryExtension<Service.Service> CAExtension
+        public CountryExtension<Service> CAExtension
         {
             get
             {
@@ -22,7 +22,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
             }
         }
 
-        public CountryExtension<Service.Service> FRExtension
+        public CountryExtension<Service> FRExtension
         {
             get
             {
@@ -30,7 +30,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
             }
         }
 
-        public CountryExtension<Service.Service> DEExtension
+        public CountryExtension<Service> DEExtension
         {
             get
             {
@@ -38,7 +38,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
             }
         }
 
-        public CountryExtension<Service.Service> ESExtension
+        public CountryExtension<Service> ESExtension
         {
             get
             {
@@ -46,7 +46,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
             }
         }
 
-        public CountryExtension<Service.Service> GBExtension
+        public CountryExtension<Service> GBExtension
         {
             get
             {

@@ -100,7 +100,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveExpendituresDataSync(IReadOnlyList<Sage.BelviVan.VelbeLix.BDL.Model.Expenditures.Expenditures> expenseMethodsList, DateTime lastSyncDateTime)
         {
             SaveExpenditures(expenseMethodsList);
-            SaveLastSync(DataAccessSyncTypesEnum.Expenditures, lastSyncDateTime);
+            SaveLastSync((int)ModelEntityEnum.Expenditures, lastSyncDateTime);
         }        
 
         /// <summary>

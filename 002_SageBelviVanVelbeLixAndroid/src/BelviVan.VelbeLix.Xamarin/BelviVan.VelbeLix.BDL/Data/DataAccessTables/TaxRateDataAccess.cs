@@ -61,7 +61,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                     break;
             }
 
-            SaveLastSync(ObjectTypeEnum.TaxRate, lastSyncDateTime);
+            SaveLastSync((int)ModelEntityEnum.TaxRate, lastSyncDateTime);
         }
 
         /// <summary>

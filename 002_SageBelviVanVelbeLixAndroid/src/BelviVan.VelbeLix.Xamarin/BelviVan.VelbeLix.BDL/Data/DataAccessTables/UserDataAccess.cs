@@ -42,7 +42,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         /// <param name="userList">List of User</param>
         public static void SaveUserDataSync(IReadOnlyList<User> userList, DateTime lastSyncDateTime)
         {
-            SaveLastSync(ObjectTypeEnum.User, lastSyncDateTime);
+            SaveLastSync((int)ModelEntityEnum.User, lastSyncDateTime);
         }
         #endregion
 

@@ -46,7 +46,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveViaTypeDiffSync(IReadOnlyList<ViaType> viaType, DateTime lastSyncDateTime)
         {
             SaveViaType(viaType);
-            SaveLastSync(ObjectTypeEnum.ViaType, lastSyncDateTime);
+            SaveLastSync((int)ModelEntityEnum.ViaType, lastSyncDateTime);
         }
 
         /// <summary>

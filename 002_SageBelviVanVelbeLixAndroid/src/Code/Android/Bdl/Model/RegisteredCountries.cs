@@ -37,7 +37,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override int GetEntityId()
         {
-            return (int)EntityEnums.RegisteredCountries;
+            return (int)ModelEntityEnum.RegisteredCountries;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, System.DateTime serverLastResponseTime)

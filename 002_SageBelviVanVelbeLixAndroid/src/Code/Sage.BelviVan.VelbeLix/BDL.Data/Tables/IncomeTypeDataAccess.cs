@@ -49,7 +49,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         {
             SaveIncomeTypes(incomeTypeList);
 
-            const LastSyncEntity LAST_SYNC_ENTITY = LastSyncEntity.IncomeType;
+            const ModelEntityEnum LAST_SYNC_ENTITY = ModelEntityEnum.IncomeTypes;
 
             SaveLastSync((int)LAST_SYNC_ENTITY, lastSyncDateTime);
         }

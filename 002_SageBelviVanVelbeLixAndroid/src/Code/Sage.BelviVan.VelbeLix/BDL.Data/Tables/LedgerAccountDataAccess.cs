@@ -48,7 +48,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveLedgerAccountsDiffSync(IReadOnlyList<LedgerAccount> ledgerAccountList, DateTime lastSyncDateTime)
         {
             SaveLedgerAccounts(ledgerAccountList);
-            const LastSyncEntity lastSyncEntity = LastSyncEntity.LedgerAccounts;
+            const ModelEntityEnum lastSyncEntity = ModelEntityEnum.LedgerAccount;
             SaveLastSync((int)lastSyncEntity, lastSyncDateTime);
         }
 

@@ -32,7 +32,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         {
             SaveLedgerAccountTypes(ledgerAccountTypesList);
 
-            const LastSyncEntity lastSyncEntity = LastSyncEntity.LedgerAccountTypes;
+            const ModelEntityEnum lastSyncEntity = ModelEntityEnum.LedgerAccountTypes;
             SaveLastSync((int)lastSyncEntity, lastSyncDateTime);
         }
 

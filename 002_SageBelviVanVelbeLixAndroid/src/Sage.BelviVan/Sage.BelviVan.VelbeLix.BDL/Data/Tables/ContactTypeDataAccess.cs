@@ -25,7 +25,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 		public static void SaveContactTypeDataSync(IReadOnlyList<ContactTypes> contactTypeList, System.DateTime lastSyncDateTime)
 		{
 			SaveContactType_US(contactTypeList);
-			SaveLastSync((int) ObjectEnum.ContactType, lastSyncDateTime);
+			SaveLastSync((int) ModelEntityEnum.ContactTypes, lastSyncDateTime);
 		}
 
 		private static void SaveContactType_US(IReadOnlyList<ContactTypes> contactTypeList)

@@ -24,7 +24,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 		public static void SaveCorrectionReasonsDiffSync(IReadOnlyList<Sage.BelviVan.VelbeLix.BDL.Model.CorrectionReason> correctionReasonList, System.DateTime lastSyncDateTime)
 		{
 			SaveCorrectionReason(correctionReasonList);
-			SaveLastSync((int)ObjectEnum.CorrectionReason, lastSyncDateTime);
+			SaveLastSync((int)Support.Common.ModelEntityEnum.CorrectiveReason, lastSyncDateTime);
 		}
 
 		public static void SaveCorrectionReason(IReadOnlyList<Sage.BelviVan.VelbeLix.BDL.Model.CorrectionReason> correctionReasonList)

@@ -24,7 +24,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 		public static void SaveCountryDataSync(IReadOnlyList<Sage.BelviVan.VelbeLix.BDL.Model.Country> countryList, System.DateTime lastSyncDateTime)
 		{
 			SaveCountry(countryList);
-			SaveLastSync((int)ObjectEnum.Country, lastSyncDateTime);
+			SaveLastSync((int)Support.Common.ModelEntityEnum.Country, lastSyncDateTime);
 		}
 
 		private static void SaveCountry(IReadOnlyList<Sage.BelviVan.VelbeLix.BDL.Model.Country> countryList)

@@ -170,7 +170,10 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         /// Singles the API url.
         /// </summary>
         /// <returns>returning string</returns>
-        protected abstract string SingleAPIURL();
+        protected virtual string SingleAPIURL()
+        {
+            return this.EntityAPIURL();
+        }
 
         /// <summary>
         /// Gets the Sync strategy for the api object

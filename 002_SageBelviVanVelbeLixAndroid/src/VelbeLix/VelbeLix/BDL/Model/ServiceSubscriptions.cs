@@ -33,7 +33,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override Int32 GetEntityId()
         {
-            return (int)Entity.ServiceSubscriptions;
+            return (int)Support.Common.ModelEntityEnum.ServiceSubscriptions;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)

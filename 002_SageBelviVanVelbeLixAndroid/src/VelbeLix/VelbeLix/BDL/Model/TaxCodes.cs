@@ -4,7 +4,6 @@ using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Managers;
 using Sage.BelviVan.VelbeLix.BDL.Managers.Abstract;
 using Newtonsoft.Json;
-using Sage.BelviVan.VelbeLix.BDL.Model.SalesAndPurchase;
 
 namespace Sage.BelviVan.VelbeLix.BDL.Model
 {
@@ -54,7 +53,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override Int32 GetEntityId()
         {
-            return (int)Entity.TaxCode;
+            return (int)Support.Common.ModelEntityEnum.TaxCodes;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)

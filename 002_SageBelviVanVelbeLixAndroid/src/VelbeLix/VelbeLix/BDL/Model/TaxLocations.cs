@@ -51,7 +51,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override Int32 GetEntityId()
         {
-            return (int)Entity.TaxLocation;
+            return (int)Support.Common.ModelEntityEnum.TaxLocations;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)

@@ -55,7 +55,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override Int32 GetEntityId()
         {
-            return (int)Entity.TaxOffice;
+            return (int)Support.Common.ModelEntityEnum.TaxOffice;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)

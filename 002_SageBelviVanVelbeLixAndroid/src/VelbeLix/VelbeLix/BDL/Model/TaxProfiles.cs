@@ -86,7 +86,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override Int32 GetEntityId()
         {
-            return (int)Entity.TaxProfile;
+            return (int)ModelEntityEnum.TaxProfiles;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)

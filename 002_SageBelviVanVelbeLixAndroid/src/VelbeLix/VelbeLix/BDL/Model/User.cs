@@ -6,8 +6,6 @@ using Sage.BelviVan.VelbeLix.BDL.Managers;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.Support.Config;
 using Sage.BelviVan.VelbeLix.Support.Helpers;
-using Sage.BelviVan.VelbeLix.BDL.Connector;
-using Sage.BelviVan.VelbeLix.Support.Exceptions;
 using Sage.BelviVan.VelbeLix.BDL.Managers.Abstract;
 
 namespace Sage.BelviVan.VelbeLix.BDL.Model
@@ -42,7 +40,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override Int32 GetEntityId()
         {
-            return (int)Entity.User;
+            return (int)Support.Common.ModelEntityEnum.User;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)

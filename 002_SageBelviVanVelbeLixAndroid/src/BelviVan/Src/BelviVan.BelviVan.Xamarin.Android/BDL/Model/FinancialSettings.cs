@@ -74,7 +74,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override int GetEntityId()
         {
-            return (int)EntityUri.FinancialSettings;
+            return (int)Support.Common.ModelEntityEnum.FinancialSettings;
         }
 
         protected override bool SyncDataToDatabase(System.Collections.Generic.IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)

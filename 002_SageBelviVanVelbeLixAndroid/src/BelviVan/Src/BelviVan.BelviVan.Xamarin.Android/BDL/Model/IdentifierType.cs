@@ -39,7 +39,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override int GetEntityId()
         {
-            return (int)EntityUri.IdentifierType;
+            return (int)Support.Common.ModelEntityEnum.IdentifierType;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)

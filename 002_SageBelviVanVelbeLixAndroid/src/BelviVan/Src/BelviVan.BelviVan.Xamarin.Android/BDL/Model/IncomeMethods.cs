@@ -38,7 +38,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override int GetEntityId()
         {
-            return (int)EntityUri.IncomeMethod;
+            return (int)Support.Common.ModelEntityEnum.IncomeMethods;
         }
 
         protected override bool SyncDataToDatabase(System.Collections.Generic.IReadOnlyList<APIObject> incomeMethodsList, DateTime serverLastResponseTime)

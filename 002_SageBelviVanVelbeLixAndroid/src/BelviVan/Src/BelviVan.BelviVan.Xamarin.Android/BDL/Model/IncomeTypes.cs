@@ -44,7 +44,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override int GetEntityId()
         {
-            return (int)EntityUri.IncomeType;
+            return (int)Support.Common.ModelEntityEnum.IncomeTypes;
         }
 
         protected override bool SyncDataToDatabase(System.Collections.Generic.IReadOnlyList<APIObject> incomeTypesList, DateTime serverLastResponseTime)

@@ -38,7 +38,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override int GetEntityId()
         {
-            return (int)EntityUri.InvoiceNumber;
+            return (int)Support.Common.ModelEntityEnum.InvoiceNumber;
         }
     }
 }

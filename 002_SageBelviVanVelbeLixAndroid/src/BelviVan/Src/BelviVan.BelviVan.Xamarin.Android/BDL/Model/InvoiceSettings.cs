@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Sage.BelviVan.VelbeLix.BDL.Extension;
 using Sage.BelviVan.VelbeLix.BDL.Managers;
 using Sage.BelviVan.VelbeLix.BDL.Managers.Abstract;
 using System;
@@ -59,7 +58,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public override int GetEntityId()
         {
-            return (int)EntityUri.InvoiceSettings;
+            return (int)Support.Common.ModelEntityEnum.InvoiceSettings;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime lastSyncTime)

@@ -62,7 +62,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Products
 
         public override int GetEntityId()
         {
-            return (int)Sage.BelviVan.VelbeLix.Support.Common.EntityEnums.Products;
+            return (int)Support.Common.ModelEntityEnum.Product;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, System.DateTime serverLastResponseTime)

@@ -97,7 +97,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services
 
         public override Int32 GetEntityId()
         {
-            return (int)Entity.Service;
+            return (int)Support.Common.ModelEntityEnum.Service;
         }
 
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)

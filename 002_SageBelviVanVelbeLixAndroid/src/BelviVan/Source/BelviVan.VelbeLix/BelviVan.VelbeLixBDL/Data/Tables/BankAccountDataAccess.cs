@@ -51,7 +51,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveBankAccountsDiffSync(IReadOnlyList<BankAccounts> bankAccountsList, DateTime lastSyncDateTime)
         {
             SaveBankAccounts(bankAccountsList);
-            SaveLastSync(SyncUp.BankAccounts, lastSyncDateTime);
+            SaveLastSync((int)ModelEntityEnum.BankAccounts, lastSyncDateTime);
         }
 
         private static BankAccounts GetBankAccountsFromReader(SqliteDataReader reader)

@@ -68,7 +68,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 
         public static void SaveBusinessDataSync(IReadOnlyList<Business> businessList, DateTime lastSyncDateTime)
         {
-            SaveLastSync(SyncUp.Business, lastSyncDateTime);
+            SaveLastSync((int)ModelEntityEnum.Business, lastSyncDateTime);
         }
 
         public static void SaveBusiness(Business business)

@@ -37,7 +37,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveBusinessProfileDataSync(IReadOnlyList<BusinessProfile> businessProfile, DateTime lastSyncDateTime)
         {
             SaveBusinessProfile(businessProfile);
-            SaveLastSync(SyncUp.BusinessProfile, lastSyncDateTime);
+            SaveLastSync((int)Support.Common.ModelEntityEnum.BusinessProfile, lastSyncDateTime);
         }
 
         private static void SaveBusinessProfile(IReadOnlyList<BusinessProfile> businessProfileList)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Sage.BelviVan.VelbeLix.BDL.Model.LineItems;
-using Sage.BelviVan.VelbeLix.Support.Utilities;
 using Convert = System.Convert;
 
 namespace Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices.Extensions
