@@ -160,6 +160,11 @@ namespace Mono.Data.Sqlcipher
 
 		public bool HasRows { get { return inner.HasRows; } }
 
+		public bool IsDBNull (int ordinal)
+		{
+			return inner.IsDBNull (ordinal);
+		}
+
 		public bool Read ()
 		{
 			return inner.Read ();

@@ -3,7 +3,6 @@ using System.Json;
 using System.Net.Http;
 using Xamarin.Forms;
 using ModernHttpClient;
-using Sage.BelviVan.VelbeLix.DependencyService;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Xamarin.Forms.Platform.Android;
 

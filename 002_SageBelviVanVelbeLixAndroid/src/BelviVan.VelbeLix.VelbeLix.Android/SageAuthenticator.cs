@@ -12,7 +12,6 @@ using Sage.BelviVan.VelbeLix.Support.Helpers;
 using Sage.BelviVan.VelbeLix.View.Login;
 using Vernacular;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
-using Sage.BelviVan.VelbeLix.DependencyService;
 using Sage.BelviVan.VelbeLix.Helpers;
 using System.Linq;
 using Sage.BelviVan.VelbeLix.Support.Services.Analytics;

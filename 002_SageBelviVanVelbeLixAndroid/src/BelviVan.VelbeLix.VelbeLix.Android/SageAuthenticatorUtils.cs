@@ -11,7 +11,7 @@ using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.Helpers;
 using Sage.BelviVan.VelbeLix.Support.Managers;
 using Xamarin.Forms;
-using Sage.BelviVan.VelbeLix.DependencyService;
+using Sage.BelviVan.VelbeLix.Support.DependencyService;
 
 namespace Sage.BelviVan.VelbeLix
 {

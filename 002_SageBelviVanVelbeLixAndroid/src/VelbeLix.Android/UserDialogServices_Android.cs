@@ -1,5 +1,5 @@
 using System;
-using Sage.BelviVan.VelbeLix.DependencyService;
+using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Android.Content;
 using Android.App;
@@ -93,7 +93,7 @@ namespace Sage.BelviVan.VelbeLix.Android
 		{
 		}
 
-		public Sage.BelviVan.VelbeLix.DependencyService.IProgressDialog Progress (ProgressConfig config)
+		public Sage.BelviVan.VelbeLix.Support.DependencyService.IProgressDialog Progress (ProgressConfig config)
 		{
 			return null;
 		}

@@ -1,6 +1,6 @@
 using System;
 
-namespace Sage.BelviVan.VelbeLix.DependencyService
+namespace Sage.BelviVan.VelbeLix.Support.DependencyService
     {
         public interface IProgressDialog : IDisposable
         {

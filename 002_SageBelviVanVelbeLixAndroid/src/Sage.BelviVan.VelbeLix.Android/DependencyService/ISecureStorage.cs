@@ -1,4 +1,4 @@
-namespace Sage.BelviVan.VelbeLix.DependencyService
+namespace Sage.BelviVan.VelbeLix.Support.DependencyService
 {
     public interface ISecureStorage
     {

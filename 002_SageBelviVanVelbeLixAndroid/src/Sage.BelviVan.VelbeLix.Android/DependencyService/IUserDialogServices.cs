@@ -1,7 +1,7 @@
 using Android.Content;
 using Sage.BelviVan.VelbeLix.Helpers;
 
-namespace Sage.BelviVan.VelbeLix.DependencyService
+namespace Sage.BelviVan.VelbeLix.Support.DependencyService
 {
     public interface IUserDialogServices
     {

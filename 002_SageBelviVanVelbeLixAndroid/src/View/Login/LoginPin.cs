@@ -6,7 +6,7 @@ using Xamarin.Forms;
 using Sage.BelviVan.VelbeLix.View.Controls;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.View.Pages;
-using Sage.BelviVan.VelbeLix.DependencyService;
+using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Vernacular;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Resources;

@@ -20,7 +20,6 @@ using Sage.BelviVan.VelbeLix.BDL.Model.Sales;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Products;
 using Sage.BelviVan.VelbeLix.BDL.Model.Services;
-using Sage.BelviVan.VelbeLix.DependencyService;
 using Sage.BelviVan.VelbeLix.Support.Managers;
 using Sage.BelviVan.VelbeLix.BDL.Helpers;
 

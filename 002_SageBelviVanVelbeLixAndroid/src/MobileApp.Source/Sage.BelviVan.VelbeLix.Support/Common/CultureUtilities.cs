@@ -1,9 +1,10 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.Helpers;
 
-namespace Sage.BelviVan.VelbeLix.Support.Common
+namespace Sage.BelviVan.VelbeLix.Support.Managers
 {
     public static class CultureUtilities
     {
@@ -55,7 +56,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Common
         /// </summary>
         /// <param name="dateTime">The DateTime value</param>
         /// <returns>DateTime into respective Local Culture</returns>
-        public static DateTime GetDateTimeByLocale(string dateTime)
+        public static DateTime GetDateTimeByLocale(this string dateTime)
         {
             return GetDateTime(dateTime);
         }
@@ -80,7 +81,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Common
             return dateTime.ToString(ShortYearShortDatePattern);
         }
 
-        public static string FormatCurrentDateForDisplay(System.DateTime dateTime)
+        public static string FormatCurrentDateForDisplay(this System.DateTime dateTime)
         {
             return dateTime.ToString(SHORT_DATE_FORMAT);
         }

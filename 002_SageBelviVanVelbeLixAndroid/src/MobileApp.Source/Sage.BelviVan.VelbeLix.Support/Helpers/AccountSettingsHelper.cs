@@ -61,7 +61,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Helpers
                     break;
                 case CountryEnum.CA:
                     var service = ServiceSubscriptionDataAccess.GetServiceSubscriptions().FirstOrDefault(x => x.ServiceUid.Equals(GlobalSettings.instance.BelviVanStandard) && x.Active.ToLower().Trim() == "true");
-                    accountType = service != null ? AccountTypeEnum.CashbookUser : AccountTypeEnum.CashbookAccountsUser;
+                    accountType = service != null ? AccountTypeEnum.BelviVanStandard : AccountTypeEnum.BelviVanInvoicing;
                     break;
             }
 

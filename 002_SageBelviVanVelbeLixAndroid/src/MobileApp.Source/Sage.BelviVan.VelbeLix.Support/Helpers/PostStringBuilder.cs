@@ -45,31 +45,31 @@ namespace Sage.BelviVan.VelbeLix.BDL.Helpers
             return this;
         }
 
-        public PostStringBuilder<T> Add<PT>(Expression<Func<T, PT>> getter, string jsonName = null, bool useEmptyStringForDefault = true, bool doInsert = true) where PT: class
+        public PostStringBuilder<T> Add<PT>(Expression<Func<T, PT>> getter, string jsonName = null, bool defaultIsEmpty = true, bool isDirty = true, bool isRequired = false, bool includeIsCreated = false, bool withComma = false) where PT: class
         {
             var value = getter.Compile().Invoke(_entity);
 
-            return AddObject(value, getter, jsonName, useEmptyStringForDefault, doInsert);
+            return AddObject(value, getter, jsonName, defaultIsEmpty, isDirty);
         }
 
-        public PostStringBuilder<T> AddValue<PT>(Expression<Func<T, PT>> getter, string jsonName = null, bool useEmptyStringForDefault = true, bool doInsert = true) where PT : struct
+        public PostStringBuilder<T> AddValue<PT>(Expression<Func<T, PT>> getter, string jsonName = null, bool defaultIsEmpty = true, bool isDirty = true, bool isRequired = false, bool includeIsCreated = false, bool withComma = false) where PT : struct
         {
             var value = getter.Compile().Invoke(_entity);
 
-            return AddObject(value, getter, jsonName, useEmptyStringForDefault, doInsert);
+            return AddObject(value, getter, jsonName, defaultIsEmpty, isDirty);
         }
 
-        public PostStringBuilder<T> AddNullable<PT>(Expression<Func<T, PT?>> getter, string jsonName = null, bool useEmptyStringForDefault = true, bool doInsert = true) where PT: struct
+        public PostStringBuilder<T> AddNullable<PT>(Expression<Func<T, PT?>> getter, string jsonName = null, bool defaultIsEmpty = true, bool isDirty = true, bool isRequired = false, bool includeIsCreated = false, bool withComma = false) where PT: struct
         {
             PT value = getter.Compile().Invoke(_entity) ?? default(PT);
 
-            if (useEmptyStringForDefault && IsDefault(value))
+            if (defaultIsEmpty && IsDefault(value))
             {
                 string alias = jsonName ?? JsonPropertyName(getter);
-                return Add(alias, string.Empty, doInsert);
+                return Add(alias, string.Empty, isDirty);
             }
 
-            return AddObject<PT?>(value, getter, jsonName, doInsert: doInsert);
+            return AddObject<PT?>(value, getter, jsonName, doInsert: isDirty);
         }
 
         string Escape(string value)

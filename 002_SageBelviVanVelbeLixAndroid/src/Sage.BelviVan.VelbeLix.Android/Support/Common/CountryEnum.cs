@@ -8,5 +8,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Common
         DE,
         ES,
         FR,
+        ZA,
+        Unknown,
     }
 }

@@ -152,7 +152,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                         string selectStatement = string.Format("Select ET.{0}, ET.{1}, {2}, {3}, {4}, {6} , LA.{1} as {5},TR.{1} as {7}, TR.{8}, TR.{9}, ET.{13} " +
                             "from {10} ET " +
                             "Left Join {12} TR On ET.{6} = TR.{0} " +
-                            "Left Join {11} LA On ET.{4} = LA.{0} ", ExpenseTypeTable.Id, ExpenseTypeTable.Name, ExpenseTypeTable.Nominal,ExpenseTypeTable.DisplayName, ExpenseTypeTable.LedgerAccountTypeId, ExpenseTypeTable.LedgerAccountTypeName, ExpenseTypeTable.TaxRatesId, ExpenseTypeTable.TaxRatesName, ExpenseTypeTable.Percentage, ExpenseTypeTable.Current, ExpenseTypeTable.Table, LedgerAccountTypeTable.Table, TaxRatesTable.Table, ExpenseTypeTable.IsVatChangeable);
+                            "Left Join {11} LA On ET.{4} = LA.{0} ", ExpenseTypeTable.Id, ExpenseTypeTable.Name, ExpenseTypeTable.Nominal,ExpenseTypeTable.DisplayName, ExpenseTypeTable.LedgerAccountTypeId, ExpenseTypeTable.LedgerAccountTypeName, ExpenseTypeTable.TaxRatesId, ExpenseTypeTable.TaxRatesName, ExpenseTypeTable.Percentage, ExpenseTypeTable.Current, ExpenseTypeTable.Table, LedgerAccountTypeDataAccess.TableName, Tables.TaxRates, ExpenseTypeTable.IsVatChangeable);
 
 
                         dbCommand.CommandText = selectStatement;
@@ -254,7 +254,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static FinancialSettings GetFinancialSettings()
         {
 			var finSettings = new FinancialSettings();
-			if (Support.Helpers.CountryHelper.CurrentCountry == Support.Helpers.Country.South_Africa)
+			if (Support.Helpers.CountryHelper.CurrentCountry == Support.Common.CountryEnum.ZA)
 			{
 				finSettings.VatRegistered = BDL.Helpers.AccountSettingsHelper.ShouldShowVatFields() ? Catalog.GetString("Yes") : Catalog.GetString("No");
 			}

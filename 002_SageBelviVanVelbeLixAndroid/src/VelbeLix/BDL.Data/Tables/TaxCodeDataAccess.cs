@@ -41,7 +41,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveTaxCodesDiffSync(IReadOnlyList<TaxCodes> taxCodesList, DateTime lastSyncDateTime)
         {
             SaveTaxCodes(taxCodesList);
-            SaveLastSync(Classes.TaxCodesClass, lastSyncDateTime);
+            SaveLastSync((int)Support.Common.ModelEntityEnum.TaxCodes, lastSyncDateTime);
         }
 
         /// <summary> 

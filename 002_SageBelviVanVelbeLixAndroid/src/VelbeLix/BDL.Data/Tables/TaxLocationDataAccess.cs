@@ -42,7 +42,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveTaxLocationsDiffSync(IReadOnlyList<TaxLocations> taxLocations, DateTime lastSyncDateTime)
         {
             SaveTaxLocations(taxLocations);
-            SaveLastSync(Classes.TaxLocationsClass, lastSyncDateTime);
+            SaveLastSync((int)Support.Common.ModelEntityEnum.TaxLocations, lastSyncDateTime);
         }
 
         /// <summary> 

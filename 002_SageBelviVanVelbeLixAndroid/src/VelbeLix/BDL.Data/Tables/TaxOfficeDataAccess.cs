@@ -42,7 +42,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveTaxOfficeDiffSync(IReadOnlyList<TaxOffice> taxOffice, DateTime lastSyncDateTime)
         {
             SaveTaxOffice(taxOffice);
-            SaveLastSync(Classes.TaxLocationsClass, lastSyncDateTime);
+            SaveLastSync((int)Support.Common.ModelEntityEnum.TaxOffice, lastSyncDateTime);
         }
 
         /// <summary> 

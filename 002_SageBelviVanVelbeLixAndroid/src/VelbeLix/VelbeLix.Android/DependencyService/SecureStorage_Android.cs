@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using System.Security.Cryptography;
 using Android.App;
-using Sage.BelviVan.VelbeLix.DependencyService;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.Support.Helpers;
 using Android.Content;

@@ -10,7 +10,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
 
         public override string GetPostString()
         {
-            var strbldr = new PostStringBuilder<Service.Service>("service", this.Model);
+            var strbldr = new PostStringBuilder<Service>("service", this.Model);
 
             { strbldr.Add(x => x.Description, withComma: true)
                 .AddValue(x => x.LedgerAccountId, withComma: true)

@@ -12,7 +12,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
         {
             this.Model.PeriodRateIncludesTax = this.Model.SalesPriceIncludesTax;
 
-            var strbldr = new PostStringBuilder<Service.Service>("service", this.Model);
+            var strbldr = new PostStringBuilder<Service>("service", this.Model);
             { strbldr.Add(x => x.Description, withComma: true)
                      .AddValue(x => x.LedgerAccountId, withComma: true)
                      .Add(x => x.ExtraInfo, "notes", true)

@@ -19,9 +19,8 @@ using Xamarin.Forms;
 namespace Sage.BelviVan.VelbeLix.View.Contacts
 {
     using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
-    using Sage.BelviVan.VelbeLix.DependencyService;
-    using Sage.BelviVan.VelbeLix.Support.Common;
     using Sage.BelviVan.VelbeLix.Support.DependencyService;
+    using Sage.BelviVan.VelbeLix.Support.Common;
     using Support.DependencyService;
     using Vernacular;
     internal class ContactDetail : DetailPage, ITapLock

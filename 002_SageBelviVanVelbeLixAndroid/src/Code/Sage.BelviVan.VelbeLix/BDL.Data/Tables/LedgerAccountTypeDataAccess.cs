@@ -1,6 +1,7 @@
 namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 {
     using Sage.BelviVan.VelbeLix.BDL.Model;
+    using Sage.BelviVan.VelbeLix.Support.Common;
     using System;
     using System.Collections.Generic;
     using System.Linq;

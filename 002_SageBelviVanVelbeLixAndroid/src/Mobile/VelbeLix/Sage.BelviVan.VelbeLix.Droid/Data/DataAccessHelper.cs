@@ -10,22 +10,22 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data
 	{
 		private const string FormatDateTime = "yyyy-MM-dd HH:mm:ss";
 
-		public static string CheckDbNullString(object value)
+		public static string CheckDbNullString(this object value)
 		{
 			return value == null || value == DBNull.Value ? string.Empty : Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 
-		public static int CheckDbNullInt(object value)
+		public static int CheckDbNullInt(this object value)
 		{
 			return value == null || value == DBNull.Value || string.Empty.Equals(value) ? 0 : Convert.ToInt32(value, CultureInfo.InvariantCulture);
 		}
 
-		public static decimal CheckDbNullDecimal(object value)
+		public static decimal CheckDbNullDecimal(this object value)
 		{
 			return value == null || value == DBNull.Value || string.Empty.Equals(value) ? 0m : Convert.ToDecimal(value, CultureInfo.InvariantCulture);
 		}
 
-		public static bool CheckDbNullBool(object value)
+		public static bool CheckDbNullBool(this object value)
 		{
 			return CheckDbNullableBool(value) ?? false;
 		}

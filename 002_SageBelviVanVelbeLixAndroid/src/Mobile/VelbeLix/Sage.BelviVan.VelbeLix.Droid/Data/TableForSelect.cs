@@ -5,7 +5,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data
 {
 	public class TableForSelect
 	{
-		public TableForSelect(string tableName, string[] columns)
+		public TableForSelect(string tableName, params string[] columns)
 		{
 			this.Columns = columns;
 			this.TableName = tableName;

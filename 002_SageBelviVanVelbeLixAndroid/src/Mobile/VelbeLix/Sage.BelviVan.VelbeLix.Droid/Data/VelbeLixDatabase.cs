@@ -144,7 +144,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data
 				}
 			}
 
-			if (CountryHelper.CurrentCountry == CountryEnum.South_Africa || CountryHelper.CurrentCountry == CountryEnum.US)
+			if (CountryHelper.CurrentCountry == CountryEnum.ZA || CountryHelper.CurrentCountry == CountryEnum.US)
 			{
 				Func<ContactTypeEnum, string, ParameterizedSql> createContactType = (id, name) => new ParameterizedSqlBuilder("ContactTypes")
 					.Add("Id", (int)id)

@@ -28,7 +28,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveSalesInvoicePaymentDiffSync(IReadOnlyList<SalesInvoicePayment> salesInvoicePaymentList, DateTime lastSyncDateTime)
         {
             SaveSalesInvoicePayment(salesInvoicePaymentList);
-            SaveLastSync(SalesInvoicePaymentDiffSync, lastSyncDateTime);
+            SaveLastSync((int)Support.Common.ModelEntityEnum.SalesInvoicePayment, lastSyncDateTime);
         }
 
         public static IReadOnlyList<SalesInvoicePayment> GetSalesInvoicePayment(int salesInvoiceId)

@@ -35,7 +35,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         {
 
             SaveService(serviceTypeList);
-            SaveLastSync(ServiceDiffSync, lastSyncDateTime);
+            SaveLastSync((int)ModelEntityEnum.Service, lastSyncDateTime);
         }
 
         public static void SaveService(IReadOnlyList<Service> serviceList)
@@ -96,7 +96,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         /// <summary>
         /// Reads a service from the current row
         /// </summary>
-        static Service GetServiceFromReader(System.Data.IDataReader reader)
+        static Service GetServiceFromReader(Mono.Data.Sqlcipher.SqliteDataReader reader)
         {
             var service = new Service();
             service.Id = DataAccessHelper.CheckDbNullString(reader["Id"]);

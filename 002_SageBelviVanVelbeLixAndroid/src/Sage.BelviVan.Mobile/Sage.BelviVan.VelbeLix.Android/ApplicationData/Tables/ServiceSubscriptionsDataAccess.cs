@@ -34,7 +34,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SaveServiceSubscriptionsDataSync(IReadOnlyList<ServiceSubscriptions> serviceSubscriptionsList, DateTime lastSyncDateTime)
         {
             SaveServiceSubscriptions(serviceSubscriptionsList);
-            SaveLastSync(ServiceSubscriptionsSync, lastSyncDateTime);
+            SaveLastSync((int)Support.Common.ModelEntityEnum.ServiceSubscriptions, lastSyncDateTime);
         }
 
         /// <summary>

@@ -309,7 +309,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
                     APIObject entity = this.DeserializeObject(responseString);
                     this.SaveToDatabase(entity);
 
-                    if (this.GetEntityId() == (int)CoreEntityType.Company || this.GetEntityId() == (int)CoreEntityType.User)
+                    if (this.GetEntityId() == (int)Support.Common.ModelEntityEnum.Business || this.GetEntityId() == (int)Support.Common.ModelEntityEnum.User)
                     {
                         VelbeLixDatabase.SaveLastResponseTime(this.GetEntityId(), DateTime.UtcNow);
 
@@ -466,7 +466,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         public async Task Delete()
         {
             string entityAPIUrl = string.Format("{0}/{1}/{2}", this.GetBaseURL(), this.EntityAPIURL(), this.PrimaryKey());
-            HttpResponseMessage response = await NetworkUtilities.DeleteAsyncFromAPI(entityAPIUrl);
+            HttpResponseMessage response = await NetworkUtilities.Delete(entityAPIUrl);
         }
 
         /// <summary>
@@ -519,6 +519,17 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         {
             Type derivedEntity = this.GetType();
             return (APIObject)JsonConvert.DeserializeObject(itemsJson, derivedEntity);
+        }
+
+        /// <summary>
+        /// Deserializes the resources of a list response to a list of the derived type
+        /// </summary>
+        /// <param name="responseString">the JSON of the list response</param>
+        /// <param name="derivedEntity">the derived type of the items</param>
+        /// <returns>list of derived objects</returns>
+        protected IReadOnlyList<APIObject> DeserializeResponseList(string responseString, Type derivedEntity)
+        {
+            return Helpers.JSONHelper.GetApiObjectList(this, JObject.Parse(responseString)["$resources"].ToString());
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services
         public Service ()
         {
             // this is for recreating the factory after app re-start
-            Extension = CountryExtensionFactory<Service,  ExtensionCountryHelper>.GetExtension(this, new ExtensionCountryHelper());
+            Extension = (Extension)CountryExtensionFactory<Service,  ExtensionCountryHelper>.GetExtension(this, new ExtensionCountryHelper());
         }
 
         [JsonProperty("period_rate_price")]

@@ -15,7 +15,7 @@ using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
 using Sage.BelviVan.VelbeLix.Controller;
 using Sage.BelviVan.VelbeLix.Controls;
-using Sage.BelviVan.VelbeLix.DependencyService;
+using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.Messages;

@@ -84,11 +84,11 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoicePayments
         {
             get
             {
-                return CountryHelper.CurrentCountry == CountryHelper.Country.UnitedKingdom ? BankAccountUk : BankAccounts;
+                return CountryHelper.CurrentCountry == Support.Common.CountryEnum.GB ? BankAccountUk : BankAccounts;
             }
             set
             {
-                if (CountryHelper.CurrentCountry == CountryHelper.Country.UnitedKingdom)
+                if (CountryHelper.CurrentCountry == Support.Common.CountryEnum.GB)
                 {
                     BankAccountUk = value;
                 }

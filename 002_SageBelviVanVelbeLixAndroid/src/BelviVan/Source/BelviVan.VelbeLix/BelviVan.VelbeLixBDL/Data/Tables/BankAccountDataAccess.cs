@@ -17,6 +17,22 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
     /// </summary>
     public class BankAccountDataAccess : DataAccessComponent
     {
+        private const string BankAccounts = "BankAccounts";
+        private const string AccountTypes = "AccountTypes";
+        private const string LedgerAccounts = "LedgerAccounts";
+        private const string Id = "Id";
+        private const string Name = "Name";
+        private const string AccountName = "AccountName";
+        private const string AccountNumber = "AccountNumber";
+        private const string SortCode = "SortCode";
+        private const string Telephone = "Telephone";
+        private const string Email = "Email";
+        private const string AddressId = "AddressId";
+        private const string AccountTypeId = "AccountTypeId";
+        private const string LedgerAccountsId = "LedgerAccountsId";
+        private const string Balance = "Balance";
+        private const string LedgerAccountName = "LedgerAccountName";
+
         #region Public Properties
         public override string CreateTableQuery
         {

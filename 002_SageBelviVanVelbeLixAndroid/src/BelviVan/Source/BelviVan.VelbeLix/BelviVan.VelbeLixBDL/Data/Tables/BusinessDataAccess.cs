@@ -18,6 +18,33 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
     /// </summary>
     public class BusinessDataAccess : DataAccessComponent
     {
+        private const string Business = "Business";
+        private const string Id = "Id";
+        private const string Name = "Name";
+        private const string Website = "Website";
+        private const string Telephone = "Telephone";
+        private const string Mobile = "Mobile";
+        private const string Street1 = "Street1";
+        private const string Street2 = "Street2";
+        private const string City = "City";
+        private const string County = "County";
+        private const string CountryCode = "CountryCode";
+        private const string CountryName = "CountryName";
+        private const string ContactEmail = "ContactEmail";
+        private const string ViaTypeId = "ViaTypeId";
+        private const string ViaTypeName = "ViaTypeName";
+        private const string StreetName = "StreetName";
+        private const string StreetNumber = "StreetNumber";
+        private const string floor = "floor";
+        private const string staircase = "staircase";
+        private const string door = "door";
+        private const string province = "province";
+        private const string Identifier = "Identifier";
+        private const string IdentifierTypeId = "IdentifierTypeId";
+        private const string IdentifierTypeName = "IdentifierTypeName";
+        private const string ViaType = "ViaType";
+        private const string IdentifierType = "IdentifierType";
+
         #region Public Properties
 
         public override string CreateTableQuery

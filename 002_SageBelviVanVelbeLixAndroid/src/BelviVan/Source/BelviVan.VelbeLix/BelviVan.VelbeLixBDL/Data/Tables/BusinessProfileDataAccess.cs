@@ -15,6 +15,10 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
     /// </summary>
     public class BusinessProfileDataAccess : DataAccessComponent
     {
+        private const string BusinessProfile = "BusinessProfile";
+        private const string Id = "Id";
+        private const string Name = "Name";
+
         #region Public Properties
         public override string CreateTableQuery
         {
@@ -42,14 +46,14 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 
         private static void SaveBusinessProfile(IReadOnlyList<BusinessProfile> businessProfileList)
         {
-            PerformNonQuery(businessProfileList.Select(businessProfile => new ParameterizedSqlBuilder(GeneralLedgerAccountsDataAccess.BusinessProfile).Add(Id, businessProfile.Id).Add(Name, businessProfile.Name).GetInsertSql()).ToArray());
+            PerformNonQuery(businessProfileList.Select(businessProfile => new ParameterizedSqlBuilder(BusinessProfile).Add(Id, businessProfile.Id).Add(Name, businessProfile.Name).GetInsertSql()).ToArray());
 
             // delete the business profiles which are deleted on the site.
             string deleteIdList = businessProfileList.Select(t => "'" + (t.Id ?? string.Empty).Replace("'", "''") + "'").Aggregate((a, b) => a + "," + b);
 
             string deleteQuery = string.Format(
                 "DELETE FROM {0} WHERE {1} NOT IN ({2})",
-                GeneralLedgerAccountsDataAccess.BusinessProfile,
+                BusinessProfile,
                 Id,
                 deleteIdList);
 

@@ -8,6 +8,10 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 {
     public class MasterEntityDataAccess : DataAccessComponent
     {
+        private const string MasterEntity = "MasterEntity";
+        private const string Id = "Id";
+        private const string Name = "Name";
+
         public override string CreateTableQuery
         {
             get { return string.Format("Create table if not exists {0} ({1} INTEGER PRIMARY KEY, {2} VARCHAR)", MasterEntity, Id, Name); }
@@ -55,10 +59,10 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                     lastSyncTable = "LineItem";
                     break;
                 case 9:
-                    lastSyncTable = PaymentStatusTableName;
+                    lastSyncTable = PaymentStatusDataAccess.PaymentStatusTableName;
                     break;
                 case 10:
-                    lastSyncTable = PeriodTypeTableName;
+                    lastSyncTable = PeriodTypeDataAccess.PeriodTypeTableName;
                     break;
                 case 11:
                     lastSyncTable = "Products";
@@ -103,7 +107,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                     lastSyncTable = "TaxProfiles";
                     break;
                 case 25:
-                    lastSyncTable = PaymentMethodTableName;
+                    lastSyncTable = PaymentMethodDataAccess.PaymentMethodTableName;
                     break;
                 case 26:
                     lastSyncTable = "SalesInvoicePayment";
@@ -133,7 +137,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 
             if (!string.IsNullOrEmpty(lastSyncTable))
             {
-                var strSqlInsert = string.Format("Update {0} set {1} = '{2}' , {3} = {4}  WHERE {5} = {6}", LastSync, IsMasterDataSync, success, "IsMasterData", 1,
+                var strSqlInsert = string.Format("Update {0} set {1} = '{2}' , {3} = {4}  WHERE {5} = {6}", LastSyncDataAccess.TableName, LastSyncDataAccess.FieldIsMasterDataSync, success, "IsMasterData", 1,
                     Id, modelEntityEnumId);
                 PerformNonQuery(new string[] {strSqlInsert});
             }
@@ -155,7 +159,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 
         public static List<ModelEntityEnum> GetUnSyncedEntities()
         {
-            var sql = string.Format("Select {0} from {1} WHERE {2} = ''", Id, LastSync, LastServerResponseTime);
+            var sql = string.Format("Select {0} from {1} WHERE {2} = ''", Id, LastSyncDataAccess.TableName, LastSyncDataAccess.FieldLastServerResponseTime);
             return GetEntitiesBySql(sql);
         }
 

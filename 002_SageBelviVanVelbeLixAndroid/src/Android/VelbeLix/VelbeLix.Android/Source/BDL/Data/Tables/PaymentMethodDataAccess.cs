@@ -11,6 +11,10 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 {
     public class PaymentMethodDataAccess : DataAccessComponent
     {
+        public const string PaymentMethodTableName = "PaymentMethods";
+        private const string Id = "Id";
+        private const string Name = "Name";
+
         public override string CreateTableQuery
         {
             get { return string.Format("Create Table if not exists {0} ({1} INTEGER PRIMARY KEY, {2} VARCHAR)", PaymentMethodTableName, Id, Name); }
@@ -29,7 +33,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SavePaymentMethodsDiffSync(IReadOnlyList<PaymentMethods> paymentMethodsList, System.DateTime lastSyncDateTime)
         {
             SavePaymentMethods(paymentMethodsList);
-            SaveLastSync(ModelEntityEnum.PaymentMethod, lastSyncDateTime);
+            SaveLastSync((int)ModelEntityEnum.PaymentMethods, lastSyncDateTime);
         }
 
         static PaymentMethods GetPaymentMethodsFromReader(SqliteDataReader reader)

@@ -7,6 +7,11 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 {
     public class PaymentStatusDataAccess : DataAccessComponent
     {
+        public const string PaymentStatusTableName = "PaymentStatus";
+        private const string Id = "Id";
+        private const string Name = "Name";
+        private const string StatusSymbol = "StatusSymbol";
+
         public override string CreateTableQuery
         {
             get { return string.Format("Create table if not exists {0} ({1} INTEGER PRIMARY KEY, {2} VARCHAR, {3} VARCHAR)", PaymentStatusTableName, Id, Name, StatusSymbol); }
@@ -25,7 +30,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SavePaymentStatusDiffSync(IReadOnlyList<PaymentStatus> paymentStatus, System.DateTime lastSyncDateTime)
         {
             SavePaymentStatus(paymentStatus);            
-            SaveLastSync(ModelEntityEnum.PaymentStatus, lastSyncDateTime);
+            SaveLastSync((int)ModelEntityEnum.PaymentStatus, lastSyncDateTime);
         }
 
         /// <summary>

@@ -10,6 +10,11 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 {
     public class PeriodTypeDataAccess : DataAccessComponent
     {
+        public const string PeriodTypeTableName = "PeriodType";
+        private const string Id = "Id";
+        private const string Name = "Name";
+        private const string Symbol = "Symbol";
+
         public override string CreateTableQuery
         {
             get { return string.Format("Create table if not exists {0} ({1} INTEGER PRIMARY KEY, {2} VARCHAR, {3} VARCHAR)", PeriodTypeTableName, Id, Name, Symbol); }
@@ -28,7 +33,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         public static void SavePeriodTypeDiffSync(IReadOnlyList<PeriodType> periodTypeList, DateTime lastSyncDateTime)
         {
             SavePeriodType(periodTypeList);            
-            SaveLastSync(ModelEntityEnum.PeriodType, lastSyncDateTime);            
+            SaveLastSync((int)ModelEntityEnum.PeriodType, lastSyncDateTime);            
         }
 
         /// <summary>

@@ -1,0 +1,43 @@
+namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
+{
+    /// <summary>
+    /// Table and column names used to save expenditures.
+    /// </summary>
+    public static class TableConstants
+    {
+        public const string Amount = "Amount";
+        public const string BankAccountId = "BankAccountId";
+        public const string ContactId = "ContactId";
+        public const string ContactName = "ContactName";
+        public const string CreationDate = "CreationDate";
+        public const string Date = "Date";
+        public const string DeductionAmount = "DeductionAmount";
+        public const string DeductionPercent = "DeductionPercent";
+        public const string Details = "Details";
+        public const string Expenditures = "Expenditures";
+        public const string ExpenseMethodsId = "ExpenseMethodsId";
+        public const string ExpenseTypesId = "ExpenseTypesId";
+        public const string GrossAmount = "GrossAmount";
+        public const string Id = "Id";
+        public const string InvoiceDate = "InvoiceDate";
+        public const string IrpfAmount = "IrpfAmount";
+        public const string IrpfPercent = "IrpfPercent";
+        public const string IsMultilineExpense = "IsMultilineExpense";
+        public const string LedgerAccountsId = "LedgerAccountsId";
+        public const string Name = "Name";
+        public const string Percentage = "Percentage";
+        public const string Reference = "Reference";
+        public const string TaxAmount = "TaxAmount";
+        public const string TaxAmount2 = "TaxAmount2";
+        public const string TaxCodeId = "TaxCodeId";
+        public const string TaxLocationId = "TaxLocationId";
+        public const string TaxPercentageRate = "TaxPercentageRate";
+        public const string TaxProfileId = "TaxProfileId";
+        public const string TaxRates = "TaxRates";
+        public const string TaxRatesId = "TaxRatesId";
+        public const string TaxRatesName = "TaxRatesName";
+        public const string TaxSchemePeriodId = "TaxSchemePeriodId";
+        public const string VatAmount = "VatAmount";
+        public const string Voided = "Voided";
+    }
+}

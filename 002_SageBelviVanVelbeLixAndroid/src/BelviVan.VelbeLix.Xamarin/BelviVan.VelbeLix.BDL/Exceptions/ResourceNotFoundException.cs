@@ -1,0 +1,9 @@
+using System;
+
+namespace Sage.BelviVan.VelbeLix.BDL.Exceptions
+{
+    public class ResourceNotFoundException : Exception
+    {
+        public ResourceNotFoundException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Sage.BelviVan.VelbeLix.BDL.Exceptions
+{
+    public class ServerSyncFailException : Exception
+    {
+        public ServerSyncFailException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Sage.BelviVan.VelbeLix.BDL.Exceptions
+{
+    public class SyncUnauthorizedException : Exception
+    {
+        public SyncUnauthorizedException(string message) : base(message) { }
+    }
+}
