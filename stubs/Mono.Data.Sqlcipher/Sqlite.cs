@@ -13,7 +13,8 @@ namespace Mono.Data.Sqlcipher
 
 		public SqliteConnection (string connectionString)
 		{
-			inner = new Ms.SqliteConnection (connectionString);
+			// SQLCipher leaves foreign keys unenforced, as SQLite does unless asked; the served SQLite enforces them.
+			inner = new Ms.SqliteConnection (new Ms.SqliteConnectionStringBuilder (connectionString) { ForeignKeys = false }.ToString ());
 		}
 
 		public string Password { get; private set; }

@@ -117,6 +117,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data
 						CreateTable<ExpenseTypeDataAccess>(c);
 						CreateTable<ExpenditureDataAccess>(c);
 						CreateTable<IncomeTypeDataAccess>(c);
+						CreateTable<IncomeMethodsDataAccess>(c);
 						CreateTable<AccountTypeDataAccess>(c);
 						CreateTable<BankAccountDataAccess>(c);
 						CreateTable<VatSchemeDataAccess>(c);
