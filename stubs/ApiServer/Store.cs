@@ -103,6 +103,7 @@ namespace ApiServer
                 return Json(200, single);
             }
 
+            if (Data[name] == null) return NotFound();
             JsonArray list = List(name);
             string parentId = parent == null ? null : IdOf(parent);
             JsonObject item = id == null ? null : Find(list, id);

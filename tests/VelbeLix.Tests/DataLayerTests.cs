@@ -26,10 +26,7 @@ namespace VelbeLix.Tests
     {
         public DataLayerTests()
         {
-            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("velbelix").FullName);
-            CountryHelper.CurrentCountry = CountryEnum.GB;
-            VelbeLixDatabase.ResetDatabase();
-            VelbeLixDatabase.InitializeTables();
+            TestDevice.FreshDatabase(CountryEnum.GB);
         }
 
         [Fact]

@@ -260,7 +260,6 @@ namespace Sage.BelviVan.VelbeLix.Helpers
                 switch (entityEnum)
                 {
                     case (int)ModelEntityEnum.Address:
-                    case (int)ModelEntityEnum.ServiceSubscriptions:
                         await Sync(entity);
                         break;
 
@@ -376,7 +375,7 @@ namespace Sage.BelviVan.VelbeLix.Helpers
                     model = new BDL.Model.Services.Service();
                     break;
                 case ModelEntityEnum.SalesInvoice:
-                    model = new ServiceSubscriptions();
+                    model = new BDL.Model.SalesInvoices.SalesInvoice();
                     break;
                 case ModelEntityEnum.LineItem:
                     model = new BDL.Model.LineItems.LineItem();

@@ -265,7 +265,14 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
                 }
             }
 
-            return await this.ProcessSync(updatedSince);
+            try
+            {
+                return await this.ProcessSync(updatedSince);
+            }
+            finally
+            {
+                this.SyncStrategy.SetSyncEnd();
+            }
         }
 
         /// <summary>
@@ -456,7 +463,14 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         {
             string entityAPIUrl = this.IsDirty ? string.Format("{0}/{1}/{2}", this.GetBaseURL(), this.EntityAPIURL(), this.PrimaryKey()) : string.Format("{0}/{1}", this.GetBaseURL(), this.EntityAPIURL());
             HttpResponseMessage response = await this.GetUpdateResponse(this.GetPostString());
-            return null;
+            if (response == null || !response.IsSuccessStatusCode)
+            {
+                return null;
+            }
+
+            APIObject entity = this.DeserializeObject(await response.Content.ReadAsStringAsync());
+            this.SaveToDatabase(entity);
+            return entity;
         }
 
         /// <summary>
@@ -522,14 +536,15 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         }
 
         /// <summary>
-        /// Deserializes the resources of a list response to a list of the derived type
+        /// Deserializes the resources of a list response (a single resource is a list of one) to a list of the derived type
         /// </summary>
         /// <param name="responseString">the JSON of the list response</param>
         /// <param name="derivedEntity">the derived type of the items</param>
         /// <returns>list of derived objects</returns>
         protected IReadOnlyList<APIObject> DeserializeResponseList(string responseString, Type derivedEntity)
         {
-            return Helpers.JSONHelper.GetApiObjectList(this, JObject.Parse(responseString)["$resources"].ToString());
+            JObject response = JObject.Parse(responseString);
+            return Helpers.JSONHelper.GetApiObjectList(this, (response["$resources"] ?? new JArray(response)).ToString());
         }
 
         /// <summary>
@@ -699,6 +714,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
                 if (success)
                 {
+                    VelbeLixDatabase.SaveLastResponseTime(this.GetEntityId(), lastResponseTime);
                     if (syncList.Count < this.Sdata_Page_Size)
                     {
                         MasterEntityDataAccess.SaveMasterDataSync(this.GetEntityId(), true);

@@ -60,6 +60,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 		public class Array
 		{
 
+			// aapt resource value: 0x7f090002
+			public const int compromise_check = 2131296258;
+			
 			// aapt resource value: 0x7f090001
 			public const int device_compromise_options = 2131296257;
 
@@ -369,6 +372,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 		public class Drawable
 		{
 			
+			// aapt resource value: 0x7f0200a6
+			public const int achievement_bg = 2130837670;
+			
 			// aapt resource value: 0x7f020000
 			public const int actionbar_background = 2130837504;
 			
@@ -464,6 +470,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 
 			// aapt resource value: 0x7f02001f
 			public const int drawer_sageLogo_t = 2130837535;
+			
+			// aapt resource value: 0x7f0200a7
+			public const int EditTextBg = 2130837671;
 
 			// aapt resource value: 0x7f020020
 			public const int empty_dots_pin = 2130837536;
@@ -485,6 +494,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 
 			// aapt resource value: 0x7f020026
 			public const int flag_us = 2130837542;
+			
+			// aapt resource value: 0x7f0200a8
+			public const int green_btn_circle = 2130837672;
 
 			// aapt resource value: 0x7f020027
 			public const int green_dots_pin = 2130837543;
@@ -830,6 +842,12 @@ namespace Sage.BelviVan.VelbeLix.Android
 
 			// aapt resource value: 0x7f020099
 			public const int pin_zero_tap = 2130837657;
+			
+			// aapt resource value: 0x7f0200a9
+			public const int pinButton = 2130837673;
+			
+			// aapt resource value: 0x7f0200aa
+			public const int pinButtonSelected = 2130837674;
 
 			// aapt resource value: 0x7f02009a
 			public const int rounded_corner = 2130837658;
@@ -839,6 +857,12 @@ namespace Sage.BelviVan.VelbeLix.Android
 			
 			// aapt resource value: 0x7f02009c
 			public const int roundedbgdark = 2130837660;
+			
+			// aapt resource value: 0x7f0200ab
+			public const int RoundedRectangleWhite = 2130837675;
+			
+			// aapt resource value: 0x7f0200ac
+			public const int RoundedRectangleWhiteLight = 2130837676;
 
 			// aapt resource value: 0x7f02009d
 			public const int belvivan_logo = 2130837661;
@@ -866,6 +890,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 
 			// aapt resource value: 0x7f0200a5
 			public const int upgrade_notify = 2130837669;
+			
+			// aapt resource value: 0x7f0200ad
+			public const int UserNameColorWithAlpha = 2130837677;
 			
 			static Drawable()
 			{
@@ -1068,8 +1095,29 @@ namespace Sage.BelviVan.VelbeLix.Android
 			// aapt resource value: 0x7f050038
 			public const int ApplicationName = 2131034168;
 			
+			// aapt resource value: 0x7f050335
+			public const int ForgotPasscodeMessage = 2131034933;
+			
+			// aapt resource value: 0x7f050336
+			public const int ForgotPasscodetitle = 2131034934;
+			
 			// aapt resource value: 0x7f050037
 			public const int Hello = 2131034167;
+			
+			// aapt resource value: 0x7f050337
+			public const int Lockedtitle = 2131034935;
+			
+			// aapt resource value: 0x7f050338
+			public const int No = 2131034936;
+			
+			// aapt resource value: 0x7f050339
+			public const int NoConnectionMessage = 2131034937;
+			
+			// aapt resource value: 0x7f05033a
+			public const int NoConnectionTitle = 2131034938;
+			
+			// aapt resource value: 0x7f05033b
+			public const int Ok = 2131034939;
 			
 			// aapt resource value: 0x7f05003f
 			public const int Vernacular_P0_ADD_CONTACT_Andr = 2131034175;
@@ -1266,6 +1314,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			// aapt resource value: 0x7f05007f
 			public const int Vernacular_P0_Cancel = 2131034239;
 			
+			// aapt resource value: 0x7f05033c
+			public const int Vernacular_P0_CancelButton = 2131034940;
+			
 			// aapt resource value: 0x7f050080
 			public const int Vernacular_P0_Carriage = 2131034240;
 			
@@ -1386,6 +1437,12 @@ namespace Sage.BelviVan.VelbeLix.Android
 			// aapt resource value: 0x7f05009d
 			public const int Vernacular_P0_Contact_CreateEdit_NotEligibleTax_Label = 2131034269;
 			
+			// aapt resource value: 0x7f05033d
+			public const int Vernacular_P0_Contact_CreateEdit_Offline_Header = 2131034941;
+			
+			// aapt resource value: 0x7f05033e
+			public const int Vernacular_P0_Contact_CreateEdit_Offline_Message = 2131034942;
+			
 			// aapt resource value: 0x7f05009e
 			public const int Vernacular_P0_Contact_CreateEdit_Page_Title = 2131034270;
 			
@@ -1448,6 +1505,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			
 			// aapt resource value: 0x7f0500b2
 			public const int Vernacular_P0_Contact_Email = 2131034290;
+			
+			// aapt resource value: 0x7f05033f
+			public const int Vernacular_P0_Contact_Missing_Fields = 2131034943;
 
 			// aapt resource value: 0x7f0500b3
 			public const int Vernacular_P0_Contact_NoTax = 2131034291;
@@ -1466,6 +1526,12 @@ namespace Sage.BelviVan.VelbeLix.Android
 			
 			// aapt resource value: 0x7f0500c5
 			public const int Vernacular_P0_ContactsTitle = 2131034309;
+			
+			// aapt resource value: 0x7f050340
+			public const int Vernacular_P0_Contacts_CreateEdit_Country_Mandatory_Missing = 2131034944;
+			
+			// aapt resource value: 0x7f050341
+			public const int Vernacular_P0_Contacts_CreateEdit_Country_Mandatory_Missing_Header = 2131034945;
 			
 			// aapt resource value: 0x7f0500c7
 			public const int Vernacular_P0_Corrective_Invoice_Prefix = 2131034311;
@@ -1499,6 +1565,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			
 			// aapt resource value: 0x7f0500d3
 			public const int Vernacular_P0_Customer = 2131034323;
+			
+			// aapt resource value: 0x7f050342
+			public const int Vernacular_P0_DELETE = 2131034946;
 			
 			// aapt resource value: 0x7f0500dd
 			public const int Vernacular_P0_DashboardTitle = 2131034333;
@@ -1548,6 +1617,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			// aapt resource value: 0x7f0500e3
 			public const int Vernacular_P0_DaysToPay = 2131034339;
 			
+			// aapt resource value: 0x7f050343
+			public const int Vernacular_P0_DefaultExceptionMessage = 2131034947;
+			
 			// aapt resource value: 0x7f0500ea
 			public const int Vernacular_P0_DeleteConfirmation_Alert_Message = 2131034346;
 			
@@ -1572,6 +1644,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			// aapt resource value: 0x7f0500e6
 			public const int Vernacular_P0_Delete_Expense_Button = 2131034342;
 			
+			// aapt resource value: 0x7f050344
+			public const int Vernacular_P0_Delete_Or_Restore_Contact_Button = 2131034948;
+			
 			// aapt resource value: 0x7f0500e7
 			public const int Vernacular_P0_Delete_Product_Button = 2131034343;
 			
@@ -1581,8 +1656,14 @@ namespace Sage.BelviVan.VelbeLix.Android
 			// aapt resource value: 0x7f0500e9
 			public const int Vernacular_P0_Delete_Service_Button = 2131034345;
 			
+			// aapt resource value: 0x7f050345
+			public const int Vernacular_P0_Deleted_Contact_Detele_Message = 2131034949;
+			
 			// aapt resource value: 0x7f0500eb
 			public const int Vernacular_P0_Deleted_Contact_Message = 2131034347;
+			
+			// aapt resource value: 0x7f050346
+			public const int Vernacular_P0_Deleted_Contact_Message_Title = 2131034950;
 			
 			// aapt resource value: 0x7f0500ec
 			public const int Vernacular_P0_Deleted_Expense_Message = 2131034348;
@@ -1595,6 +1676,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			
 			// aapt resource value: 0x7f0500ef
 			public const int Vernacular_P0_Deleted_Service_Message = 2131034351;
+			
+			// aapt resource value: 0x7f050347
+			public const int Vernacular_P0_Deleted_Supplier_Detele_Message = 2131034951;
 			
 			// aapt resource value: 0x7f0500f8
 			public const int Vernacular_P0_Detail_Expense_ContactIcon_Andr = 2131034360;
@@ -1751,6 +1835,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			
 			// aapt resource value: 0x7f050134
 			public const int Vernacular_P0_ExpenseDeleteFailure = 2131034420;
+			
+			// aapt resource value: 0x7f050348
+			public const int Vernacular_P0_ExpenseDeleted_Message = 2131034952;
 			
 			// aapt resource value: 0x7f050135
 			public const int Vernacular_P0_ExpenseDetail_IRPFAmount_Label = 2131034421;
@@ -1919,6 +2006,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			
 			// aapt resource value: 0x7f050166
 			public const int Vernacular_P0_FrequencyTitle = 2131034470;
+			
+			// aapt resource value: 0x7f050349
+			public const int Vernacular_P0_Generic_InternalErrorDeleting_Message = 2131034953;
 			
 			// aapt resource value: 0x7f050167
 			public const int Vernacular_P0_HomePageBackground_Andr = 2131034471;
@@ -2213,6 +2303,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			
 			// aapt resource value: 0x7f0501ee
 			public const int Vernacular_P0_OKButton = 2131034606;
+			
+			// aapt resource value: 0x7f05034a
+			public const int Vernacular_P0_OperationCouldNotBeCompletedKey = 2131034954;
 			
 			// aapt resource value: 0x7f0501ef
 			public const int Vernacular_P0_OptionalPlaceHolder = 2131034607;
@@ -2517,8 +2610,26 @@ namespace Sage.BelviVan.VelbeLix.Android
 			// aapt resource value: 0x7f05025f
 			public const int Vernacular_P0_SalesInvoice_CreateEdit_CreateNewItem = 2131034719;
 			
+			// aapt resource value: 0x7f05034b
+			public const int Vernacular_P0_SalesInvoice_CreateEdit_CustomerEmptyHeader = 2131034955;
+			
+			// aapt resource value: 0x7f05034c
+			public const int Vernacular_P0_SalesInvoice_CreateEdit_CustomerError_Text = 2131034956;
+			
 			// aapt resource value: 0x7f050260
 			public const int Vernacular_P0_SalesInvoice_CreateEdit_DueDateAlertMessage = 2131034720;
+			
+			// aapt resource value: 0x7f05034d
+			public const int Vernacular_P0_SalesInvoice_CreateEdit_DuplicateInvoiceNumberError_Text = 2131034957;
+			
+			// aapt resource value: 0x7f05034e
+			public const int Vernacular_P0_SalesInvoice_CreateEdit_EmptyHeader = 2131034958;
+			
+			// aapt resource value: 0x7f05034f
+			public const int Vernacular_P0_SalesInvoice_CreateEdit_InvoiceDateError_Text = 2131034959;
+			
+			// aapt resource value: 0x7f050350
+			public const int Vernacular_P0_SalesInvoice_CreateEdit_InvoiceNumberEmptyHeader = 2131034960;
 			
 			// aapt resource value: 0x7f050261
 			public const int Vernacular_P0_SalesInvoice_CreateEdit_InvoiceType_Label = 2131034721;
@@ -2652,11 +2763,17 @@ namespace Sage.BelviVan.VelbeLix.Android
 			// aapt resource value: 0x7f050292
 			public const int Vernacular_P0_SalesInvoicesTitle = 2131034770;
 			
+			// aapt resource value: 0x7f050351
+			public const int Vernacular_P0_Sales_Invoice_Create_Errror_Description = 2131034961;
+			
 			// aapt resource value: 0x7f05024d
 			public const int Vernacular_P0_Sales_Invoice_Prefix = 2131034701;
 			
 			// aapt resource value: 0x7f050294
 			public const int Vernacular_P0_Save = 2131034772;
+			
+			// aapt resource value: 0x7f050352
+			public const int Vernacular_P0_SaveAndSendLabel = 2131034962;
 			
 			// aapt resource value: 0x7f050295
 			public const int Vernacular_P0_SaveLabel = 2131034773;
@@ -3090,6 +3207,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 			// aapt resource value: 0x7f05032d
 			public const int Vernacular_P0_VatNumber = 2131034925;
 			
+			// aapt resource value: 0x7f050353
+			public const int Vernacular_P0_Vendor_Placeholder = 2131034963;
+			
 			// aapt resource value: 0x7f05032f
 			public const int Vernacular_P0_Verifying = 2131034927;
 			
@@ -3146,6 +3266,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 
 			// aapt resource value: 0x7f050146
 			public const int Vernacular_P0_expenseType = 2131034438;
+			
+			// aapt resource value: 0x7f050354
+			public const int Vernacular_P0_expensesDeletedMessage = 2131034964;
 			
 			// aapt resource value: 0x7f050138
 			public const int Vernacular_P0_expenses_createEdit_bankpayment = 2131034424;
@@ -3527,6 +3650,9 @@ namespace Sage.BelviVan.VelbeLix.Android
 
 			// aapt resource value: 0x7f050000
 			public const int store_picture_title = 2131034112;
+			
+			// aapt resource value: 0x7f050355
+			public const int yes = 2131034965;
 
 			static String()
 			{
