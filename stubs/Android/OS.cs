@@ -1,8 +1,201 @@
 // Stand-in for the Android (Mono.Android) bindings, written from the app's callers.
-// The types here grow with their callers.
+// Android.OS: bundles of values, what the device says about itself (Build), the external storage and binders.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace Android.OS
 {
-	public class Bundle : Java.Lang.Object
+	/// <summary>A map of values kept for an activity or carried by an intent.</summary>
+	public sealed class Bundle : Java.Lang.Object
+	{
+		readonly Dictionary<string, object> values = new Dictionary<string, object> ();
+
+		public Bundle ()
+		{
+		}
+
+		public Bundle (Bundle other)
+		{
+			if (other != null)
+				foreach (var pair in other.values)
+					values [pair.Key] = pair.Value;
+		}
+
+		internal void Put (string key, object value)
+		{
+			values [key] = value;
+		}
+
+		/// <summary>The value under key as it was put, or null.</summary>
+		public object Get (string key)
+		{
+			object value;
+			return key != null && values.TryGetValue (key, out value) ? value : null;
+		}
+
+		public bool ContainsKey (string key)
+		{
+			return key != null && values.ContainsKey (key);
+		}
+
+		public ICollection<string> KeySet ()
+		{
+			return values.Keys.ToList ();
+		}
+
+		public int Size ()
+		{
+			return values.Count;
+		}
+
+		public bool IsEmpty {
+			get { return values.Count == 0; }
+		}
+
+		public void Remove (string key)
+		{
+			values.Remove (key);
+		}
+
+		public void Clear ()
+		{
+			values.Clear ();
+		}
+
+		public void PutString (string key, string value)
+		{
+			Put (key, value);
+		}
+
+		public void PutBoolean (string key, bool value)
+		{
+			Put (key, value);
+		}
+
+		public void PutInt (string key, int value)
+		{
+			Put (key, value);
+		}
+
+		public void PutLong (string key, long value)
+		{
+			Put (key, value);
+		}
+
+		public void PutStringArray (string key, string[] value)
+		{
+			Put (key, value);
+		}
+
+		public string GetString (string key)
+		{
+			return Get (key) as string;
+		}
+
+		public string GetString (string key, string defaultValue)
+		{
+			return Get (key) as string ?? defaultValue;
+		}
+
+		public bool GetBoolean (string key, bool defaultValue = false)
+		{
+			var value = Get (key);
+			return value is bool ? (bool) value : defaultValue;
+		}
+
+		public int GetInt (string key, int defaultValue = 0)
+		{
+			var value = Get (key);
+			return value is int ? (int) value : defaultValue;
+		}
+
+		public long GetLong (string key, long defaultValue = 0)
+		{
+			var value = Get (key);
+			return value is long ? (long) value : value is int ? (int) value : defaultValue;
+		}
+
+		public string[] GetStringArray (string key)
+		{
+			return Get (key) as string[];
+		}
+
+		public override string ToString ()
+		{
+			return "Bundle[{" + string.Join (", ", values.Select (p => p.Key + "=" + Format (p.Value))) + "}]";
+		}
+
+		internal static string Format (object value)
+		{
+			var array = value as string[];
+			if (array != null)
+				return "[" + string.Join (", ", array) + "]";
+			return value == null ? "null" : value.ToString ();
+		}
+	}
+
+	/// <summary>What the device says about itself. It is a generic (emulator) build.</summary>
+	public static class Build
+	{
+		public static string Fingerprint { get; set; } = "generic/sdk_phone/generic:6.0/MRA58K/1:userdebug/test-keys";
+
+		public static string Model { get; set; } = "Console Device";
+
+		public static string Manufacturer { get; set; } = "unknown";
+
+		public static string Brand { get; set; } = "generic";
+
+		public static string Device { get; set; } = "generic";
+
+		public static string Product { get; set; } = "sdk_phone";
+
+		public static class VERSION
+		{
+			public static string Release { get; set; } = "6.0";
+
+			public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.M;
+		}
+	}
+
+	public enum BuildVersionCodes
+	{
+		IceCreamSandwich = 14,
+		JellyBean = 16,
+		Kitkat = 19,
+		Lollipop = 21,
+		M = 23,
+		N = 24,
+	}
+
+	/// <summary>The external storage: the folder "sdcard" in the device's data folder (made when asked for).</summary>
+	public static class Environment
+	{
+		public const string MediaMounted = "mounted";
+
+		public static Java.IO.File ExternalStorageDirectory {
+			get {
+				var path = System.IO.Path.Combine (Android.Content.Context.DataFolder, "sdcard");
+				System.IO.Directory.CreateDirectory (path);
+				return new Java.IO.File (path);
+			}
+		}
+
+		public static string ExternalStorageState {
+			get { return MediaMounted; }
+		}
+	}
+
+	/// <summary>A token naming a window (View.WindowToken).</summary>
+	public interface IBinder : Android.Runtime.IJavaObject
+	{
+	}
+
+	public class Binder : Java.Lang.Object, IBinder
+	{
+	}
+
+	public interface IParcelable : Android.Runtime.IJavaObject
 	{
 	}
 }
