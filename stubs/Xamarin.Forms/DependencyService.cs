@@ -17,8 +17,31 @@ namespace Xamarin.Forms
 		public Type Implementor { get; private set; }
 	}
 
+	// GlobalInstance: the one shared instance; NewInstancePerDependency: a new instance at each call.
+	public enum DependencyFetchTarget
+	{
+		GlobalInstance,
+		NewInstancePerDependency,
+	}
+
 	public static class DependencyService
 	{
+		public static T Get<T> (DependencyFetchTarget fetchTarget) where T : class
+		{
+			if (fetchTarget == DependencyFetchTarget.GlobalInstance)
+				return Get<T> ();
+			Type implementor = FindImplementor (typeof (T));
+			return implementor == null ? null : (T)Activator.CreateInstance (implementor);
+		}
+
+		static Type FindImplementor (Type type)
+		{
+			return AppDomain.CurrentDomain.GetAssemblies ()
+				.SelectMany (a => a.GetCustomAttributes (typeof (DependencyAttribute), false).Cast<DependencyAttribute> ())
+				.Select (d => d.Implementor)
+				.FirstOrDefault (t => type.IsAssignableFrom (t));
+		}
+
 		static readonly Dictionary<Type, object> instances = new Dictionary<Type, object> ();
 
 		public static T Get<T> () where T : class
@@ -26,10 +49,7 @@ namespace Xamarin.Forms
 			lock (instances) {
 				object instance;
 				if (!instances.TryGetValue (typeof (T), out instance)) {
-					var implementor = AppDomain.CurrentDomain.GetAssemblies ()
-						.SelectMany (a => a.GetCustomAttributes (typeof (DependencyAttribute), false).Cast<DependencyAttribute> ())
-						.Select (d => d.Implementor)
-						.FirstOrDefault (t => typeof (T).IsAssignableFrom (t));
+					var implementor = FindImplementor (typeof (T));
 					instance = implementor == null ? null : Activator.CreateInstance (implementor);
 					instances [typeof (T)] = instance;
 				}
