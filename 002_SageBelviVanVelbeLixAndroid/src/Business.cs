@@ -104,6 +104,11 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Businesses
 
         protected Extension Extension { private set;  get; }
 
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
+
         protected override string GetPostString()
         {
             return Extension.GetPostString();

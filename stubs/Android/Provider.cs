@@ -9,6 +9,7 @@
 //       "postal": { "street": "1 High St", "pobox": "", "city": "Leeds", "region": "West Yorkshire",
 //                   "postcode": "LS1 1AA", "country": "United Kingdom" } } ]
 // ("postal" may also be a list; phones and emails are text or objects with number/address and type).
+// Settings.Secure: the Android id.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -511,6 +512,25 @@ namespace Android.Provider
 				return 3;
 			default:
 				return 1;
+			}
+		}
+	}
+
+	public static class Settings
+	{
+		public static class Secure
+		{
+			public const string AndroidId = "android_id";
+
+			/// <summary>A secure setting; the Android id is made once (16 hex digits) and kept in the device's data folder.</summary>
+			public static string GetString (Android.Content.ContentResolver resolver, string name)
+			{
+				if (name != AndroidId)
+					return null;
+				var path = Path.Combine (Android.Content.Context.DataFolder, "android_id");
+				if (!File.Exists (path))
+					File.WriteAllText (path, Convert.ToHexString (Guid.NewGuid ().ToByteArray (), 0, 8).ToLowerInvariant ());
+				return File.ReadAllText (path);
 			}
 		}
 	}

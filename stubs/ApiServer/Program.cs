@@ -9,7 +9,7 @@
 //     grant_type=refresh_token&refresh_token=R
 //     grant_type=authorization_code&code=C              the code is taken as the user name
 //   -> {"access_token","token_type":"Bearer","expires_in":3600,"scope","refresh_token"}.
-//   User names: "unsupported..." gets scope "unsupported_service"; "noinvoices..." gets can_create_invoices=false;
+//   User names: "unsupported..." gets scope "unsupported_service" and "unsupported_service":"true"; "noinvoices..." gets can_create_invoices=false;
 //   "cashbook..." gets a "me" reply that lists the cashbook service (which the app does not support).
 //   /{any}/{any}/{entity path}: the first two segments are the base (account base /accounts/v1, core base /core/v1,
 //   any names), the rest is the entity path (contacts, contacts/5, sales_invoices/5/payments, me, user, ...).
@@ -191,6 +191,7 @@ namespace ApiServer
                 ["scope"] = user.StartsWith("unsupported", StringComparison.OrdinalIgnoreCase) ? "unsupported_service" : "full_access",
                 ["refresh_token"] = refresh,
             };
+            if (user.StartsWith("unsupported", StringComparison.OrdinalIgnoreCase)) answer["unsupported_service"] = "true";
             return Store.Json(200, answer);
         }
 

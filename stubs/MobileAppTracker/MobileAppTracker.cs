@@ -28,6 +28,11 @@ namespace MobileAppTracking
 			Console.Error.WriteLine ("MobileAppTracker: MeasureSession (advertiser {0})", advertiserId);
 		}
 
+		public void SetAndroidId (string androidId)
+		{
+			Console.Error.WriteLine ("MobileAppTracker: SetAndroidId {0} (advertiser {1})", androidId, advertiserId);
+		}
+
 		public void MeasureAction (string eventName)
 		{
 			Console.Error.WriteLine ("MobileAppTracker: MeasureAction \"{0}\" (advertiser {1})", eventName, advertiserId);

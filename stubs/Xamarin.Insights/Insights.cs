@@ -12,7 +12,7 @@ namespace Xamarin
 			Critical
 		}
 
-		public static void Initialize (string apiKey, object context)
+		public static void Initialize (string apiKey, object context, bool ensureStartupCrashReporting = true)
 		{
 			Console.Error.WriteLine ("[Insights] initialized");
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.Json;
 using System.Net.Http;
 using Xamarin.Forms;
 using ModernHttpClient;
@@ -39,7 +38,7 @@ namespace Sage.BelviVan.VelbeLix
 
 					if (response.Content != null) {
 						var responseString = response.Content.ReadAsStringAsync().Result;
-						var respcontent = System.Json.JsonValue.Parse(responseString);
+						var respcontent = Newtonsoft.Json.Linq.JToken.Parse(responseString);
 						AppStoreVersionString = (string)respcontent["version"];
 						isNewer = CompareWithCurrentVersion (AppStoreVersionString);
 										

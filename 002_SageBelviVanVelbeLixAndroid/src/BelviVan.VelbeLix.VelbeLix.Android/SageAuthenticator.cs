@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Collections.Generic;
 using Xamarin.Auth;
 using Xamarin.Forms;
-using Sage.BelviVan.VelbeLix.BDL.Web;
 using Sage.BelviVan.VelbeLix.Support.Config;
 using Sage.BelviVan.VelbeLix.Support.Managers;
 using Sage.BelviVan.VelbeLix.Support.Services;
@@ -15,7 +14,6 @@ using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.Helpers;
 using System.Linq;
 using Sage.BelviVan.VelbeLix.Support.Services.Analytics;
-using Sage.BelviVan.VelbeLix.Logger;
 using System.Web;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Android.Runtime;
@@ -72,7 +70,7 @@ namespace Sage.BelviVan.VelbeLix
 		{			
 			if (ee.IsAuthenticated) 
 			{
-				AdEventLogger.LogAdEvent (UniqueAdEvent<AdEvents.FirstLoginEvent>.Instance);
+				AdEventLogger.LogAdEvent (UniqueAdEvent<Support.Services.Analytics.AdEvents.FirstLoginEvent>.Instance);
 				Account ac = ee.Account;
 				String exp = string.Empty;
 				ac.Properties.TryGetValue ("expires_in", out exp);
@@ -120,7 +118,7 @@ namespace Sage.BelviVan.VelbeLix
 		private void PageFinished(object sender, UrlEventArgs e)
 		{
 			var url = e.Url;
-			var URLParams = url.ParseQueryString ();
+			var URLParams = UrlHelper.ParseQueryString (url);
 			var localeKey = URLParams.FirstOrDefault (x => x.Key.ToUpper () == "LOCALE");
 			if (localeKey.Key != null) {
 				App.UpdateLocale (localeKey.Value, null);

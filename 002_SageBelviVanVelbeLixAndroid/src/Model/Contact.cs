@@ -110,6 +110,30 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Contacts
 
         public bool IsIconVisible { get; set; }
 
+        public int? TaxRateId { get; set; }
+
+        /// <summary>
+        /// The tax rates a new US contact can be given
+        /// </summary>
+        public List<TaxRate> TaxRateList { get; set; }
+
+        /// <summary>
+        /// The contact's state for the screen tracking: 0 new, 1 held on the server, 2 voided or deleted on the server
+        /// </summary>
+        public int Status
+        {
+            get { return Id == 0 ? 0 : (Voided || !string.IsNullOrEmpty(DeletedAt) ? 2 : 1); }
+        }
+
+        /// <summary>
+        /// Which contacts a contact list shows, as its contact type id
+        /// </summary>
+        public enum ContactFlag
+        {
+            ANewContactAndCustomers = 1,
+            NewContactAndCustomersAndSuppliers = 3
+        }
+
 		public string StreetAddress
 		{
 			get

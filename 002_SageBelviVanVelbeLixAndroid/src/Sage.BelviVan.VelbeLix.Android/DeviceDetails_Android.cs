@@ -8,9 +8,7 @@ using Android.Graphics;
 using Android.Net;
 using Android.OS;
 using Android.Provider;
-using Android.Telephony;
 using Android.Text;
-using Android.Text.Method;
 using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
@@ -22,12 +20,11 @@ using Sage.BelviVan.VelbeLix.View;
 using Xamarin.Auth;
 using Xamarin.Forms;
 using AndroidHUD;
-using Android.Views.Animations;
 using Sage.BelviVan.VelbeLix.Utility;
-using Sage.BelviVan.VelbeLix.Pages;
 using Android.Runtime;
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(Sage.BelviVan.VelbeLix.Android.DeviceDetails_Android))]
 namespace Sage.BelviVan.VelbeLix.Android
 {
     /// <summary>
@@ -127,7 +124,7 @@ namespace Sage.BelviVan.VelbeLix.Android
         public void ResetDeviceData()
         {
             //Clear the Preferences
-            DependencyService.Get<IPreferences>().ClearAll();
+            Xamarin.Forms.DependencyService.Get<IPreferences>().ClearAll();
 
             //Clear all the cookies
             WebAuthenticator.ClearCookies();

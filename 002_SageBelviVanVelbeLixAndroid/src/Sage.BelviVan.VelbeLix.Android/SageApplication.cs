@@ -3,7 +3,6 @@ using Android.App;
 using Android.Content.Res;
 using Android.Runtime;
 
-using Sage.BelviVan.VelbeLix.Controller;
 using Xamarin;
 #pragma warning disable 0618
 namespace Sage.BelviVan.VelbeLix.Android

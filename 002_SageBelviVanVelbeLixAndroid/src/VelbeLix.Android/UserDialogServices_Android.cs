@@ -4,6 +4,7 @@ using Sage.BelviVan.VelbeLix.Helpers;
 using Android.Content;
 using Android.App;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Sage.BelviVan.VelbeLix.Android.UserDialogServices_Android))]
 namespace Sage.BelviVan.VelbeLix.Android
 {
 	public class UserDialogServices_Android : IUserDialogServices

@@ -4,7 +4,7 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
 {
     public abstract class OptionItem
     {
-        public abstract BasePage CreateNewPage();
+        public abstract Xamarin.Forms.Page CreateNewPage();
 
         public abstract string Title { get; }
 

@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Businesses;
+using Sage.BelviVan.VelbeLix.BDL.Exceptions;
+using Sage.BelviVan.VelbeLix.Helpers;
 
 namespace Sage.BelviVan.VelbeLix.ViewModel
 {
@@ -45,6 +48,8 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
 
         public List<ViaType> ViaTypeList { get; set; }
 
+        public Business OldBusinessSettings { get; set; }
+
         public void GetFinancialInfo()
         {
                FinancialSettings = FinancialSettingsDataAccess.GetFinancialSettings();
@@ -63,6 +68,28 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
         public void GetViaType()
         {
             ViaTypeList = ViaTypeDataAccess.GetViaType().ToList();
+        }
+
+        public List<ViaType> AddBlankItemToViaTypeList()
+        {
+            var viaTypeList = new List<ViaType> { new ViaType { Name = string.Empty } };
+            viaTypeList.AddRange(ViaTypeList);
+            return viaTypeList;
+        }
+
+        public async Task<bool> GetCreateEditInternetData()
+        {
+            try
+            {
+                await EntitiesSyncHelper.Sync(BusinessSettings);
+            }
+            catch (ObjectDeletedException)
+            {
+                return false;
+            }
+            GetBusinessInfo();
+            GetViaType();
+            return true;
         }
     }
 }

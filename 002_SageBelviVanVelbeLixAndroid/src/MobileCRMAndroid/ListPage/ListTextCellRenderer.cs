@@ -6,7 +6,6 @@ using Android.Widget;
 using Android.Graphics;
 using Android.OS;
 using Android.Text;
-using Android.Text.Style;
 
 namespace MobileCRMAndroid
 {

@@ -6,9 +6,9 @@ using Android.Widget;
 using Android.Graphics;
 using Android.OS;
 using Android.Text;
-using Android.Text.Style;
 using Xamarin.Forms;
 
+[assembly: ExportRenderer(typeof(Sage.BelviVan.VelbeLix.View.Controls.TableCells.SlideMenuCell), typeof(Sage.BelviVan.VelbeLix.Android.View.SlideMenuCellRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
 	public class SlideMenuCellRenderer: ImageCellRenderer

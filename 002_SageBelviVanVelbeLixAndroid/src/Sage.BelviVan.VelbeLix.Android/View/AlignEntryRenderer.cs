@@ -10,17 +10,15 @@ using Android.Util;
 using Android.Graphics.Drawables;
 using Android.Content;
 using Android.OS;
-using Sage.BelviVan.VelbeLix.Views.Controls;
 using Java.Lang;
-using Xamarin.Forms.Internals;
 using Sage.BelviVan.VelbeLix.View.Controls;
 using Android.Text;
 using Java.Util;
-using Android.Text.Method;
 using Android.Views.InputMethods;
 using Sage.BelviVan.VelbeLix.Utility;
 
 
+[assembly: ExportRenderer(typeof(AlignEntry), typeof(Sage.BelviVan.VelbeLix.Android.View.AlignEntryRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     /// <summary>

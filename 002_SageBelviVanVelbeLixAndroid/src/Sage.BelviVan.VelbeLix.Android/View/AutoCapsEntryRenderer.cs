@@ -4,6 +4,7 @@ using Xamarin.Forms.Platform.Android;
 using Sage.BelviVan.VelbeLix.View.Controls;
 using Android.Text;
 
+[assembly: ExportRenderer(typeof(Sage.BelviVan.VelbeLix.Controls.AutoCapsEntry), typeof(Sage.BelviVan.VelbeLix.Android.View.AutoCapsEntryRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     /// <summary>

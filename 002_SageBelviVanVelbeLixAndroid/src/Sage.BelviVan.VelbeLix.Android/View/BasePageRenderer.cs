@@ -15,13 +15,11 @@ using Android.Views;
 using Android.Widget;
 using Java.Lang;
 using Android.Text;
-using Android.Text.Style;
-using Android.Text.Method;
 using Sage.BelviVan.VelbeLix.View;
 using Sage.BelviVan.VelbeLix.Controls;
 using Java.Interop;
-using Sage.BelviVan.VelbeLix.Pages;
 
+[assembly: ExportRenderer(typeof(BasePage), typeof(Sage.BelviVan.VelbeLix.Android.View.BasePageRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
 	/// <summary>

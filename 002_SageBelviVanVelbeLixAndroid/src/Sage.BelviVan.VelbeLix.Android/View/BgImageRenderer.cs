@@ -1,6 +1,5 @@
 using Android.Runtime;
 using Android.Content;
-using Android.Views.Animations;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;
@@ -9,6 +8,7 @@ using Xamarin.Forms.Platform.Android;
 using Java.Lang;
 using Android.Widget;
 
+[assembly: ExportRenderer(typeof(Sage.BelviVan.VelbeLix.View.Controls.BgImage), typeof(Sage.BelviVan.VelbeLix.Android.View.BgImageRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     class BgImageRenderer : ImageRenderer

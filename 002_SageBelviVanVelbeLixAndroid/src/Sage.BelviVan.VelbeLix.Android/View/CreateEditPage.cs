@@ -55,6 +55,23 @@ namespace Sage.BelviVan.VelbeLix.View
 			layout.Children.Add (deleteButton);
 		}
 
+		protected async void OnCancelCommand ()
+		{
+			await Navigation.PopModalAsync ();
+		}
+
+		// Hooks the create/edit pages override.
+		protected virtual Task CancelClicked (object sender, EventArgs e) { return Navigation.PopModalAsync (); }
+		protected virtual void BackButtonClicked () { OnCancelCommand (); }
+		internal void HandleBackButton () { BackButtonClicked (); }
+		protected virtual void OnPageTapped (object sender, EventArgs args) { DependencyService.Get<Support.DependencyService.IDeviceDetails> ().HideKeyboard (); }
+		protected virtual void OnDelete () { }
+		protected virtual void OnListItemTapped (ItemTappedEventArgs args) { }
+		protected virtual void SelectTaxRate () { }
+		protected virtual Task SelectContact () { return Task.FromResult (0); }
+		protected virtual Task AddNewLineItem () { return Task.FromResult (0); }
+		protected virtual Task DisplayItemActionSheet (BDL.Model.LineItems.LineItem lineItem) { return Task.FromResult (0); }
+
 		protected async Task Save ()
 		{	
 			try {

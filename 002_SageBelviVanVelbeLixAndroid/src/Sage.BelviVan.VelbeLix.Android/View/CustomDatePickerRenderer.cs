@@ -5,6 +5,7 @@ using Android.Graphics.Drawables;
 using Xamarin.Forms;
 using Sage.BelviVan.VelbeLix.Utility;
 
+[assembly: ExportRenderer(typeof(Sage.BelviVan.VelbeLix.Controls.CustomDatePicker), typeof(Sage.BelviVan.VelbeLix.Android.View.CustomDatePickerRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
 	/// <summary>

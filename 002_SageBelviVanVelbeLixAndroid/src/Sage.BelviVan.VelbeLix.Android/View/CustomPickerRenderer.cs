@@ -15,6 +15,7 @@ using Android.OS;
 
 #pragma warning disable 0618
 
+[assembly: ExportRenderer(typeof(Sage.BelviVan.VelbeLix.Controls.CustomPicker), typeof(Sage.BelviVan.VelbeLix.Android.View.CustomPickerRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     /// <summary>

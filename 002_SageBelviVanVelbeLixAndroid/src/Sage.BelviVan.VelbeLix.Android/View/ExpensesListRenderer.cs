@@ -4,6 +4,7 @@ using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using Sage.BelviVan.VelbeLix.View.Expenses;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ExpensesList), typeof(Sage.BelviVan.VelbeLix.Android.View.ExpensesListRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     public class ExpensesListRenderer : PageRenderer

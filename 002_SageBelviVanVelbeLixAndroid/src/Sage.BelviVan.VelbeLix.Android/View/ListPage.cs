@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
 
-using Sage.BelviVan.VelbeLix.Interface;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Vernacular;
@@ -109,7 +108,7 @@ namespace Sage.BelviVan.VelbeLix.View
 		}
 	}
 	
-	public class SingleObjectPage : BasePage
+	public abstract class SingleObjectPage : BasePage
 	{
 		protected APIObject _apiObject;
 		

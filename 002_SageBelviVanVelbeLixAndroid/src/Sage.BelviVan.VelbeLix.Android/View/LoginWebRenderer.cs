@@ -10,10 +10,9 @@ using Xamarin.Forms.Platform.Android;
 using Sage.BelviVan.VelbeLix.Utility;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using System;
-using Sage.BelviVan.VelbeLix.Pages;
-using Sage.BelviVan.VelbeLix.Interface;
 using Android.Runtime;
 
+[assembly: ExportRenderer(typeof(Sage.BelviVan.VelbeLix.View.Login.LoginWeb), typeof(Sage.BelviVan.VelbeLix.Android.View.LoginWebRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     public class LoginWebRenderer : PageRenderer

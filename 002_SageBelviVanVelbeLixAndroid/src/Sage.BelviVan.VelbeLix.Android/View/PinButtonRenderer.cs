@@ -2,6 +2,7 @@ using System.ComponentModel;
 using Sage.BelviVan.VelbeLix.Controls;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PinButton), typeof(Sage.BelviVan.VelbeLix.Android.View.PinButtonRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     /// <summary>

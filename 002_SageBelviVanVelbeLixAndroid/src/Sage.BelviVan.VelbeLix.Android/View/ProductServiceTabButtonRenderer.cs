@@ -18,6 +18,7 @@ using Sage.BelviVan.VelbeLix.Controls;
 
 #pragma warning disable 0618
 
+[assembly: ExportRenderer(typeof(ProductServiceTabButton), typeof(Sage.BelviVan.VelbeLix.Android.View.ProductServiceTabButtonRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     public class ProductServiceTabButtonRenderer : ButtonRenderer

@@ -7,6 +7,7 @@ using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ReadOnlyEntry), typeof(Sage.BelviVan.VelbeLix.Android.View.ReadOnlyEntryRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Sage.BelviVan.VelbeLix.Support.Social;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Xamarin.Forms;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;

@@ -1,6 +1,7 @@
 using Android.Views;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Sage.BelviVan.VelbeLix.View.Controls.RoundedButton), typeof(Sage.BelviVan.VelbeLix.Android.View.RoundedButtonRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     /// <summary>

@@ -13,6 +13,8 @@ using Xamarin.Forms.Platform.Android;
 using Android.OS;
 
 
+[assembly: ExportRenderer(typeof(RoundedLayout), typeof(Sage.BelviVan.VelbeLix.Android.View.RoundedStackLayout))]
+[assembly: ExportRenderer(typeof(GreenRoundedStLayout), typeof(Sage.BelviVan.VelbeLix.Android.View.GreenRoundedStLayoutRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
 	/// <summary>

@@ -4,6 +4,7 @@ using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using Sage.BelviVan.VelbeLix.View.SalesInvoices;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(SalesInvoiceList), typeof(Sage.BelviVan.VelbeLix.Android.View.SalesInvoiceListRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     public class SalesInvoiceListRenderer : PageRenderer

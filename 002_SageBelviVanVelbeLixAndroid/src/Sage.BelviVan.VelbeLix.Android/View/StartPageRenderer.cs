@@ -3,8 +3,8 @@ using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.View;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using Sage.BelviVan.VelbeLix.Pages;
 
+[assembly: ExportRenderer(typeof(Sage.BelviVan.VelbeLix.View.Login.StartPage), typeof(Sage.BelviVan.VelbeLix.Android.View.StartPageRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     /// <summary>

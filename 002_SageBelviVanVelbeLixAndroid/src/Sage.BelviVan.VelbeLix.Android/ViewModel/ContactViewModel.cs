@@ -125,6 +125,20 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
         public int ContactId { get; set; }
         public bool IsClicked { get; set; }
 
+        /// <summary>
+        ///     The tab holding the first empty required field on Save (0 details, 1 addresses), -1 when none.
+        /// </summary>
+        public int TabIndex { get; set; }
+
+        public List<TaxRate> TaxRateList { get; set; }
+
+        /// <summary>
+        ///     The tax rates a US contact can be given, from the local table.
+        /// </summary>
+        public List<TaxRate> TaxRates {
+            get { return TaxRateDataAccess.GetTaxRatesUS().ToList(); }
+        }
+
         public List<string> TaxTypes {
             get {
                 return new List<string> {
@@ -288,14 +302,14 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
         /// </summary>
         private async Task GetData()
         {
-            List<Contact> lst = await Task.Run(() =>
+            IReadOnlyList<Contact> lst = await Task.Run(() =>
             {
                 if (App.Instance.CultureSettings.GetAllContacts)
                 {
                     return ContactDataAccess.GetContactForList(ContactTypeId);
                 }
                 return ContactTypeId == 0
-                    ? ContactDataAccess.GetContactForList()
+                    ? ContactDataAccess.GetContactForList(null)
                     : ContactDataAccess.GetContactForListBycontactTypeId(ContactTypeId);
             });
             LstContact = lst.Where(c => c.IsEditable == null || c.IsEditable.Value).ToList();

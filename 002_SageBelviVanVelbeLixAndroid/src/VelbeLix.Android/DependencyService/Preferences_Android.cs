@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Sage.BelviVan.VelbeLix.Android.DependencyService.Preferences_Android))]
 namespace Sage.BelviVan.VelbeLix.Android.DependencyService
 {
 	public class Preferences_Android:IPreferences

@@ -12,21 +12,14 @@ using Sage.BelviVan.VelbeLix.BDL.Model.Expenditures;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Exceptions;
 using Sage.BelviVan.VelbeLix.BDL.Model;
-using Sage.BelviVan.VelbeLix.BDL.Model.Setup;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Sage.BelviVan.VelbeLix.View.Contacts;
 using Sage.BelviVan.VelbeLix.View.Shared;
 using Sage.BelviVan.VelbeLix.Helpers;
-using Sage.BelviVan.VelbeLix.Logging;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.Support;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
-using Sage.BelviVan.VelbeLix.BDL.Model.Taxes;
-using Sage.BelviVan.VelbeLix.BDL.Helpers.DecimalHelpers;
-using Sage.BelviVan.VelbeLix.Support.History;
-using VelbeLix.AnalyticsConstants;
-using Platform = Sage.BelviVan.VelbeLix.Support.Platform;
 
 namespace Sage.BelviVan.VelbeLix.View.Expenses
 {
@@ -92,42 +85,6 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			_contactListView.IsVisible = false;
 			_expensesViewModel.IsViewVisible = true;
 			_addEditExpenseFormLayout.IsVisible = true;
-		}
-
-		/// <summary>
-		/// Get restored contact alert
-		/// </summary>
-		public async void GetContactRestoreAlertAndriod()
-		{
-
-			_contactViewModel = new ContactViewModel()
-			{
-				Contact = _contact
-			};
-
-		    _contactViewModel.IsContactDeletedFromWeb = true;
-			var restore = await DisplayAlert(string.Empty, Catalog.GetString("Deleted_Contact_Message"), Catalog.GetString("Restore_Contact_Button"), Catalog.GetString("Delete_Contact_Button"));
-			if (!restore)
-			{
-				OnDeleteClicked();
-			}
-			else
-			{
-				OnRestoreClicked();
-			}
-		}
-
-		/// <summary>
-		/// Delete click
-		/// </summary>
-		private async void OnDeleteClicked()
-		{
-		    _expensesViewModel.TotalContacts.Remove(_expensesViewModel.TotalContacts.SingleOrDefault(cs => cs.ContactID == _contact.ContactID));
-		    _contactViewModel = new ContactViewModel() { Contact = _contact };
-            _contactViewModel.IsContactDeletedFromWeb = true;
-			var contactEditPage = new ContactCreateEdit(_contactViewModel);
-			contactEditPage.SetContactSaveDelegate(ContactUpdatedDelegate);
-			await Navigation.PushModalAsync(new NavigationPage(contactEditPage));
 		}
 
 		/// <summary>
@@ -226,7 +183,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 		/// Gets payment method as per app
 		/// Updates bank account(s) accordingly.
 		/// </summary>
-		private async Task SetPaymentMethod()
+		private async Task UpdateBankAccountLayout()
 		{
 			_expensesViewModel.Expenses.PaymentMethod = _expensemethods.FirstOrDefault(m => m.Name == _paymentMethodPicker.Items.ElementAtOrDefault(_paymentMethodPicker.SelectedIndex));
 			if (App.Instance.CultureSettings.UseUKPaymentMethod)
@@ -254,7 +211,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
 			IsFormValid();
 
-			if (AccountSettingsHelper.GetCurrentAccountType() == AccountTypeEnum.BelviVanAccounting && _bankAccounts.Count > 0)
+			if (AccountSettingsHelper.GetCurrentAccountType() == AccountTypeEnum.AccountsExtraUser && _bankAccounts.Count > 0)
 			{
 				_bankAccount.IsVisible = true;
 				_bankSeparator.IsVisible = true;
@@ -281,7 +238,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			}
 		}
 
-        private async void UpdateBankAccountSelection(Picker paymentmethodPicker)
+        private async void PaymentMethodSelectedIndexChangedEvent(object sender, EventArgs e)
         {
             // Update the bank account layout once a payment method is selected
             if (_paymentMethodPicker.SelectedIndex == -1)
@@ -301,8 +258,8 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			{
 				var contactType = App.Instance.CultureSettings.UseSupplierContact ? 2 : 3;
 				var contactsList = new ContactsList(contactType, false, true);
-				contactsList.SetContactSaveDelegate(GetCreatedContact);
-				contactsList.ContactSelected += selected =>
+				contactsList.SetContactSaveDelegate(ContactSavedDelegate);
+				contactsList.ContactSelected += (s, selected) =>
 				{
 					Contact = (Contact)selected;
 					_descEntry.Text = Contact?.DisplayName;

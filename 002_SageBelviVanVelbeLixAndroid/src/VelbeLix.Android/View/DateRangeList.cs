@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Xamarin.Forms;
-using Sage.BelviVan.VelbeLix.Models;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.BDL.Model;

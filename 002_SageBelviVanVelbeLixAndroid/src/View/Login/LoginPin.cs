@@ -5,11 +5,9 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Sage.BelviVan.VelbeLix.View.Controls;
 using Sage.BelviVan.VelbeLix.Managers;
-using Sage.BelviVan.VelbeLix.View.Pages;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Vernacular;
 using Sage.BelviVan.VelbeLix.Controls;
-using Sage.BelviVan.VelbeLix.Resources;
 using Sage.BelviVan.VelbeLix.View.Login;
 
 
@@ -209,18 +207,18 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                         App.Instance.CheckDetails();
 
                                         App.Instance.isForceUpdate = true;
-                                        var canConnect = App.Instance.CheckForConnection();
+                                        var canConnect = App.Instance.HasInternet;
                                         if (canConnect)
                                         {
                                             var isUpdated = await App.Instance.VersionCheck();
                                             if (!isUpdated)
                                             {
-                                                App.Instance.NavigateToHomepage();
+                                                App.Instance.OnPasscodeSuccess(true);
                                             }
 
                                         }
                                         else {
-                                            App.Instance.NavigateToHomepage();
+                                            App.Instance.OnPasscodeSuccess(true);
 
                                         }
 
@@ -258,24 +256,24 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                 }
                                 if (_digitCount == PIN_LENGTH)
                                 {
-                                    if (_pinString.Equals(_password))
+                                    if (_isecureStaorage.ComparePasscodeforKey(App.Instance.GlobalSettings.PinKey, _pinString))
                                     {
 
                                         App.Instance.CheckDetails();
 
                                         App.Instance.isForceUpdate = true;
-                                        var canConnect = App.Instance.CheckForConnection();
+                                        var canConnect = App.Instance.HasInternet;
                                         if (canConnect)
                                         {
                                             var isUpdated = await App.Instance.VersionCheck();
                                             if (!isUpdated)
                                             {
-                                                App.Instance.NavigateToHomepage();
+                                                App.Instance.OnPasscodeSuccess(false);
                                             }
 
                                         }
                                         else {
-                                            App.Instance.NavigateToHomepage();
+                                            App.Instance.OnPasscodeSuccess(false);
 
                                         }
                                     }
@@ -348,8 +346,8 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                     if (_firstString.Equals(_pinString))
                                     {
                                         //Save Pin
-                                        _isecureStaorage.DeletePassword(App.Instance.GlobalSettings.PinKey);
-                                        _isecureStaorage.SetPassword(App.Instance.GlobalSettings.PinKey, _pinString);
+                                        _isecureStaorage.SavePassword(App.Instance.GlobalSettings.PinKey, string.Empty);
+                                        _isecureStaorage.SavePassword(App.Instance.GlobalSettings.PinKey, _pinString);
                                         _password = _pinString;
                                         _isConfirmation = false;
                                         _digitCount = 0;

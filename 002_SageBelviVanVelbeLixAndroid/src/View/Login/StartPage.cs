@@ -3,8 +3,6 @@ using System.Text;
 using Xamarin.Forms;
 using Sage.BelviVan.VelbeLix.View.Controls;
 using Sage.BelviVan.VelbeLix.Managers;
-using Sage.BelviVan.VelbeLix.View.Pages;
-using Sage.BelviVan.VelbeLix.Messaging;
 using Vernacular;
 using Sage.BelviVan.VelbeLix.View.Login;
 

@@ -13,10 +13,8 @@ using Vernacular;
 using Sage.BelviVan.VelbeLix.Support.Config;
 using System.Globalization;
 using Sage.BelviVan.VelbeLix.View;
-using Sage.BelviVan.VelbeLix.View.Sales;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
-using Sage.BelviVan.VelbeLix.BDL.Model.Sales;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Products;
 using Sage.BelviVan.VelbeLix.BDL.Model.Services;
@@ -25,7 +23,7 @@ using Sage.BelviVan.VelbeLix.BDL.Helpers;
 
 namespace Sage.BelviVan.VelbeLix
 {
-    public class App : Application
+    public class App : Application, IApp
     {
         #region fields
         RootPage _rootPage = null;
@@ -283,6 +281,25 @@ namespace Sage.BelviVan.VelbeLix
 
         }
 
+        public bool isForceUpdate { get; set; }
+
+        public Helpers.Hud Hud { get; } = new Helpers.Hud();
+
+        public void CheckDetails()
+        {
+            if (Sage.BelviVan.VelbeLix.Support.Helpers.TokenHelper.TokenDetails == null)
+                Sage.BelviVan.VelbeLix.Support.Helpers.TokenHelper.TokenDetails = SageAuthenticatorUtils.GetToken(null);
+        }
+
+        public async Task<bool> VersionCheck()
+        {
+            var versionManager = new VersionManager();
+            var isUpdateAvailable = isForceUpdate && await Task.Run(() => versionManager.IsUpdateAvailableInStore());
+            if (isUpdateAvailable)
+                ShowVersionUpdateDialog(versionManager);
+            return isUpdateAvailable;
+        }
+
         public void OnLogOut()
         {
             _rootPage = null;
@@ -434,6 +451,20 @@ namespace Sage.BelviVan.VelbeLix
                 Instance.UpdateCultureInfo();
             }
             return success;
+        }
+
+        public async Task HandleBackButtonPressed()
+        {
+            var page = MainPage.Navigation.ModalStack.LastOrDefault() ?? MainPage;
+            var current = (page as NavigationPage)?.CurrentPage ?? page;
+            if (current is CreateEditPage)
+            {
+                ((CreateEditPage)current).HandleBackButton();
+            }
+            else
+            {
+                await current.Navigation.PopModalAsync();
+            }
         }
     }
 }

@@ -1,18 +1,11 @@
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.LineItems;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
-using Sage.BelviVan.VelbeLix.BDL.Service;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.Support.Common;
-using Sage.BelviVan.VelbeLix.Support.Controls;
-using Sage.BelviVan.VelbeLix.Support.DataAccess;
-using Sage.BelviVan.VelbeLix.Support.Enums;
-using Sage.BelviVan.VelbeLix.Support.Security;
 using Sage.BelviVan.VelbeLix.View.Controls;
-using Sage.BelviVan.VelbeLix.View.Products;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
@@ -299,6 +292,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 			_contactViewModel.Contact.IsEquivalenceBilledSurcharge = e.Value;
 		}
 
+#if false // SyncInvoiceForSurchargeCheck is built from its other copy, in VelbeLix.Android/View/Contacts/ContactCreateEdit.cs
 		async Task SyncInvoiceForSurchargeCheck()
 		{
 			var salesInvoices = await Using<ISalesInvoiceService>()
@@ -315,6 +309,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 					await SyncSalesInvoiceCatalog.SyncInvoice(syncedInvoice, agentCall: null);
 			}
 		}
+#endif
 
 		bool HasSurchargeDiscrepancy(SalesInvoice salesInvoice)
 		{
@@ -325,9 +320,14 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 			return anyNot && _surchargeSwitcher.IsToggled || any && _surchargeSwitcher.IsToggled == false;
 		}
 
+		T Using<T>() where T : class
+		{
+			return Xamarin.Forms.DependencyService.Get<T>();
+		}
+
 		async Task TaskGetInvoices()
 		{
-			var invoice = await Using<ISalesInvoiceService>().All();
+			_associatedInvoices = (await Using<ISalesInvoiceService>().All()).Where(s => s.ContactId == _contactViewModel.Contact.Id).ToList();
 		}
 
         void AddCashChargeToggle(StackLayout layout)

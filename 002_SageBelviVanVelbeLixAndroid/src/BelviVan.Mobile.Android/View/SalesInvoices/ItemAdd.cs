@@ -436,9 +436,9 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 return;
             }
 
-            if (_leQuantity.Text.IsLessThanOrEqualToTwoDigitAfterDecimal())
+            if (CultureUtilities.IsLessThanOrEqualToTwoDigitAfterDecimal(_leQuantity.Text))
             {
-                _leQuantity.Text = _leQuantity.Text.GetFormattedQuantity();
+                _leQuantity.Text = CultureUtilities.GetFormattedQuantity(_leQuantity.Text);
 
                 decimal value;
                 var isValueChanged = decimal.TryParse(_leQuantity.Text, NumberStyles.Currency, App.Culture, out value);
@@ -530,11 +530,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 return;
             }
 
-            if (_priceRateEntry.Text.IsLessThanOrEqualToTwoDigitAfterDecimal())
+            if (CultureUtilities.IsLessThanOrEqualToTwoDigitAfterDecimal(_priceRateEntry.Text))
             {
                 if (!IsMatch(e)) return;
 
-                _priceRateEntry.Text = _priceRateEntry.Text.GetFormattedCurrencyAmount();
+                _priceRateEntry.Text = CultureUtilities.GetFormattedCurrencyAmount(_priceRateEntry.Text);
 
                 decimal value;
                 var isValueChanged = decimal.TryParse(_priceRateEntry.Text, NumberStyles.Currency, App.Culture, out value);
@@ -806,7 +806,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             var enteredValueWithoutPercent = ((Entry)sender).Text.Replace("%", string.Empty);
 
-            if (enteredValueWithoutPercent.IsLessThanOrEqualToTwoDigitAfterDecimal())
+            if (CultureUtilities.IsLessThanOrEqualToTwoDigitAfterDecimal(enteredValueWithoutPercent))
             {
                 decimal value;
                 var isValueChanged = decimal.TryParse(enteredValueWithoutPercent, NumberStyles.Number, App.Culture, out value);
@@ -933,7 +933,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 					break;
 			}
 
-			_priceRateEntry.Text = _currentPriceRate.FormatCurrencyCulture();
+			_priceRateEntry.Text = CultureUtilities.FormatCurrencyCulture(_currentPriceRate);
 			UpdateAmount();
 			_itemListView.IsVisible = false;
 			ShowHideDoneButton();
@@ -1367,7 +1367,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             _currentPriceRate = _lineItem.UnitPrice;
             _leQuantity.Text = _currentQuantity.ToString(App.Culture);
             _priceRateEntry.Text = string.Format(App.Culture, "{0:C2}", _currentPriceRate);
-            _leAmount.Text = _lineItem.NetAmount.FormatCurrencyCulture();
+            _leAmount.Text = CultureUtilities.FormatCurrencyCulture(_lineItem.NetAmount);
             UpdateAmount();
         }
 
@@ -1633,9 +1633,9 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
                     _lineItem.DiscountPercentage = discountPercentage;
                     _lineItem.CalculateTax();
-                    _discountAmount.Text = _lineItem.Discount.FormatCurrencyCulture();
-                    _taxAmount.Text = (_lineItem.TaxAmount + _lineItem.SurchargeAmount).FormatCurrencyCulture();
-                    _leAmount.Text = (_lineItem.NetAmount + _lineItem.SurchargeAmount).FormatCurrencyCulture();
+                    _discountAmount.Text = CultureUtilities.FormatCurrencyCulture(_lineItem.Discount);
+                    _taxAmount.Text = CultureUtilities.FormatCurrencyCulture(_lineItem.TaxAmount + _lineItem.SurchargeAmount);
+                    _leAmount.Text = CultureUtilities.FormatCurrencyCulture(_lineItem.NetAmount + _lineItem.SurchargeAmount);
                     break;
                 case CountryEnum.US:
                 case CountryEnum.FR:
@@ -1646,18 +1646,18 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
                     _lineItem.DiscountPercentage = discountPercentage;
                     _lineItem.CalculateTax(_taxRates);
-                    _discountAmount.Text = _lineItem.Discount.FormatCurrencyCulture();
-                    _subtotalAmount.Text = (_lineItem.Total() - _lineItem.Discount).FormatCurrencyCulture();
+                    _discountAmount.Text = CultureUtilities.FormatCurrencyCulture(_lineItem.Discount);
+                    _subtotalAmount.Text = CultureUtilities.FormatCurrencyCulture(_lineItem.Total() - _lineItem.Discount);
 
                     if (_taxAmount != null)
                     {
-                        _taxAmount.Text = _lineItem.TaxAmount.FormatCurrencyCulture();
+                        _taxAmount.Text = CultureUtilities.FormatCurrencyCulture(_lineItem.TaxAmount);
                     }
-                    _leAmount.Text = _lineItem.NetAmount.FormatCurrencyCulture();
+                    _leAmount.Text = CultureUtilities.FormatCurrencyCulture(_lineItem.NetAmount);
                     break;
                 default:
                     var result = _currentQuantity*_currentPriceRate;
-                    _leAmount.Text = result.FormatCurrencyCulture();
+                    _leAmount.Text = CultureUtilities.FormatCurrencyCulture(result);
                     break;
             }
         }

@@ -239,7 +239,7 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
 			//click to open the create/edit pages
 			gestureRecognizer.Tapped += async (sender, e) =>
 			{
-				await Navigation.PushModalAsync(new NavigationPage(new TaxProfileCreateEdit(country)));
+				await Navigation.PushModalAsync(new NavigationPage(country == CountryEnum.CA ? (Page)new TaxProfile.TaxProfileListCA(new BDL.Model.TaxProfiles(), true) : new TaxProfile.TaxRateList(null, true)));
 			};
 
 			taxProfileRowLayout.GestureRecognizers.Add (gestureRecognizer);

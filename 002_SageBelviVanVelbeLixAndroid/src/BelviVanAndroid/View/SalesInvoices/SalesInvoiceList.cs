@@ -1,5 +1,3 @@
-using MobileAppTracker;
-using Sage.BelviVan.VelbeLix.BDL.Data.Base;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
@@ -105,7 +103,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             AddSearchBar(layout);
 
-            _emptyMessageLabel = new LightGreenLabel(dynamicHeight: false)
+            _emptyMessageLabel = new LightGreenLabel(false)
             {
                 HeightRequest = App.Instance.DeviceDetails.ScreenHeight() - 80,
                 YAlign = TextAlignment.Center
@@ -491,12 +489,12 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                     _viewModel.TotalSalesInvoices.AddRange(from obj in salesInvoices
                                                            where _viewModel.TotalSalesInvoices.All(x => x.Id != obj.Id) &&
                                                            (_viewModel.SearchFilter.InvoiceStatus != BelviVanEnum.Overdue ||
-                                                            (obj.Status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.PAID).ToUpperInvariant() &&
+                                                            (obj.Status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.Paid).ToUpperInvariant() &&
                                                              (obj.OutstandingAmount > 0 || obj.Outstanding > 0) &&
                                                              (string.IsNullOrEmpty(obj.DueDate) ? DateTime.Now.Date : DateTime.Parse(obj.DueDate).Date) < DateTime.Now.Date)) &&
                                                            (_viewModel.SearchFilter.InvoiceStatus != BelviVanEnum.Outstanding ||
-                                                            obj.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.PART).ToUpperInvariant() ||
-                                                            obj.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.UNPAID).ToUpperInvariant())
+                                                            obj.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.Part_Paid).ToUpperInvariant() ||
+                                                            obj.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.Unpaid).ToUpperInvariant())
                                                            select obj);
 
                     _viewModel.LstSalesInvoices =

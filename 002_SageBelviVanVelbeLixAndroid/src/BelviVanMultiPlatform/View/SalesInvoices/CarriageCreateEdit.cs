@@ -9,7 +9,6 @@ using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
-using Sage.BelviVan.VelbeLix.Managers.ResourcesExtension;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.Support.Managers;
 using Sage.BelviVan.VelbeLix.View.Controls;
@@ -120,7 +119,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
 			if (string.IsNullOrEmpty(_amountEntry.Text))
 			{
-				_amountEntry.Text = Convert.ToDecimal(0).FormatCurrencyCulture();
+				_amountEntry.Text = CultureUtilities.FormatCurrencyCulture(Convert.ToDecimal(0));
 			}
             var carriageSelected = CarriageSelected;
             if (carriageSelected != null)
@@ -217,13 +216,13 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             }
             else if (CultureUtilities.IsLessThanOrEqualToTwoDigitAfterDecimal(_amountEntry.Text))
             {
-                _amountEntry.Text = _amountEntry.Text.GetFormattedCurrencyAmount();
+                _amountEntry.Text = CultureUtilities.GetFormattedCurrencyAmount(_amountEntry.Text);
                 decimal tempAmount;
                 bool isDecimal = decimal.TryParse(_amountEntry.Text, NumberStyles.Currency, App.Culture, out tempAmount);
                 if (isDecimal)
                 {
                     var numVal = 0.0;
-                    if (e.NewTextValue.NumberOfDigitsAfterDecimal() <= 1)
+                    if (CultureUtilities.NumberOfDigitsAfterDecimal(e.NewTextValue) <= 1)
                     {
                         numVal = Convert.ToDouble(tempAmount);
                     }
@@ -383,14 +382,14 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             {
                 var amount = string.IsNullOrEmpty(((Entry)sender).Text) ? "0.00" : ((Entry)sender).Text;
                 _carriageViewModel.Carriage.Amount = amount;
-                var tempAmount = Convert.ToDecimal(_carriageViewModel.Carriage.Amount).FormatCustomDecimals(2);
+                var tempAmount = CultureUtilities.FormatCustomDecimals(Convert.ToDecimal(_carriageViewModel.Carriage.Amount), 2);
                 _carriageViewModel.Carriage.Amount = tempAmount.ToString(App.Culture);
                 _amountValid = tempAmount > 0;
-                ((Entry)sender).Text = tempAmount.FormatCurrencyCulture();
+                ((Entry)sender).Text = CultureUtilities.FormatCurrencyCulture(tempAmount);
             }
             else
             {
-                ((Entry)sender).Text = 0.00m.FormatCurrencyCulture();
+                ((Entry)sender).Text = CultureUtilities.FormatCurrencyCulture(0.00m);
             }
         }
     }

@@ -13,7 +13,7 @@ using Vernacular;
 using System.Threading.Tasks;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Task = System.Threading.Tasks.Task;
-using Sage.BelviVan.VelbeLix.Support.Instrumentation;
+using ListFilterOption = Sage.BelviVan.VelbeLix.Support.Common.ExpenseFilterEnum;
 
 namespace Sage.BelviVan.VelbeLix.ViewModel
 {
@@ -431,8 +431,8 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
         private async void GetContactList()
         {
             this.TotalContacts = await Task.Run(() => (App.Instance.CultureSettings.GetAllContacts)
-                ? ContactDataAccess.GetContactForList().ToList()
-                : ContactDataAccess.GetContactBycontactTypeId((int)ContactType.Supplier).ToList());
+                ? ContactDataAccess.GetContactForList(null).ToList()
+                : ContactDataAccess.GetContactBycontactTypeId((int)ContactTypeEnum.Supplier).ToList());
 
             this.LstContacts = this.TotalContacts;
         }

@@ -38,7 +38,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Managers
         /// </summary>
         /// <param name="amount">The Amount value which is to be converted.</param>
         /// <returns>Returns the current culture format of the amount. </returns>
-        public static string FormatCurrencyCulture(decimal amount)
+        public static string FormatCurrencyCulture(this decimal amount)
         {
             return amount.ToString("c");
         }
@@ -96,7 +96,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Managers
             return string.Format("{0:C2}", GetFormattedQuantity(inputText));
         }
 
-        public static string GetFormattedQuantity(string inputText)
+        public static string GetFormattedQuantity(this string inputText)
         {
             return inputText.Replace(".", CultureHelper.CultureInfo.NumberFormat.NumberDecimalSeparator);
         }
@@ -113,7 +113,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Managers
             return decimalIndicator.Length == 2 ? decimalIndicator[1].Trim().Length : 0;
         }
 
-        public static bool IsLessThanOrEqualToTwoDigitAfterDecimal(string value)
+        public static bool IsLessThanOrEqualToTwoDigitAfterDecimal(this string value)
         {
             return NumberOfDigitsAfterDecimal(value) <= 2;
         }

@@ -214,7 +214,7 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
         private async Task GetData()
         {
             //Get all the product and services
-            TotalProductService = await Task.Run(() => ProductDataAccess.GetProductServices());
+            TotalProductService = await Task.Run(() => ProductDataAccess.GetProductServices(1));
             LstProductandService = TotalProductService;
 
             if (SearchFilter.Id != 1)

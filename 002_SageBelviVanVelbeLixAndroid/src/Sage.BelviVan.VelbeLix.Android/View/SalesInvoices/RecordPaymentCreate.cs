@@ -14,7 +14,6 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
     using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoicePayments;
     using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
     using Sage.BelviVan.VelbeLix.Controls;
-    using Sage.BelviVan.VelbeLix.Converters;
     using Sage.BelviVan.VelbeLix.Helpers;
     using Sage.BelviVan.VelbeLix.Managers;
     using Sage.BelviVan.VelbeLix.Support.Common;
@@ -392,12 +391,12 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 {
                     case CountryEnum.US:
                     {
-                        _bankAccounts = BankAccountDataAccess.GetBankAccountsForSalesInvoicePayment();
+                        _bankAccounts = BankAccountDataAccess.GetBankAccountsForSalesInvoicePayment(null);
                         break;
                     }
                     case CountryEnum.FR:
                     {
-                        _bankAccounts = BankAccountDataAccess.GetBankAccountsForSalesInvoicePayment();
+                        _bankAccounts = BankAccountDataAccess.GetBankAccountsForSalesInvoicePayment(null);
                         break;
                     }
                     case CountryEnum.CA:
@@ -410,12 +409,12 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             else
             {
                 //// Country-specific bank accounts method module when editing Sales Invoice Payment
-                _bankAccounts = BankAccountDataAccess.GetBankAccountsForSalesInvoicePayment();
+                _bankAccounts = BankAccountDataAccess.GetBankAccountsForSalesInvoicePayment(null);
             }
 
-            if (_countryCode == CountryEnum.Default || _countryCode == CountryEnum.DE || _countryCode ==  CountryEnum.ES)
+            if (_countryCode == CountryEnum.GB || _countryCode == CountryEnum.DE || _countryCode ==  CountryEnum.ES)
             {
-                _bankAccounts = BankAccountDataAccess.GetBankAccountsForSalesInvoicePayment();
+                _bankAccounts = BankAccountDataAccess.GetBankAccountsForSalesInvoicePayment(null);
             }
 
             _paymentMethods = PaymentMethodDataAccess.GetPaymentMethodsForSalesInvoicePayment();
@@ -1200,7 +1199,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                     _viewModel.SalesInvoice.SalesInvoicePayment.BankAccount = _bankAccounts.FirstOrDefault(s => s.AccountName == _pickerPaidTo.Items[_pickerPaidTo.SelectedIndex]);
                 }
             }
-            else if (_countryCode == CountryEnum.Default)
+            else if (_countryCode == CountryEnum.GB)
             {
                 var pickerSelectedItem = _bankAccounts.FirstOrDefault(s => s.LedgerAccount.Id == _viewModel.SalesInvoice.SalesInvoicePayment.BankAccount.Id);
                 if (pickerSelectedItem != null)

@@ -6,16 +6,12 @@ using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
-using Sage.BelviVan.VelbeLix.Common;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.View.Controls;
-using Sage.BelviVan.VelbeLix.View.Styles;
 using Sage.BelviVan.VelbeLix.ViewModel;
-using Sage.BelviVan.VelbeLix.ViewModel.Commands;
-using Sage.BelviVan.VelbeLix.ViewModel.Utils;
 using Vernacular;
 using Xamarin.Forms;
 using ContentPage = Xamarin.Forms.ContentPage;
@@ -106,7 +102,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             var tapGestureRecognizer = new TapGestureRecognizer();
             tapGestureRecognizer.Tapped += async (sender, e) =>
             {
-                await NavigateToContacts();
+                await SelectContact();
             };
             uriImage.GestureRecognizers.Add(tapGestureRecognizer);
 
@@ -126,6 +122,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             layout.Children.Add(GetBoxView);
         }
 
+#if OTHER_APP_VERSION
         async Task NavigateToContacts()
         {
             if (await this.TapLock()) return;
@@ -152,6 +149,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                                                    FloatingButtonsAvailable = false
                                                });
         }
+#endif
 
         private void SetContactForInvoice(Contact args)
         {
@@ -193,11 +191,13 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             _isContactCreated = true;
         }
 
+#if OTHER_APP_VERSION
         private async void GetCreatedContact(Contact contact)
         {
             await Task.Delay(5);
             SetContact(contact);
         }
+#endif
 
         private string GetAddressForES(string baseAddress, Address contactAddress)
         {

@@ -8,13 +8,7 @@ using Android.Widget;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.ViewModel.SalesInvoices;
-using Sage.BelviVan.VelbeLix.Helpers.Factory;
-using Sage.BelviVan.VelbeLix.View.ItemizedInfo;
 using Sage.BelviVan.VelbeLix.ViewModel;
-using Sage.BelviVan.VelbeLix.ViewModel.BankAccounts;
-using Sage.BelviVan.VelbeLix.View.Items;
-using Sage.BelviVan.VelbeLix.BDL.Model.Items;
-using Sage.BelviVan.VelbeLix.Helpers.Application;
 
 namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 {

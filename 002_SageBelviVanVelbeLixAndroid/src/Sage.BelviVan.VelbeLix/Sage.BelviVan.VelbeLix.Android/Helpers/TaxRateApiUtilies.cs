@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Json;
 using Sage.BelviVan.VelbeLix.BDL.Helpers;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Data;

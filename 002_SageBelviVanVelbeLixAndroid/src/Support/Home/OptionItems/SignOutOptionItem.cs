@@ -7,7 +7,7 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
     public class SignOutOptionItem : OptionItem
     {
 
-        public override BasePage CreateNewPage()
+        public override Xamarin.Forms.Page CreateNewPage()
         {
             return new LoginWeb();
         }

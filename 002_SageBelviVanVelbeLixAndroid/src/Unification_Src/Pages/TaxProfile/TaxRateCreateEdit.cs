@@ -3,22 +3,17 @@ using System.Threading.Tasks;
 
 
 using Sage.BelviVan.VelbeLix.BDL.Model;
-using Sage.BelviVan.VelbeLix.BDL.Extensions;
 
 using Sage.BelviVan.VelbeLix.BDL.Data;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.View.Controls;
 
-using Sage.BelviVan.VelbeLix.Event;
-using Sage.BelviVan.VelbeLix.Event.Tax;
 
 using Sage.BelviVan.VelbeLix.Helpers;
-using Sage.BelviVan.VelbeLix.Interface;
 
 using Sage.BelviVan.VelbeLix.Managers;
 
 using Sage.BelviVan.VelbeLix.Support.Managers;
-using Sage.BelviVan.VelbeLix.Support.ExtensionMethods;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 
 using Sage.BelviVan.VelbeLix.ViewModel;
@@ -26,7 +21,6 @@ using Xamarin.Forms;
 
 using System.Net.NetworkInformation;
 using System.Globalization;
-using Sage.BelviVan.VelbeLix.Constants;
 using Sage.BelviVan.VelbeLix.Controls;
 
 namespace Sage.BelviVan.VelbeLix.View.TaxProfile

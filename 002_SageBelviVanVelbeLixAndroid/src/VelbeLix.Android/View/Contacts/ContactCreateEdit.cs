@@ -1,11 +1,10 @@
 namespace Sage.BelviVan.VelbeLix.View.Contacts
 {
-    using Alerts;
     using BDL.Data.Tables;
     using BDL.Model;
     using BDL.Model.Contacts;
     using BDL.Model.SalesInvoices;
-    using Helpers;
+    using Sage.BelviVan.VelbeLix.Helpers;
     using Managers;
     using Support.Common;
     using Support.Services;
@@ -13,7 +12,6 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
     using Support.Services.Analytics.AdEvents;
     using Vernacular;
     using ViewModel;
-    using Where.Sage.Resources.Country;    
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Exceptions;
-using Sage.BelviVan.VelbeLix.BDL.Factories.AccountingObjectFactories;
 using Sage.BelviVan.VelbeLix.BDL.Helpers;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
@@ -105,7 +104,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             {
                 _isInitialLoad = false;
                 await SyncInvoiceAndPayments();
-                if ((_countryCode == CountryEnum.ES) && (_viewModel.SalesInvoice.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.ACCEPTED).ToUpperInvariant()))
+                if ((_countryCode == CountryEnum.ES) && (_viewModel.SalesInvoice.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.Unpaid).ToUpperInvariant()))
                 {
                     await SyncContactForSurchargeCheck();
                 }
@@ -120,7 +119,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             StackLayout finalAmountStackLayout = new StackLayout { BackgroundColor = BrandingManager.Grey(), Padding = new Thickness(15, 15, 15, 10) };
             AddNameAndIconSection(finalAmountStackLayout);
             AddAmountStatusDetails(finalAmountStackLayout);
-            if (_viewModel.SalesInvoice.Status != null && _viewModel.SalesInvoice.Status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.PAID_IN_FULL).ToUpperInvariant())
+            if (_viewModel.SalesInvoice.Status != null && _viewModel.SalesInvoice.Status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.Paid).ToUpperInvariant())
             {
                 AddRecordPaymentDetails(finalAmountStackLayout);
             }
@@ -141,7 +140,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                     if (!_viewModel.SalesInvoice.ContactId.HasValue || (_viewModel.SalesInvoice.ContactId.HasValue && _viewModel.SalesInvoice.ContactId <= 0))
                         return;
                     Contact contact = this.FormatSalesInvoiceContatDetails();
-                    var contactDetailsPage = new ContactDetail(contact, isCreatedFromSalesInvoice: true);
+                    var contactDetailsPage = new ContactDetail(contact, isReadOnly: true);
                     Navigation.PushAsync(contactDetailsPage);
                 }
                 )
@@ -841,7 +840,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         {
             if (_viewModel.SalesInvoice.Status == null || (!this.AcquireTapLock()))
                 return;
-            var editImgPath = Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.ACCEPTED);
+            var editImgPath = Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.Unpaid);
             if (editImgPath != null && _viewModel.SalesInvoice.Status.StatusSymbol == editImgPath.ToUpperInvariant())
             {
                 var invoiceController = new SalesInvoiceCreateEdit(_viewModel);
@@ -941,7 +940,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                         return;
                     }
                     var salesInvoiceFromApi = (SalesInvoice)_apiObject;
-                    if (salesInvoiceFromApi.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.DRAFT).ToUpperInvariant())
+                    if (salesInvoiceFromApi.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.Draft).ToUpperInvariant())
                     {
                         _ideviceDetails.HideDialog();
                         await Navigation.PopAsync();
@@ -1079,7 +1078,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             _viewModel.IsClicked = false;
             _apiObject = invoice;
             await SyncInvoiceAndPayments();
-            if ((_countryCode == CountryEnum.ES) && (_viewModel.SalesInvoice.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.ACCEPTED).ToUpperInvariant()))
+            if ((_countryCode == CountryEnum.ES) && (_viewModel.SalesInvoice.Status.StatusSymbol == Enum.GetName(typeof(PaymentStatusEnum), PaymentStatusEnum.Unpaid).ToUpperInvariant()))
             {
                 await SyncContactForSurchargeCheck();
             }

@@ -8,8 +8,6 @@ using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
 using Sage.BelviVan.VelbeLix.BDL.Model.LineItems;
-using Sage.BelviVan.VelbeLix.BDL.Model.TaxProfiles;
-using Sage.BelviVan.VelbeLix.BDL.Model.Company;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Support.Common;
@@ -20,7 +18,6 @@ using Xamarin.Forms;
 using System.Diagnostics.Contracts;
 using System.Linq.Expressions;
 using Sage.BelviVan.VelbeLix.View.TaxProfile;
-using Sage.BelviVan.VelbeLix.BDL.Model.GeneralLedgerAccounts;
 
 namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 {
@@ -69,7 +66,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             //Fired when Contact is selected
             MessagingCenter.Subscribe<ContactCellWithGrouping, string>(this, "ContactId", (sender, arg) =>
             {
-                NavigateToContactDetail(arg);
+                ShowContactDetail(arg);
             });
 
             //Automatically initialise data on screen load for contacts.
@@ -90,7 +87,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             if (this.AcquireTapLock())
             {
                 //Create contact list with new contact and contacts added.
-                var contactsListPage = App.Instance.CultureSettings.GetAllContacts ? new ContactsList((int)Contact.ContactFlag.NewContactAndCustomersAndSuppliers, allowContactCreation: true) : new ContactsList((int)Contact.ContactFlag.ANewContactAndCustomers, allowContactCreation: true);
+                var contactsListPage = App.Instance.CultureSettings.GetAllContacts ? new ContactsList((int)ContactTypeEnum.All, true, false) : new ContactsList((int)ContactTypeEnum.Customer, true, false);
 
                 contactsListPage.ContactSelected += (senders, args) => SetContactForInvoice(args);
 
@@ -249,6 +246,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             }
         }
 
+#if OTHER_APP_VERSION
         /// <summary>
         /// Handles the sync event fired from View model.
         /// </summary>
@@ -259,5 +257,6 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 return await EntitiesSyncHelper.DataSync(new Contact(), false, false);
             });
         }
+#endif
     }
 }

@@ -10,7 +10,6 @@ using Sage.BelviVan.VelbeLix.Support.Services.Analytics;
 using MobileAppTracking;
 using System.Threading.Tasks;
 using Sage.BelviVan.VelbeLix.Support.Helpers;
-using MobileAppTracking.enums;
 using Xamarin.Facebook;
 
 namespace Sage.BelviVan.VelbeLix.Android.Analytics

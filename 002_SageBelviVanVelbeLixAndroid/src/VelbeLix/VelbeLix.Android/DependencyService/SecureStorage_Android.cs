@@ -7,6 +7,7 @@ using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.Support.Helpers;
 using Android.Content;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Sage.BelviVan.VelbeLix.Android.DependencyService.SecureStorage_Android))]
 namespace Sage.BelviVan.VelbeLix.Android.DependencyService
 {
 	public class SecureStorage_Android : ISecureStorage

@@ -9,6 +9,7 @@ using System.ComponentModel;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Android.View;
 
+[assembly: ExportRenderer(typeof(CustomRadioButton), typeof(CustomRadioButtonRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
 	public class CustomRadioButtonRenderer : ViewRenderer<CustomRadioButton, RadioButton>

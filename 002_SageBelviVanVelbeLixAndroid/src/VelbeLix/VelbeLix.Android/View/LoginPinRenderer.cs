@@ -6,6 +6,7 @@ using Android.App;
 
 using Android.Views;
 
+[assembly: ExportRenderer(typeof(Sage.BelviVan.VelbeLix.View.Login.LoginPin), typeof(Sage.BelviVan.VelbeLix.Android.View.LoginPinRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
 	public class LoginPinRenderer : PageRenderer

@@ -4,6 +4,7 @@ using Android.Content;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Android.View;
 
+[assembly: ExportRenderer(typeof(Sage.BelviVan.VelbeLix.View.UpgradeNotifyPage), typeof(UpgradeNotifyPageRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
 	public class UpgradeNotifyPageRenderer:PageRenderer

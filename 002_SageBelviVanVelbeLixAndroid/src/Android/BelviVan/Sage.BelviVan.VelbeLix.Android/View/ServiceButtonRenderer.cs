@@ -17,6 +17,7 @@ using Sage.BelviVan.VelbeLix.Controls;
 
 
 #pragma warning disable 0618
+[assembly: ExportRenderer(typeof(ServiceButton), typeof(Sage.BelviVan.VelbeLix.Android.View.ServiceButtonRenderer))]
 namespace Sage.BelviVan.VelbeLix.Android.View
 {
     public class ServiceButtonRenderer : ButtonRenderer

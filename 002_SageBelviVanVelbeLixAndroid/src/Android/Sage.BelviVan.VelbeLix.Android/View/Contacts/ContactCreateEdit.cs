@@ -2,16 +2,13 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 {
     using System;
     using System.Linq;
-    using Controls;
+    using Sage.BelviVan.VelbeLix.Controls;
     using Managers;
     using ViewModel;
     using Support.Common;
-    using BaseObjects;
-    using ViewModel.Base;
     using Xamarin.Forms;
     using System.Collections.Generic;
     using Sage.BelviVan.VelbeLix.BDL.Model;
-    using Sage.BelviVan.VelbeLix.BDL.Support;
     using Vernacular;
 
 
@@ -46,12 +43,12 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                             FontAttributes = FontAttributes.Bold, 
                             WidthRequest = 0.8 * _width 
                         },
-                    _addressSwitcher = new Switch
+                    (_addressSwitcher = new Switch
                         {
                             HorizontalOptions = LayoutOptions.EndAndExpand,
                             VerticalOptions = LayoutOptions.CenterAndExpand,
                             IsToggled = _contactViewModel.IsNewContact || _contactViewModel.Compare(_contactViewModel.Contact.MainAddress, _contactViewModel.Contact.DeliveryAddress)
-                        }
+                        })
 				}
             };
             _addressSwitcher.Toggled += switcher_Toggled;

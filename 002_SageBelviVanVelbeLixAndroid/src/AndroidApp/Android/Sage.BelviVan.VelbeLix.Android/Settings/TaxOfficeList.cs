@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Vernacular;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.Controls;
-using Sage.BelviVan.VelbeLix.DependencyServices;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Sage.BelviVan.VelbeLix.View;

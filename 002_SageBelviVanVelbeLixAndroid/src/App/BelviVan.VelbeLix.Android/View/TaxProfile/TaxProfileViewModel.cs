@@ -1,5 +1,4 @@
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
-using Sage.BelviVan.VelbeLix.BDL.Services;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using System;
@@ -13,10 +12,6 @@ using Newtonsoft.Json;
 using ModernHttpClient;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using System.Collections.Generic;
-using Sage.BelviVan.VelbeLix.BDL.VO;
-using Sage.BelviVan.VelbeLix.BDL.Data.Mapping;
-using Sage.BelviVan.VelbeLix.BDL.Model.Interface;
-using Sage.BelviVan.VelbeLix.Interface;
 
 namespace Sage.BelviVan.VelbeLix.ViewModel
 {

@@ -6,7 +6,6 @@ using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Businesses;
 using Sage.BelviVan.VelbeLix.Support.Common;
-using Sage.BelviVan.VelbeLix.ViewModel.Seeding.Interface;
 using Xamarin.Forms;
 using Vernacular;
 

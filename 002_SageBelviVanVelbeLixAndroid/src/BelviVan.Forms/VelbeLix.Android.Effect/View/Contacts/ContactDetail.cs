@@ -6,12 +6,9 @@ using Sage.BelviVan.VelbeLix.BDL.Exceptions;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Helpers;
-using Sage.BelviVan.VelbeLix.Management;
 using Sage.BelviVan.VelbeLix.Managers;
-using Sage.BelviVan.VelbeLix.Model;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
-using Sage.BelviVan.VelbeLix.View.Common;
 using Sage.BelviVan.VelbeLix.View.Contacts;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Xamarin.Forms;
@@ -98,7 +95,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                         toolbarEditImage,
                         () =>
                         {
-                            var editPage = new ContactCreateEdit(this._viewModel.Contact);
+                            var editPage = new ContactCreateEdit(this._viewModel);
                             editPage.SetContactDeleteDelegate(this.ContactDeleteDelegate);
                             this.Navigation.PushModalAsync(new NavigationPage(editPage));
                         }));

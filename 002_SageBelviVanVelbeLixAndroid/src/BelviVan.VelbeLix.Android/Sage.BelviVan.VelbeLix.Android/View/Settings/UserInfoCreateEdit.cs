@@ -52,7 +52,7 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
 
         private async void SyncData()
         {
-            await _viewModel.UserInfo.SyncData();
+            await _viewModel.UserInfo.Sync();
         }
 
         private void AddToolBarItems()

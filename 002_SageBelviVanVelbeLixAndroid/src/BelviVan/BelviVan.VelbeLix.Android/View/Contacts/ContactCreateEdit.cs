@@ -123,6 +123,13 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 
         }
 
+        private void DisplaySelectedTaxRateAmount()
+        {
+            labelTaxRateAmount.Text = _contactViewModel.Contact.TaxRate != null && !string.IsNullOrEmpty(_contactViewModel.Contact.TaxRate.Name)
+                ? _contactViewModel.Contact.TaxRate.Name
+                : Catalog.GetString("PleaseSelectPlaceholder");
+        }
+
         private void AddVatField(StackLayout layout)
         {
             switch (App.Country)
@@ -209,6 +216,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                     break;
             }
             entStreet1.TextChanged += (sender, args) => { IsFormValid(); };
+            _address1 = entStreet1;
             layout.Children.Add(GetDefaultStackLayout(entStreet1));
 
             var entStreet2 = new AutoCapsEntry { Placeholder = Catalog.GetString("street2"), HeightRequest = 35 };
@@ -241,6 +249,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                     break;
             }
             entTown.TextChanged += (sender, args) => { IsFormValid(); };
+            _address2 = entTown;
             var entCounty = new AutoCapsEntry { Placeholder = Catalog.GetString("county"), WidthRequest = (0.50 * _width) - 25, VerticalOptions = LayoutOptions.CenterAndExpand };
             switch (App.Country)
             {

@@ -194,21 +194,21 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
         {
             if (HasInternet == true)
             {
-                if (App.DefaultDatabase != null)
+                if (_taxProfileViewModel.TaxProfile != null)
                 {
-                    if (_taxProfileViewModel.Syncing == true)
+                    if (_taxProfileViewModel.IsSyncing == true)
                     {
 
                     }
                     else
                     {
-                        _taxProfileViewModel.Syncing = true;
+                        _taxProfileViewModel.IsSyncing = true;
 
-                        if (App.DefaultDatabase != null)
+                        if (_taxProfileViewModel.TaxProfile != null)
                         {
-                            await App.DefaultDatabase.Sync();
+                            await EntitiesSyncHelper.DataSync(_taxProfileViewModel.TaxProfile, true, true);
                         }
-                        _taxProfileViewModel.Syncing = false;
+                        _taxProfileViewModel.IsSyncing = false;
                     }
                 }
 
@@ -251,7 +251,7 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
                         {
                             TaxProfileDataAccess.SaveTaxProfile((TaxProfiles)apiObject);
                             TaxCodes taxCodes = new TaxCodes(((TaxProfiles)apiObject).Id);
-                            await Helpers.EntitiesSyncHelper.Sync(taxCodes);
+                            await EntitiesSyncHelper.Sync(taxCodes);
                             TaxCodeDataAccess.SaveTaxCodes(taxCodes);
 
                             if (_taxProfileCaSaveDelegate != null)

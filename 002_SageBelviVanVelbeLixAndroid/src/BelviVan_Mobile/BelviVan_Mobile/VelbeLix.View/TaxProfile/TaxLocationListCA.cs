@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Controls.TableCells;
 using Sage.BelviVan.VelbeLix.Helpers;
-using Xamarin.Insights;
 
 namespace Sage.BelviVan.VelbeLix.View.TaxProfile
 {

@@ -5,27 +5,17 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Sage.BelviVan.VelbeLix.BDL.Helpers;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
-using Sage.BelviVan.VelbeLix.BDL.Model.Expenses;
-using Sage.BelviVan.VelbeLix.BDL.Model.Invoices;
-using Sage.BelviVan.VelbeLix.Common.DataManager;
 using Sage.BelviVan.VelbeLix.Controls;
-using Sage.BelviVan.VelbeLix.CustomRenderers;
-using Sage.BelviVan.VelbeLix.DataModel;
-using Sage.BelviVan.VelbeLix.DataModel.Services.Accounts;
-using Sage.BelviVan.VelbeLix.DataModel.Services.Expenses;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
-using Sage.BelviVan.VelbeLix.Support.Extensions;
 using Sage.BelviVan.VelbeLix.Support.Managers;
 using Sage.BelviVan.VelbeLix.View.Controls;
 using Sage.BelviVan.VelbeLix.View.Shared;
-using Sage.BelviVan.VelbeLix.View.Style;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Xamarin.Forms;
 using Vernacular;
-using Constants = Sage.BelviVan.VelbeLix.Helpers.Constants;
 
 namespace Sage.BelviVan.VelbeLix.View.Expenses
 {
@@ -174,18 +164,6 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             InitalizeView();
         }
 
-        async void NavigateToContactDetail(string contactId)
-        {
-            _contactViewModel = await DetailsViewModelFactory.GetExpenseContacts(contactId, _apiObject);
-            _contactViewModel.OnContactDeleted = ContactDeletedDelegate;
-            await _contactViewModel.LoadAccountInformation(_contactViewModel.BankAccount);
-            var detailsPage = new ContactDetailsPage(_contactViewModel)
-            {
-                OnContactUpdated = ContactUpdated
-            };
-            await Navigation.PushAsync(detailsPage);
-        }
-
         void ContactDeletedDelegate(Contact contact)
         {
             _contactViewModel = new ContactViewModel { Contact = contact };
@@ -196,14 +174,6 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
         {
             _expensesViewModel.TotalContacts.Remove(_expensesViewModel.TotalContacts.SingleOrDefault(r => r.Id == oldContactId));
             UpdateContactList(newContactId);
-        }
-
-        async void GetCreatedContact(Contact contact)
-        {
-            _contactViewModel = await DetailsViewModelFactory.GetExpenseContacts(contact.ApiId, _apiObject);
-            _contactViewModel.OnContactDeleted = ContactDeletedDelegate;
-            await _contactViewModel.LoadAccountInformation(_contactViewModel.BankAccount);
-            await Navigation.PushAsync(new ContactDetailsPage(_contactViewModel));
         }
 
         /// <summary>
@@ -218,85 +188,6 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             {
                 _expensesViewModel.GetContacts();
             }
-        }
-
-        private async void SaveExpenses()
-        {
-
-#pragma warning disable  4014 // Call is not awaited as it will execute on a different thread
-            if (IsBusy || IsInProcess)
-            {
-                return;
-            }
-
-            try
-            {
-                IsInProcess = true;
-                ShowIndicatorWithoutMessage();
-                _isSaving = true;
-                ToolbarItems.Clear();
-
-                _expensesViewModel.Expenses.Date = CultureUtilities.GetDateByLocale(_expensesViewModel.CreationDateTime);
-                var validationError = AttachmentViewModel.ValidateModel(AttachmentsList);
-                if (validationError != null)
-                {
-                    Alert(validationError.FriendlyError.Title, validationError.FriendlyError.FirstLine);
-                }
-                else
-                {
-                    // Save Expenses
-                    var command = new SaveExpensesCommand(_expensesViewModel.Expenses, false);
-                    SaveResult saveResult = await command.ExecuteSave();
-
-                    if (saveResult.Success)
-                    {
-                        _expensesViewModel.ExpenseSaved = true;
-                        await SaveAttachmentsAsync(_expensesViewModel.Expenses.Id, saveResult.Guid);
-                        // Service call to send Attachments to the file server
-                        if (AttachmentViewModel.NewAttachments(AttachmentsList).Count > 0 && ServiceHelper.RequestRequiresAttachmentToBeUploaded())
-                        {
-                            try
-                            {
-                                SendAttachmentResult result = null;
-                                await Task.Run(async () => result = await AttachmentDataService.UploadAttachments(AttachmentsList, _expensesViewModel.Expenses.Id));
-
-                                if (result != null && result.Success)
-                                {
-                                    AttachmentDataManager.DeleteAllForRecord(_expensesViewModel.Expenses.Id, false);
-                                    AttachmentsList = null;
-                                }
-                                else
-                                {
-                                    UserDialogs.AlertWarning(Catalog.GetString("OperationCouldNotBeCompletedKey"));
-                                    Navigation.PopAsync();
-                                    HideIndicatorWithoutMessage();
-                                }
-                            }
-                            catch (Exception ex)
-                            {
-                                Logger.Error(ex);
-                                ExceptionHandlingService.ProcessException(ex);
-                            }
-                        }
-                    }
-                }
-                // close request
-                _callbackCommand = null;
-                _isSaving = false;
-                this.ToolbarItems.Clear();
-                SetTitleView();
-                SaveAttachmentAction();
-                PopViewWhenBackButtonPressed = true;
-                await Navigation.PopAsync();
-                HideIndicatorWithoutMessage();
-                IsInProcess = false;
-            }
-            catch (Exception ex)
-            {
-                Logger.Error(ex);
-                ExceptionHandlingService.ProcessException(ex);
-            }
-#pragma warning restore
         }
 
         /// <summary>

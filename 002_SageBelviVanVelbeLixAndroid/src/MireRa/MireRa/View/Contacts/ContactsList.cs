@@ -205,7 +205,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         {
             layout.VerticalOptions = LayoutOptions.FillAndExpand;
             AddSearchBar(layout);
-            _emptyMessageLabel = new LightGreenLabel
+            _emptyMessageLabel = new LightGreenLabel(false)
             {
                 HeightRequest = App.Instance.DeviceDetails.ScreenHeight() - 80,
                 YAlign = TextAlignment.Center,
@@ -369,7 +369,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                     break;
             }
 
-            return stringArray.AllStringFieldsPresent() && intArray.AllIntFieldsPresent();
+            return ValidatorHelper.AllStringFieldsPresent(stringArray) && ValidatorHelper.AllIntFieldsPresent(intArray);
         }
 
         private async Task ValidateContactAddress()
@@ -644,7 +644,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         }
         private void NavigateToContactDetail(string contactId)
         {
-            var modelEntity = _pageTitle == Catalog.GetString("supplier_name") ? ModelEntityEnum.Supplier : ModelEntityEnum.Customer;
+            var modelEntity = _pageTitle == Catalog.GetString("supplier_name") ? ModelEntityEnum.Expenditures : ModelEntityEnum.SalesInvoice;
 
             var newDetail = new ContactDetail(Int32.Parse(contactId), modelEntity, true);
             Navigation.PushAsync(newDetail);

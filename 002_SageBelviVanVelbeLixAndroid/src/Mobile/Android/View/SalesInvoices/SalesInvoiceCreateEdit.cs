@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using Sage.BelviVan.VelbeLix;
 using Sage.BelviVan.VelbeLix.Support;
 using Sage.BelviVan.VelbeLix.Helpers;
-using Sage.BelviVan.VelbeLix.Resources;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using System.Collections.Generic;
@@ -223,7 +222,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         /// <returns>nothing</returns>
         async Task NavigateToTaxLocation()
         {
-            await Navigation.PushAsync(new SelectTaxProfileForSalesInvoice(GetTaxProfile) { TaxProfiles = _taxProfiles });
+            await SelectTaxProfile();
         }
         /// <summary>
         /// Selects the tax profile CA.
@@ -379,8 +378,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 		/// </summary>
 		async Task AddNewLineItemToInvoice()
 		{
-			var linesvisualElements = Layout.Children.Where(element => element.StyleId == "Lines");
-			await Navigation.PushAsync(new AddLineItemToInvoice { IsEnabled = false, LinesVisualElements = linesvisualElements }, true);
+			await AddNewLineItem();
 		}
 
 		/// <summary>
@@ -418,7 +416,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 var viewTap = new TapGestureRecognizer();
                 viewTap.Tapped += async (s, e) =>
                 {
-                    await Navigation.PushAsync(new AddLineItemToInvoice(lineItem) { IsEnabled = true });
+                    await DisplayItemActionSheet(lineItem);
                 };
                 var lineItemView = new StackLayout
                 {

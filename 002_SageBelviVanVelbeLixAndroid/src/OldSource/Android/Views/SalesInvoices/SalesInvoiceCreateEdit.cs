@@ -10,15 +10,12 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using BigTed;
 using Newtonsoft.Json;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Exceptions;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
-using Sage.BelviVan.VelbeLix.BDL.Model.Invoice;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
-using Sage.BelviVan.VelbeLix.BDL.PathServices;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.Services;
@@ -56,7 +53,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             if (_contact.Name == Catalog.GetString("SalesInvoice_CreateEdit_CreateNewContact"))
             {
-                await CreateNewContact();
+                await NavigateToContacts();
                 return;
             }
 
@@ -168,7 +165,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         //Restore -----clicked
         async void OnRestoreClicked()
         {
-            _viewModel.TotalContacts.Remove(_viewModel.TotalContacts.SingleOrDefault(a => a.DataVersion == -1 & a.EntityName == _contact.EntityName));
+            _viewModel.TotalContacts.Remove(_viewModel.TotalContacts.SingleOrDefault(a => a.Id == _contact.Id));
             //Set the Contact to Restored mode
             _contactViewModel = new ContactViewModel { Contact = _contact };
             _contactViewModel.IsContactDeletedFromWeb = true;

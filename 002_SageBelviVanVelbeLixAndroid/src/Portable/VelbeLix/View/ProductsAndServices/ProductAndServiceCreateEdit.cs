@@ -16,6 +16,7 @@ using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.Support.Managers;
 using Sage.BelviVan.VelbeLix.Support.Services;
 using Sage.BelviVan.VelbeLix.Support.Services.Analytics;
+using AdEvents = Sage.BelviVan.VelbeLix.Support.Services.Analytics.AdEvents;
 using Sage.BelviVan.VelbeLix.View.Controls;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Vernacular;

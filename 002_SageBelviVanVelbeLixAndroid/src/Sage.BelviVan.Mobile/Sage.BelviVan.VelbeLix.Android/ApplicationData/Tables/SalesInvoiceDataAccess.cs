@@ -257,6 +257,28 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 			return PerformQuery(sql, ReadSalesInvoice).ToList();
 		}
 
+		/// <summary>
+		/// The invoices (without their line items) dated from dateFrom to dateTo; a null bound is not applied
+		/// </summary>
+		/// <param name="dateFrom">first invoice date</param>
+		/// <param name="dateTo">last invoice date</param>
+		public static List<SalesInvoice> GetSalesInvoicesForList(DateTime? dateFrom, DateTime? dateTo)
+		{
+			var conditions = new List<string>();
+			if (dateFrom.HasValue)
+			{
+				conditions.Add(string.Format("InvoiceDate >= '{0}'", dateFrom.Value.ToString(CultureUtilities.UNIVERSAL_STANDARD_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture)));
+			}
+
+			if (dateTo.HasValue)
+			{
+				conditions.Add(string.Format("InvoiceDate <= '{0}'", dateTo.Value.ToString(CultureUtilities.UNIVERSAL_STANDARD_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture)));
+			}
+
+			string sql = Sql(Select("*"), From(TableName), conditions.Count == 0 ? string.Empty : "WHERE " + string.Join(" AND ", conditions), OrderBy(true, "InvoiceDate", "Id"));
+			return PerformQuery(sql, ReadSalesInvoice).ToList();
+		}
+
 		private static SalesInvoice ReadSalesInvoice(SqliteDataReader reader)
 		{
 			var contactId = DataAccessHelper.CheckDbNullInt(reader["ContactId"]);

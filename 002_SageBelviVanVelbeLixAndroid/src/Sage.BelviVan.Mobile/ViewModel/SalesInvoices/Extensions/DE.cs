@@ -4,7 +4,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Sage.BelviVan.VelbeLix.BDL.Helpers;
 using Sage.BelviVan.VelbeLix.BDL.Model;
-using Sage.BelviVan.VelbeLix.Errors;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using Vernacular;

@@ -2,7 +2,6 @@ namespace Sage.BelviVan.VelbeLix.ViewModel.Contacts.Extensions
 {
     using BDL.Model;
     using Helpers;
-    using Services;
     using Support.Common;
 
     public class ES : Extension

@@ -85,7 +85,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             {
                 if (await IsDataValidSpecificToLocale())
                 {
-                    await SaveSalesInvoice();
+                    await OnSaveClick();
                 }
             }
         }
@@ -130,7 +130,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                         _isSaveClicked = false;
                         return false;
                     }
-                    if (AccountSettingsHelper.GetCurrentAccountType() == CountryEnum.GB)
+                    if (AccountSettingsHelper.GetCurrentAccountType() == AccountTypeEnum.AccountsUser)
                     {
                         //Check if the invoice has an itemised novat Rates
                         if (_viewModel.SalesInvoice.LineItems.Count(x => !x.IsDeleted) > 1)

@@ -4,12 +4,10 @@ using System.Globalization;
 using System.Linq;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Helpers;
-using Sage.BelviVan.VelbeLix.BDL.KeyLockManagers;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
 using Sage.BelviVan.VelbeLix.BDL.Model.LineItems;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
-using Sage.BelviVan.VelbeLix.ExtensionMethods;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.Support.Common;
@@ -127,6 +125,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         }
         #endregion
         #region Lifecycle
+#if OTHER_APP_VERSION
         protected override async void OnAppearing()
         {
             base.OnAppearing();
@@ -156,6 +155,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             Helpers.TapLock.Instance.UnlockAll();
         }
+#endif
 
         protected override void OnDisappearing()
         {
@@ -482,17 +482,22 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
              null,
                 async () =>
                 {
+#if OTHER_APP_VERSION
                     _deviceDetails.showDialog();
 
                     _isSaveClicked = true;
                     _apiObject.TermsAndConditions = _viewModel.SalesInvoice.TermsAndConditions;
                     await App.Instance.SetDefaultOrEditedInvoice(_apiObject, true);
+#else
+                    await Save();
+#endif
                 },
                 order: ToolbarItemOrder.Primary,
                 priority: _toolBarSavePriority));
 
             ToolbarItems.Add(new ToolbarItem(Catalog.GetString("Cancel"), null, async () =>
             {
+#if OTHER_APP_VERSION
                 if (App.Instance.LocalAppContent.IsOnPopupPage || TapLock.IsNavLocked)
                 {
                     return;
@@ -556,6 +561,9 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 {
                     FireAndForget.Deliver(new Exception("Error : While firing SalesInvoiceCreateEdit"));
                 }
+#else
+                await CancelClicked(this, EventArgs.Empty);
+#endif
             }, order: ToolbarItemOrder.Primary, priority: _toolBarCancelPriority));
         }       
         #endregion

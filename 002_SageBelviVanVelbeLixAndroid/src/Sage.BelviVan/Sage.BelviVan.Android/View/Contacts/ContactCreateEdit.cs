@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Xamarin.Forms;
-using System.Json;
 using ModernHttpClient;
 using System.Net.Http;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
-using Sage.BelviVan.VelbeLix.View.Support;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.Support.Common;
@@ -18,8 +16,6 @@ using Sage.BelviVan.VelbeLix.Support.AnalyticsTracking;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
 using Sage.BelviVan.VelbeLix.Support.AnalyticsTracking.BelviVanControlNames;
 using Sage.BelviVan.VelbeLix.BDL.Model.LineItems;
-using Sage.BelviVan.VelbeLix.ApiObjectServices;
-using Sage.BelviVan.VelbeLix.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Data;
 using Sage.BelviVan.VelbeLix.Helpers;
 
@@ -54,7 +50,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         ContactDeleted _contactDeleteDelegate;
         private Label labelTaxRateAmount;
         private readonly Contact _tempContact;
-        private Controls.AutoCapsEntry _descEntryName;
+        private AutoCapsEntry _descEntryName;
 
         private readonly double _width = App.Instance.DeviceDetails.ScreenWidth();
 
@@ -72,6 +68,8 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         private StackLayout _switchCashchargeFinalLayout;
         private StackLayout _switchSurchargeFinalLayout;
         private List<SalesInvoice> _associatedInvoices;
+        private Entry _address1;
+        private Entry _address2;
 
         #endregion
 
@@ -130,6 +128,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 
         #endregion
 
+#if false // OnAppearing is built from its other copy, in VelbeLix.Android/View/Contacts/ContactCreateEdit.cs
         /// <summary>
         /// Invoked whenever the page is displayed
         /// </summary>
@@ -183,6 +182,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
             
             IsBusy = false;
         }
+#endif
 
         /// <summary>
         /// When the View is Exiting
@@ -223,11 +223,11 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                 }
                 else if (_contactViewModel.IsFromInvoiceOrExpense) //If the Contact is from Invoice, by default set the contact type to Customer.
                 {
-                    _contactViewModel.Contact.ContactType.Id = (int)ContactTypesEnum.Customer;
+                    _contactViewModel.Contact.ContactType.Id = (int)ContactTypeEnum.Customer;
 
                     if (App.Instance.CultureSettings.UseSupplierContact && _contactViewModel.RootPage == ModelEntityEnum.Expenditures)
                     {
-                        _contactViewModel.Contact.ContactType.Id = (int)ContactTypesEnum.Supplier;
+                        _contactViewModel.Contact.ContactType.Id = (int)ContactTypeEnum.Supplier;
                     }
                 }
 
@@ -276,7 +276,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 
                     // The client wants to change the label either if from an invoice or from Addresses.
                     string keyText = Device.OnPlatform(Vernacular.GetString("Contact_CreateEdit_MainAddress_Label_Required_IOS"), Vernacular.GetString("Contact_CreateEdit_MainAddress_Label_Required_Andr"), Vernacular.GetString("Contact_CreateEdit_MainAddress_Label_Required_Win"));
-                    _addressesTabLayout.Children.Add(BuildSectionHeader(_contactViewModel.RootPage == ModelEntityEnum.SalesInvoice && (App.Country == CountryEnum.UK || App.Country == CountryEnum.DE) ? keyText : GetMainaddrsString()));  // Main Address
+                    _addressesTabLayout.Children.Add(BuildSectionHeader(_contactViewModel.RootPage == ModelEntityEnum.SalesInvoice && (App.Country == CountryEnum.GB || App.Country == CountryEnum.DE) ? keyText : GetMainaddrsString()));  // Main Address
                     AddMainAddressDetails(_addressesTabLayout);
                     AddDeliveryAddressDetails(_addressesTabLayout);
 
@@ -412,7 +412,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         {
             if (App.Country == CountryEnum.DE)
             {
-                _contactViewModel.IsDeliveryAddressRequired = _contactViewModel.Contact.ContactType.Id == (int)ContactTypesEnum.Customer;
+                _contactViewModel.IsDeliveryAddressRequired = _contactViewModel.Contact.ContactType.Id == (int)ContactTypeEnum.Customer;
 
                 if (_deliveryAddressLayout != null && _deliveryAddressLayout.IsVisible)
                 {
@@ -432,7 +432,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
             switch (App.Country)
             {
                 case CountryEnum.US:
-                    _taxRateLayout.IsVisible = _contactViewModel.Contact.ContactType.Id == (int)ContactTypesEnum.Customer;
+                    _taxRateLayout.IsVisible = _contactViewModel.Contact.ContactType.Id == (int)ContactTypeEnum.Customer;
                     break;
             }
         }
@@ -515,7 +515,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                     //Remove tax rates where IsActive != true
                     foreach(var tr in _contactViewModel.Contact.TaxRateList.ToList())
                     {
-                        if (tr.IsActive != true || 
+                        if (tr.Current != true || 
                             tr.Id == 10)
                         {
                             _contactViewModel.Contact.TaxRateList.Remove(tr);
@@ -633,7 +633,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                 if (view == _descEntryName && string.IsNullOrWhiteSpace(_descEntryName.Text))
                 {
                     _contactViewModel.TabIndex = 0;
-                    await (App.Current as IApp).HandleSaveEvent(ContactCancel, ContactDeleted);
+                    SaveContact();
                     return;
                 }               
             }
@@ -644,12 +644,30 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                     (view == _address1 || view == _address2))
                 {
                     _contactViewModel.TabIndex = 1;
-                    await (App.Current as IApp).HandleSaveEvent(ContactCancel, ContactDeleted);
+                    SaveContact();
                     return;
                 }
             }
             _contactViewModel.TabIndex = -1;
-            await (App.Current as IApp).HandleSaveEvent(ContactCancel, ContactDeleted);
+            SaveContact();
+        }
+
+        private static IEnumerable<Entry> GetEntryList(Layout<Xamarin.Forms.View> layout)
+        {
+            foreach (var child in layout.Children)
+            {
+                if (child is Entry)
+                {
+                    yield return (Entry)child;
+                }
+                else if (child is Layout<Xamarin.Forms.View>)
+                {
+                    foreach (var entry in GetEntryList((Layout<Xamarin.Forms.View>)child))
+                    {
+                        yield return entry;
+                    }
+                }
+            }
         }
 
         #endregion

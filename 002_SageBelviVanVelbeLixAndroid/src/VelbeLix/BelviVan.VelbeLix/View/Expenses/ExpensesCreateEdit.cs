@@ -4,19 +4,16 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 	using System.Linq;
 	using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 	using Sage.BelviVan.VelbeLix.BDL.Model;
-	using Sage.BelviVan.VelbeLix.BDL.Model.Business;
 	using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
 	using Sage.BelviVan.VelbeLix.BDL.Model.Expenditures;
 	using Sage.BelviVan.VelbeLix.Controls;
 	using Sage.BelviVan.VelbeLix.Helpers;
 	using Sage.BelviVan.VelbeLix.Managers;
-	using Sage.BelviVan.VelbeLix.Resx;
 	using Sage.BelviVan.VelbeLix.Support.Common;
 	using Sage.BelviVan.VelbeLix.Support.DependencyService;
 	using Sage.BelviVan.VelbeLix.Support.Managers;
 	using Sage.BelviVan.VelbeLix.Support.Services;
 	using Sage.BelviVan.VelbeLix.Support.Services.Analytics;
-	using Sage.BelviVan.VelbeLix.View.CollectionPages;
 	using Sage.BelviVan.VelbeLix.View.Contacts;
 	using Sage.BelviVan.VelbeLix.View.Controls.TableCells;
 	using Sage.BelviVan.VelbeLix.ViewModel;
@@ -139,26 +136,6 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			_paymentMethods = PaymentMethodDataAccess.GetPaymentMethodsForExpenditure();
 		}
 
-		private async void GetDeleteConfirmation(Expenditures expenses)
-		{
-			var result = await this
-				.DisplayAlert(
-					this._expensesViewModel.Expenses.GetDeleteAlertTitle(),
-					this._expensesViewModel.Expenses.GetDeleteAlertMessage(),
-					Catalog.GetString("DELETE"),
-					Catalog.GetString("CancelButton"));
-
-			if (result)
-			{
-				await this._expensesViewModel.Expenses.DeleteSelfAsync();
-				this._logger.Log(@"Successfully deleted Expense.");
-
-				var app = (App)App.Current;
-				app._firstsyncEventsDelegate.LastDeleteEventTime = expenses.ModifiedAt;
-				await this._expensesViewModel.DeletePendingTransactionMessage(Catalog.GetString("ExpenseDeleted_Message") + " " + _expensesViewModel.Expenses.Payee);
-			}
-		}
-
 		private BankAccountTypeEnum GetbankAccountTypeEnum()
 		{
 			if (App.Instance.CultureSettings.UseUKPaymentMethod)
@@ -266,7 +243,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			IsFormValid();
 			MessagingCenter.Subscribe<ContactCellWithGrouping, string>(this, "ContactId", (sender, arg) =>
 			{
-				this.NavigateToContactDetail(arg);
+				this.ContactSelected(arg);
 			});
 			if (this._isInitialLoad)
 			{
@@ -311,7 +288,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 					{
 						if (!(_expensesViewModel.Expenses.IsDirty))
 						{
-							AdEventLogger.LogAdEvent(AdEvents.FirstExpensesEvent.Instance);
+							AdEventLogger.LogAdEvent(Support.Services.Analytics.AdEvents.FirstExpensesEvent.Instance);
 						}
 
 						var expenses = (Expenditures)response;

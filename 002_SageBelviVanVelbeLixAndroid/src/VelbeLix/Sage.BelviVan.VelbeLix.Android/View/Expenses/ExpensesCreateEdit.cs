@@ -14,7 +14,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
     using BDL.Model.Expenditures;
 
 
-    using Helpers;
+    using Sage.BelviVan.VelbeLix.Helpers;
 
     using Managers;
 
@@ -27,11 +27,8 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
     using Xamarin.Forms;
 
-    using Xamarin.Forms.Labs.Services.Serialization;
 
     using ExpenseTypes = BDL.Model.Expenditures.ExpenseTypes;
-    using ProductExpenditureLine = BDL.Model.ProductExpenditureLine;
-    using ServiceExpenditureLine = BDL.Model.ServiceExpenditureLine;
     using Sage.BelviVan.VelbeLix.View.Controls.TableCells;
     using Sage.BelviVan.VelbeLix.Controls;
 
@@ -154,8 +151,6 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
         private ContactViewModel _contactViewModel;
 
         private const string NoVATLabel = "No VAT";
-
-        private Sage.BelviVan.VelbeLix.BDL.Model.Contacts.Contact Contact { get; set; }
 
         public ExpensesCreateEdit(ExpensesViewModel viewmodel)
         {
@@ -291,7 +286,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                         HorizontalOptions = LayoutOptions.StartAndExpand
                     };
 
-                    deleteButton.Clicked += (sender, e) => GetDeleteConfirmation(_expensesViewModel.Expenses);
+                    deleteButton.Clicked += (sender, e) => OnDelete();
                     deleteButton.SetBinding(IsVisibleProperty, "IsViewVisible");
                     layout.Children.Add(deleteButton);
                 }, null, null, null);
@@ -303,137 +298,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-            IsEditVisible = true;
-            MessagingCenter.Send(new MasterDetailPageNavigationRequestedEventArgs(false), "ToggleNavigation");
-
-            // Enable Sync to happen; this happens when the user creates a contact while recording an expense; using MessageCenter we receive the Notification
-            // of a new Contact created.
-            MessagingCenter.Subscribe<ContactCellWithGrouping, string>(this, "ContactId", async (sender, contactUuid) =>
-            {
-               await CreateContactInUI();
-            });
-
-            if (!_isInitialLoad)
-            {
-                _isInitialLoad = true;
-                return;
-            }
-
-            _contactViewModel.SyncCompletedEvent += SyncContactCellCompletedEvent;
-
-            if (App.DataCreatedOnLaunch)
-            {
-                App.DataCreatedOnLaunch = false;
-                _deviceDetails.showDialog();
-            }
-
-            if (_expensesViewModel.VendorCreationCompleted)
-            {
-                _deviceDetails.showDialog();
-                _expensesViewModel.VendorCreationCompleted = false;
-            }
-
-            if (_expensesViewModel.IsLedgerCreationCompleted)
-            {
-                _deviceDetails.showDialog();
-            }
-
-            if (_expensesViewModel.PaymentMethodCreationCompleted)
-            {
-                _deviceDetails.showDialog();
-            }
-
-            if (!IsNewExpense)
-            {
-                if (LedgerAccountDataAccess.IsLedgerCreationCompleted) 
-                {
-                    LedgerAccountDataAccess.IsLedgerCreationCompleted = false;
-                }    
-
-                if (_expensesViewModel.Expenses.Money == null)
-                {
-                    _expensesViewModel.Expenses.Money = new MoneyJson();
-                }
-
-                if (_expensesViewModel.IsExpensesDeletedFromWeb)
-                {
-                    _deviceDetails.HideDialog();
-                    await DisplayAlert(string.Empty, Catalog.GetString("expensesDeletedMessage"), Catalog.GetString("OKButton"));
-                    _expensesDeleteDelegate();
-                    return;
-                }
-                
-                _expensesViewModel.Expenses = ExpenditureDataAccess.GetExpenditures(_expensesViewModel.Expenses.Id);
-
-                if (!_expensesViewModel.Expenses.IsDirty)
-                {
-                    // check whether the expense was marked for deletion AFTER a connection was re-established
-                    _expensesDeleteDelegate();
-                    return;
-                }
-
-                try
-                {
-                    _isInitialLoad = true;
-
-                    switch (App.Country)
-                    {
-                        case CountryEnum.GB:
-                            BuildView(_addEditExpenseFormLayout);
-                            break;
-                        case CountryEnum.US:
-                            BuildViewForUSCountry();
-                            break;
-                        case CountryEnum.DE:
-                            BindDEEmployee();
-                            SetContent();
-                            break;
-                        case CountryEnum.ES:
-                            BindESSupplier();
-                            Content = new ScrollView { Content = ContentView };
-                            break;
-                        case CountryEnum.FR:
-                            Content = new ScrollView { Content = ContentView };
-                            break;
-                    }
-
-                    if (_expensesViewModel.Expenses.BankAccount != null)
-                    {
-                        var paymentDate = DinoSerializationHelper.FormatSageDate(_expensesViewModel.Expenses.BankAccount.PaymentDate);
-                        PaymentDate.Text = Xamarin.Forms.DependencyService.Get<ILocalizeService>().FormatDate(paymentDate.Date.Date);
-                    }
-
-                    InitializeMasterData();
-                }
-                catch (Exception exception)
-                {
-                    ShowIssueReport(IssueReportType.Error, "Expense_CreateEdit_BindExpenseDetails", exception, "Expense creation form Error");
-                    _deviceDetails.HideDialog();
-                    await DisplayAlert(string.Empty, Catalog.GetString("DefaultExceptionMessage"), Catalog.GetString("OKButton"));
-                    _expensesDeleteDelegate();
-                    return;
-                }
-            }
-            else
-            {
-                if (ContactDataAccess.IsContactCreationCompleted)
-                {
-                    _deviceDetails.showDialog();
-                    _contactViewModel.SyncCompletedEvent -= SyncContactCellCompletedEvent;
-                }
-            }
-
-            SetContent();
-
-            if (!(Contact == null)) return;
-
-            VendorCell.SetValueText(Catalog.GetString("Vendor_Placeholder"));
-
-            var boolVal = bool.Parse(ApplicationSettingsDataAccess.Get(ApplicationSettingsConstants.IsSyncingEnabled));
-            if (boolVal)
-            {
-                _deviceDetails.showDialog();
-            }
+            InitializeView();
         }
 
         protected override void OnDisappearing()
@@ -493,36 +358,12 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
         private void AddToolBarItems()
         {
-            ToolbarItems.Add(new ToolbarItem(Catalog.GetString("Cancel"), null, async () =>
-            {
-                MessagingCenter.Send(new MasterDetailPageNavigationRequestedEventArgs(true), "ToggleNavigation");
-                if (_expensescancelDelegate != null)
-                {
-                    await _deviceDetails.showContactCreatedDialog();
-                }
-
-                if (ValidationHelper.HasChangedData(_expensesViewModel, this))
-                {
-                    bool isTransaction = CultureUtilities.TransactionDialogQuestion();
-                    if ((isTransaction && _expensescancelDelegate != null) || !isTransaction)
-                    {
-                        _expensescancelDelegate();
-                    }
-                    else
-                    {
-                        _deviceDetails.HideDialog();
-                    }
-                }
-                else
-                {
-                    _expensescancelDelegate();
-                }
-            }, 
+            ToolbarItems.Add(new ToolbarItem(Catalog.GetString("Cancel"), null, () => OnPageTapped(this, EventArgs.Empty), 
             ToolbarItemOrder.Primary, 
             _toolBarCancelPriority));
 
             var saveButtonText = Device.OnPlatform(Catalog.GetString("SaveLabel_IOS"), Catalog.GetString("SaveLabel_Andr"), Catalog.GetString("SaveLabel_Win"));
-            var toolBarSave = new ToolbarItem(saveButtonText, null, SaveExpenses, ToolbarItemOrder.Primary, _toolBarSavePriority);
+            var toolBarSave = new ToolbarItem(saveButtonText, null, GetSaveConfirmation, ToolbarItemOrder.Primary, _toolBarSavePriority);
             ToolbarItems.Add(toolBarSave);
         }
 
@@ -551,7 +392,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             }
 
             ExpenseType(layout);
-            if (AccountSettingsHelper.GetCurrentAccountType() == AccountType.Full)
+            if (AccountSettingsHelper.GetCurrentAccountType() == AccountTypeEnum.AccountsExtraUser)
             {
                 _bankSeparator = ListSeparator();
                 PaymentMethod(layout);

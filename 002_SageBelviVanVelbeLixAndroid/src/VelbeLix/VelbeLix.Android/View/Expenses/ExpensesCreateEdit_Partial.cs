@@ -16,7 +16,6 @@ using Sage.BelviVan.VelbeLix.ViewModel;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using Image = Xamarin.Forms.Image;
-using ListView = Sage.BelviVan.VelbeLix.Controls.ListView;
 using Label = Xamarin.Forms.Label;
 using Picker = Xamarin.Forms.Picker;
 using StackLayout = Xamarin.Forms.StackLayout;

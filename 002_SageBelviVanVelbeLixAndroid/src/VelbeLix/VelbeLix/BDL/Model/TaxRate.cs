@@ -49,6 +49,12 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public int? ParentTaxId { get; set; }
 
+        /// <summary>
+        /// Whether the rate may be charged on sales (offered for a customer); a rate is, unless the server says otherwise.
+        /// </summary>
+        [JsonProperty("allow_sales_tax")]
+        public bool AllowSalesTax { get; set; } = true;
+
         public string FormatPercentage
         {
             get { return string.Format(@"{0}%", Percentage); }

@@ -4,7 +4,6 @@ using Vernacular;
 using System;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Sage.BelviVan.VelbeLix.BDL.Model;
-using Sage.BelviVan.VelbeLix.BDL.Web.File;
 
 namespace Sage.BelviVan.VelbeLix.ViewModel
 {

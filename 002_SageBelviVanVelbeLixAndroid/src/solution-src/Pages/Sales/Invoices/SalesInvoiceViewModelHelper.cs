@@ -27,8 +27,8 @@ namespace Sage.BelviVan.VelbeLix.ViewModel.SalesInvoices
 					return statusString;
 				}
 
-				if( _salesInvoice.Status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum) , PaymentStatusEnum.PAID).ToUpperInvariant() && 
-					_salesInvoice.Status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum) , PaymentStatusEnum.CREDIT).ToUpperInvariant() &&
+				if( _salesInvoice.Status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum) , PaymentStatusEnum.Paid).ToUpperInvariant() && 
+					_salesInvoice.Status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum) , PaymentStatusEnum.Void).ToUpperInvariant() &&
 					(( _salesInvoice.OutstandingAmount > 0 ) || ( _salesInvoice.Outstanding > 0 )) &&
 					DateTime.Parse(_salesInvoice.DueDate).Date < DateTime.Now.Date){
 					return Catalog.GetString("SalesInvoice_Status_Overdue");
@@ -53,8 +53,8 @@ namespace Sage.BelviVan.VelbeLix.ViewModel.SalesInvoices
 					return Color.White;
 				}
 
-				if(status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum) , PaymentStatusEnum.PAID).ToUpperInvariant() && 
-					status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum) , PaymentStatusEnum.CREDIT).ToUpperInvariant() &&
+				if(status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum) , PaymentStatusEnum.Paid).ToUpperInvariant() && 
+					status.StatusSymbol != Enum.GetName(typeof(PaymentStatusEnum) , PaymentStatusEnum.Void).ToUpperInvariant() &&
 					(( _salesInvoice.OutstandingAmount > 0 ) || ( _salesInvoice.Outstanding > 0 )) &&
 					!String.IsNullOrEmpty(_salesInvoice.DueDate) &&
 					DateTime.Parse(_salesInvoice.DueDate).Date < DateTime.Now.Date){

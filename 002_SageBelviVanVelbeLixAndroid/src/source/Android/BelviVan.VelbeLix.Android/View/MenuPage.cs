@@ -49,7 +49,7 @@ namespace Sage.BelviVan.VelbeLix.View
 				});
 			}
 
-			Menu = new FilterListView {
+			Menu = new Sage.BelviVan.VelbeLix.Controls.FilterListView {
 				ItemsSource = OptionItems,
 				BackgroundColor = Color.FromRgb (30, 30, 30),
 				VerticalOptions = Device.OnPlatform<LayoutOptions> (LayoutOptions.Start, LayoutOptions.FillAndExpand, LayoutOptions.FillAndExpand)

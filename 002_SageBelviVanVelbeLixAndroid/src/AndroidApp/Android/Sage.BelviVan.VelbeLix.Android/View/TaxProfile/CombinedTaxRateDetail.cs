@@ -1,6 +1,5 @@
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Model;
-using Sage.BelviVan.VelbeLix.DependencyServices;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;

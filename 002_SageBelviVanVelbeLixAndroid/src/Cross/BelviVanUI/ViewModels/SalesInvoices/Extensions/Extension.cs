@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Sage.BelviVan.VelbeLix.BDL.Data.Clients.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
@@ -178,7 +177,7 @@ namespace Sage.BelviVan.VelbeLix.ViewModel.SalesInvoices.Extensions
       var cc = await GetEmailCCField();
 
       var status = salesInvoice.Status.StatusSymbol;
-      var formattedStatus = status == Enum.GetName(typeof (PaymentStatusEnum), PaymentStatusEnum.PartiallyPaid).ToUpperInvariant()
+      var formattedStatus = status == Enum.GetName(typeof (PaymentStatusEnum), PaymentStatusEnum.Part_Paid).ToUpperInvariant()
         ? "sales_invoices/{0}"
         : "sales_invoices/{0}/with_outstanding";
       var pdfActionUrl = string.Format(formattedStatus, salesInvoice.Id);

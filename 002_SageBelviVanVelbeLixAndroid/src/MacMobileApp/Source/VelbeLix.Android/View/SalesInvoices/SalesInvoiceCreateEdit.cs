@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Sage.BelviVan.VelbeLix.View.Controls.DataEntryControls;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Sage.BelviVan.VelbeLix.Helpers;
-using Sage.BelviVan.Interface.Objects;
 using Vernacular;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.ViewModel.SalesInvoices;

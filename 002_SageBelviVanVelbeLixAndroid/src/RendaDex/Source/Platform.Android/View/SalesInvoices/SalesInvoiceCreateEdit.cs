@@ -5,16 +5,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.LineItems;
-using Sage.BelviVan.VelbeLix.BDL.Model.Profiles;
-using Sage.BelviVan.VelbeLix.BDL.Model.TaxProfiles;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.Managers;
 using Sage.BelviVan.VelbeLix.View.Controls;
 using Sage.BelviVan.VelbeLix.View.Controls.DataEntryControls;
-using Sage.BelviVan.VelbeLix.View.Lookups;
-using Sage.BelviVan.VelbeLix.View.Scanning;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Xamarin.Forms;
 
@@ -26,6 +22,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
   {
     #region Methods
 
+#if OTHER_APP_VERSION
     /// <summary>
     /// Updates the line item.
     /// </summary>
@@ -82,6 +79,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
       IsBusyOverlayEnabled(false);
     }
+#endif
 
     /// <summary>
     /// Adds the carriage.
@@ -119,7 +117,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
       var arrowTapped = new TapGestureRecognizer();
 
-      arrowTapped.Tapped += async (sender, e) => await SetCarriageToInvoice(carriageAmount);
+      arrowTapped.Tapped += async (sender, e) => await CarriageTapped(carriageAmount);
 
       var groupedCarriageLayout = new StackLayout
       {
@@ -137,6 +135,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
     }
 
 
+#if OTHER_APP_VERSION
     /// <summary>
     /// Sets the carriage to invoice.
     /// </summary>
@@ -157,6 +156,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         carriageAmount.Text = _viewModel.Carriage.FormatAmount;
       }
     }
+#endif
 
     /// <summary>
     /// Lists the separator.
@@ -460,7 +460,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         Padding = new Thickness(0, 0, Device.OnPlatform(10, 15, 15), 0)
       };
 
-			if (_countryCode == CountryEnum.Unknown || _countryCode== CountryEnum.DE || _countryCode== CountryEnum.FR)
+			if (_countryCode == CountryEnum.GB || _countryCode== CountryEnum.DE || _countryCode== CountryEnum.FR)
       vatLayout.SetBinding(IsVisibleProperty, "IsVatFieldVisible");
 
       return vatLayout;

@@ -565,7 +565,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
         {
             bool hasData = true;
             _isSyncCompleted = true;
-            var lastSync = VelbeLixDatabase.GetLastSyncForEntity((int)EntityName.Document);
+            var lastSync = VelbeLixDatabase.GetLastSyncForEntity((int)ModelEntityEnum.Expenditures);
             
             if (lastSync != null && lastSync.LastResponseTime != null && _expensesViewModel.LstExpenses.Count == 0)
             {

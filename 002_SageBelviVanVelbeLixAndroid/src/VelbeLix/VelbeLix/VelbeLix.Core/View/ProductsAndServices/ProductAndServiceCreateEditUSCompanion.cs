@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Sage.BelviVan.VelbeLix.BDL.Model;
+using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Xamarin.Forms;
 

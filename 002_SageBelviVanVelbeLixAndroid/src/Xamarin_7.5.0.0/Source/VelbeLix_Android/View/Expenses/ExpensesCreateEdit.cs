@@ -7,23 +7,18 @@ using Xamarin.Forms;
 
 using Vernacular;
 
-using Sage.BelviVan.VelbeLix.BDL.Core;
 using Sage.BelviVan.VelbeLix.BDL.Data;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
-using Sage.BelviVan.VelbeLix.BDL.Enums;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
-using Sage.BelviVan.VelbeLix.Controller;
 using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
-using Sage.BelviVan.VelbeLix.Messages;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.Managers;
 using Sage.BelviVan.VelbeLix.View.Controls.TableCells;
 using Sage.BelviVan.VelbeLix.ViewModel;
-using Sage.BelviVan.Utilities;
 
 namespace Sage.BelviVan.VelbeLix.View.Expenses
 {
@@ -333,50 +328,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
             //+++ Image on-tap:
             var tgr = new TapGestureRecognizer();
-            tgr.Tapped += async (sender, e) =>
-            {
-                if (_isContactCreated == false)
-                {
-                    _isContactCreated = true;
-                    var contact = _expensesViewModel.CreateNewContact(App.Instance.CultureSettings.ContactType) as EditContactPage;
-
-                    if (contact != null)
-                    {
-                        Contact = contact.ContactViewModel.Contact;
-
-                        if (App.Instance.CultureSettings.ContactType is ContactTypeEnum)
-                            Contact.Type = (ContactTypeEnum)App.Instance.CultureSettings.ContactType;
-                        
-
-                        await contact.ReturnDeletedContactText(Catalog.GetString(App.Instance.CultureSettings.UseSupplierContact
-                            ? "Deleted_Supplier_Detele_Message"
-                            : "Deleted_Contact_Detele_Message"));
-
-                        var newContactPage = new NewContactPage(contact);
-
-                        await Navigation.PushAsync(newContactPage);
-                    }
-                }
-                else
-                {
-                    _isContactCreated = false;
-                    _expensesViewModel.Busy = true;
-
-                    if (_contact != null)
-                    {
-                        Contact = _contact;
-                        _contactViewModel.IsContactDeletedFromWeb = false;
-                    }
-
-                    if (_taxrate != null)
-                        _taxrate = _expensesViewModel.TaxRate;
-
-                    _expensesViewModel.Busy = false;
-                }
-
-                _isContactCreated = !_isContactCreated;
-                ((ExpensesViewModel)BindingContext).Expenses.Contact = new AddressBookService().GetContact(_descEntry.Text);
-            };
+            tgr.Tapped += OnContactTapped;
 
             picIcon.GestureRecognizers.Add(tgr);
 
@@ -474,7 +426,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
         private ListView GetList()
         {
             var listView = new CustomListView();
-            listView.ItemTapped += (sender, e) => ItemTapped(e);
+            listView.ItemTapped += (sender, e) => OnListItemTapped(e);
 
             listView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "LstContacts");
             listView.HasUnevenRows = true;
@@ -482,48 +434,6 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             var template = new DataTemplate(typeof(ContactCellWithGrouping));
             listView.ItemTemplate = template;
             return listView;
-        }
-
-        async private void ItemTapped(ItemTappedEventArgs args)
-        {
-            _tapManager.LockScreen();
-            await Task.Delay(Constants.ButtonTapDurationMsec);
-
-            if (args != null && args.Item != null)
-            {
-                var listView = _contactListView;
-
-                if (listView != null)
-                    ((ListView)listView).ClearValue(ListView.SelectedItemProperty);
-
-                _expensesViewModel.Busy = true;
-                _contact = _expensesViewModel.Expenses.Contact;
-                _expensesViewModel.Expenses.Contact = args.Item as Contact;
-
-                if (_contact != null)
-                    _contactViewModel = new ContactViewModel { Contact = _contact };
-
-                if (_taxrate != null)
-                    _taxrate = _expensesViewModel.TaxRate;
-
-                _descEntry.Text = _expensesViewModel.Expenses.Contact.DisplayName;
-
-                _expensesViewModel.IsViewVisible = true;
-                _contactListView.IsVisible = false;
-                _expensesViewModel.Busy = false;
-                _addEditExpenseFormLayout.IsVisible = true;
-
-                if (Device.OS == TargetPlatform.iOS)
-                {
-                    GetContactRestoreAlertIOS();
-                }
-                else
-                {
-                    GetContactRestoreAlertAndriod();
-                }
-            }
-
-            _tapManager.UnlockScreen();
         }
 
         async private void GetContactRestoreAlertIOS()

@@ -6,21 +6,15 @@ using Sage.BelviVan.VelbeLix.BDL;
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.BDL.Model.Contacts;
 using Sage.BelviVan.VelbeLix.Controls;
-using Sage.BelviVan.VelbeLix.Interfaces.Interfaces;
 using Sage.BelviVan.VelbeLix.Managers;
 using Sage.BelviVan.VelbeLix.Support;
 using Sage.BelviVan.VelbeLix.Support.Common;
-using Sage.BelviVan.VelbeLix.Support.Common.Model;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Xamarin.Forms;
 using Vernacular;
-using Sage.BelviVan.VelbeLix.Model;
-using Sage.BelviVan.VelbeLix.Managers.Managers;
 using Sage.BelviVan.VelbeLix.View.Controls;
-using Sage.BelviVan.VelbeLix.View.Common;
 using Android.Locations;
 using Android.Provider;
-using Javax.Security.Auth;
 
 
 namespace Sage.BelviVan.VelbeLix.View.Contacts

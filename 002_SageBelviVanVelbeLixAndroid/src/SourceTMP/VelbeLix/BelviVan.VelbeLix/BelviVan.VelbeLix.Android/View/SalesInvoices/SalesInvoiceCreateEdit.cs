@@ -11,23 +11,10 @@ using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
-using Sage.BelviVan.VelbeLix.Resources;
 using Sage.BelviVan.VelbeLix.Support.Common;
-using Sage.BelviVan.VelbeLix.Support.Common.Model;
 using Sage.BelviVan.VelbeLix.Support.Managers;
-using Sage.BelviVan.VelbeLix.Support.Reachability;
-using Sage.BelviVan.VelbeLix.Support.Responses;
-using Sage.BelviVan.VelbeLix.Support.Responses.Address;
-using Sage.BelviVan.VelbeLix.Support.Responses.Contacts;
-using Sage.BelviVan.VelbeLix.Support.Responses.CorrectionReasons;
-using Sage.BelviVan.VelbeLix.Support.Responses.FinancialSettings;
-using Sage.BelviVan.VelbeLix.Support.Responses.LineItems;
-using Sage.BelviVan.VelbeLix.Support.Responses.TaxCodes;
-using Sage.BelviVan.VelbeLix.Support.Responses.VatSchemes;
-using Sage.BelviVan.VelbeLix.Support.Search;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using Sage.BelviVan.VelbeLix.View.Contacts;
-using ToastIOS.Enums;
 using Vernacular;
 using Xamarin.Forms;
 using ContactViewModel = Sage.BelviVan.VelbeLix.ViewModel.ContactViewModel;
@@ -35,7 +22,6 @@ using Image = Xamarin.Forms.Image;
 using TapGestureRecognizer = Xamarin.Forms.TapGestureRecognizer;
 using ListView = Xamarin.Forms.ListView;
 using DataTemplate = Xamarin.Forms.DataTemplate;
-using Toast = ToastIOS.Toast;
 using Label = Xamarin.Forms.Label;
 
 namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
@@ -86,7 +72,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
 
             TapGestureRecognizer labelTap = new TapGestureRecognizer();
-            labelTap.Tapped += CorrectionReasonTapped;
+            labelTap.Tapped += (sender, e) => CorrectionReasonTapped();
 
             var correctionReasonLayout = new StackLayout
                 {
@@ -108,6 +94,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             return correctionReasonLayout;
         }
 
+#if OTHER_APP_VERSION
         private async void CorrectionReasonTapped(object sender, EventArgs e)
         {
             var correctionReasons = CorrectionReasonDataAccess.GetCorrectionReasonsWithFilterChange();
@@ -116,6 +103,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             var search = new SearchView(correctionReasonViewModel, _width);
             await Navigation.PushCompatAsync(search, true);
         }
+#endif
 
         void CorrectionReasonSelected(object sender, ItemTappedEventArgs args)
         {
@@ -193,6 +181,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         {
         }
 
+#if OTHER_APP_VERSION
         private async Task OnSaveClick()
         {
             var isDataValid = await IsDataValid();
@@ -280,12 +269,13 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             Navigation.RemovePage(this);
         }
+#endif
 
         private ListView GetList()
         {
             ListView list = new CustomListView();
 
-            list.ItemTapped += (sender, e) => ItemTapped(e);
+            list.ItemTapped += OnItemSelected;
             list.SetBinding(ListView.ItemsSourceProperty, "LstContacts");
             list.HasUnevenRows = true;
 
@@ -295,6 +285,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             return list;
         }
 
+#if OTHER_APP_VERSION
         private async void NavigateToContactDetail(string contactId)
         {
             var contactServiceObject = await ContactDataAccess.CheckContactIfValid(contactId);
@@ -315,6 +306,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 await Navigation.PushCompatAsync(detail, true);
             }
         }
+#endif
 
         private void ContactDeletedDelegate(Contact contact)
         {
@@ -328,6 +320,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             UpdateContactList(newContactId);
         }
 
+#if OTHER_APP_VERSION
         private async void ItemTapped(ItemTappedEventArgs args)
         {
             if (args != null)
@@ -540,6 +533,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             }
             return true;
         }
+#endif
 
         private async void GetContactRestoreAlertIOS()
         {
@@ -550,6 +544,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             await DisplayAlert(Catalog.GetString("Deleted_Contact_Message_Title"), message, Catalog.GetString("Delete_Or_Restore_Contact_Button"));
         }
 
+#if OTHER_APP_VERSION
         private void GetContactRestoreAlertAndriod()
         {
             _contactViewModel = new ContactViewModel { Contact = _contact };
@@ -565,6 +560,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             var dialog = Xamarin.Forms.DependencyService.Get<IUserDialogServices>();
             dialog.Alert(alertConfig, null);
         }
+#endif
 
         private void OnDeleteClicked()
         {
@@ -583,6 +579,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             }
         }
 
+#if OTHER_APP_VERSION
         private async void OnRestoreClicked()
         {
             ISmartClient _smartClient;
@@ -607,6 +604,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             _smartClient.RetrieveCompanyData(timeout);
         }
+#endif
 
         private void GetSelectedContact(Contact contact)
         {

@@ -2,6 +2,7 @@ using System;
 using Sage.BelviVan.VelbeLix.Android.DependencyService;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Sage.BelviVan.VelbeLix.Android.Locale_Android))]
 namespace Sage.BelviVan.VelbeLix.Android
 {
 	public class Locale_Android : ILocale

@@ -1,19 +1,14 @@
 using System.Linq;
-using Sage.BelviVan.VelbeLix.BDL.Constants;
 using Sage.BelviVan.VelbeLix.BDL.Helpers;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.Expenditures;
-using Sage.BelviVan.VelbeLix.BDL.Utilities;
 using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Managers;
-using Sage.BelviVan.VelbeLix.Model;
 using Sage.BelviVan.VelbeLix.Support.Managers;
 using Sage.BelviVan.VelbeLix.ViewModel;
 using System;
 using System.Globalization;
 using Sage.BelviVan.VelbeLix.Support.Common;
-using Sage.BelviVan.VelbeLix.Extensions;
-using Sage.BelviVan.VelbeLix.Support.Common.Analytics;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using Xamarin.Forms;
 
@@ -78,7 +73,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             var allItemsIconLayout = new StackLayout {Orientation = StackOrientation.Vertical, VerticalOptions = LayoutOptions.Center, Children = {allItemsIcon}};
 
             var tapCategories = new TapGestureRecognizer();
-            tapCategories.Tapped += CategoryTapped;
+            tapCategories.Tapped += OnCategoryTapped;
             var categoryDetailsStackLayout = new StackLayout
             {
                 HeightRequest = Device.OnPlatform(40, 48,48),
@@ -89,61 +84,6 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             };
             categoryDetailsStackLayout.GestureRecognizers.Add(tapCategories);
             layout.Children.Add(categoryDetailsStackLayout);
-        }
-
-        private async void CategoryTapped(object sender, EventArgs e)
-        {
-            switch (App.Country)
-            {
-                case CountryEnum.ES:
-                case CountryEnum.FR:
-                    ExpenseCategoryListPageEs categoryPageEs;
-                   
-                    switch (_expensesViewModel.Expenses.Action)
-                    {
-                        case Constants.CreateOrEdit.Edit:
-                            categoryPageEs = Support.Managers.PageFactory.NewExpenseCategoryListPageEs(_expensesViewModel.LedgerTypesList.FilteredCategoryList(),
-                                _expensesViewModel.CurrentExpenses.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEventES);
-                            break;
-
-                        case Constants.CreateOrEdit.Copy:
-                            categoryPageEs = Support.Managers.PageFactory.NewExpenseCategoryListPageEs(_expensesViewModel.LedgerTypesList.FilteredCategoryList(),
-                                _expensesViewModel.CopiedExpenses.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEventES);
-                            break;
-
-                        default:
-                            categoryPageEs = Support.Managers.PageFactory.NewExpenseCategoryListPageEs(_expensesViewModel.LedgerTypesList.FilteredCategoryList(),
-                                _expensesViewModel.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEventES);
-                            break;
-                    }
-
-                    await AppNavigation.PushAsync(categoryPageEs);
-                    break;
-
-                default:
-                    ExpenseCategoryListPage categoryPage;
-                    
-                    switch (_expensesViewModel.Expenses.Action)
-                    {
-                        case Constants.CreateOrEdit.Edit:
-                            categoryPage = Support.Managers.PageFactory.NewExpenseCategoryListPage(_expensesViewModel.ExpenseTypesList.FilteredCategoryList(),
-                                _expensesViewModel.CurrentExpenses.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEvent);
-                            break;
-                       
-                        case Constants.CreateOrEdit.Copy:
-                            categoryPage = Support.Managers.PageFactory.NewExpenseCategoryListPage(_expensesViewModel.ExpenseTypesList.FilteredCategoryList(),
-                                _expensesViewModel.CopiedExpenses.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEvent);
-                            break;
-                        
-                        default:
-                            categoryPage = Support.Managers.PageFactory.NewExpenseCategoryListPage(_expensesViewModel.ExpenseTypesList.FilteredCategoryList(),
-                                _expensesViewModel.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEvent);
-                            break;
-                    }
-
-                    await AppNavigation.PushAsync(categoryPage);
-                    break;
-            }
         }
 
         private void CategoryList_CategorySelectedEvent(object sender, ItemTappedEventArgs args)

@@ -113,7 +113,7 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
                 if (_viewModel.BusinessSettings != null)
                 {
                     _viewModel.ViaTypeList = _viewModel.AddBlankItemToViaTypeList();
-                    _viewModel.OldBusinessSettings = (BusinessSettings)_viewModel.BusinessSettings.Clone();
+                    _viewModel.OldBusinessSettings = (BDL.Model.Businesses.Business)_viewModel.BusinessSettings.Clone();
                     _apiObject = _viewModel.BusinessSettings;
                     _viewModel.BusinessSettings.IsDirty = false;
                     InitializeMasterData();

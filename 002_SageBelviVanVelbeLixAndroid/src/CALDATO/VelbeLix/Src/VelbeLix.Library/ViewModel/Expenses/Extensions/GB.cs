@@ -3,9 +3,7 @@ using Sage.BelviVan.VelbeLix.Controls;
 using Sage.BelviVan.VelbeLix.Support.Common;
 using System;
 using System.Threading.Tasks;
-using Sage.BelviVan.VelbeLix.Support.Payloads;
 using Sage.BelviVan.VelbeLix.Helpers;
-using Sage.BelviVan.VelbeLix.Support.Enums;
 
 
 namespace Sage.BelviVan.VelbeLix.ViewModel.Expenses.Extensions

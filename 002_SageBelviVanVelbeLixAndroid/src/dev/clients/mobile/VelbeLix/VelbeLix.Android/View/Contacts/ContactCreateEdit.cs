@@ -15,7 +15,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         private async Task GetSalesInvoicesToFilter()
         {
             //get the list of associated sales invoices
-            _associatedInvoices = await Task.Run(() => _invoicesService.GetSalesInvoiceByContact(_contactId.ToString()));
+            _associatedInvoices = await Task.Run(() => Using<ISalesInvoiceService>().GetSalesInvoiceByContact(_contactViewModel.Contact.Id.ToString()));
 
             #region keep only the invoices that are not paid
 
@@ -53,7 +53,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                 _contactViewModel.IsClicked = true;
                 var taxRateList = new TaxRateList(_contactViewModel.Contact.TaxRate);
                 taxRateList.SetTaxRateSaveDelegate(OnNewTaxRateSelected);
-                taxRateList.TaxRateSelectedEvent += TaxSelected;
+                taxRateList.TaxRateSelectedEvent += TaxRateItemTapped;
 
                 await Navigation.PushAsync(taxRateList);
             }

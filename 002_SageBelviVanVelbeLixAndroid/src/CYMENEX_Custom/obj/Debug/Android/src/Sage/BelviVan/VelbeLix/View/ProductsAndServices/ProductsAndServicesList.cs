@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sage.BelviVan.VelbeLix.BDL.Model;
-using Sage.BelviVan.VelbeLix.BDL.Model.Filters;
 using Sage.BelviVan.VelbeLix.BDL.Model.ProductServices;
 using Sage.BelviVan.VelbeLix.BDL.Model.Products;
 using Sage.BelviVan.VelbeLix.BDL.Model.Services;
@@ -20,7 +19,6 @@ using Page = Xamarin.Forms.Page;
 using Sage.BelviVan.VelbeLix.Helpers;
 using System.Threading.Tasks;
 using Vernacular;
-using Sage.BelviVan.Utility;
 
 namespace Sage.BelviVan.VelbeLix.View.ProductsAndServices
 {

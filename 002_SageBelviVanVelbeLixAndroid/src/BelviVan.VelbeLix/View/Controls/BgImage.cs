@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Sage.BelviVan.VelbeLix.View.Controls
+{
+    public class BgImage : Image
+    {
+    }
+}

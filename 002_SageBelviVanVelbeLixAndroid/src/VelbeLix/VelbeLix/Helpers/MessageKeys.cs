@@ -1,0 +1,9 @@
+namespace Sage.BelviVan.VelbeLix.Helpers
+{
+	// The MessagingCenter keys the pages send.
+	public enum MessageKeys
+	{
+		SaveSalesInvoice,
+		NavigateToContact
+	}
+}
