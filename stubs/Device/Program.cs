@@ -4,7 +4,8 @@
 //   tap N | type N TEXT | pick N VALUE | toggle N | back | pause | resume | offline | online | screen | quit
 // (end of input is quit; blank lines and lines starting with # are skipped). An alert, action sheet, dialog, picker
 // chooser, the contact picker, another app or the home screen covers the page; its buttons are then numbered from 1.
-// Options: --locale ll-CC (the device's language and country), --data DIR (the device's data folder, ./device-data).
+// Options: --locale ll-CC (the device's language and country), --data DIR (the device's data folder, ./device-data),
+// --api URL (where this machine serves the accounting API that the app's settings name, as an emulator maps its host).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -80,15 +81,17 @@ namespace BelviVanVelbeLix.DeviceStandIn
 
 		public static int Main (string[] args)
 		{
-			string locale = null, data = "device-data";
+			string locale = null, data = "device-data", api = null;
 			for (var i = 0; i < args.Length; i++) {
-				if ((args [i] == "--locale" || args [i] == "--data") && i + 1 < args.Length) {
+				if ((args [i] == "--locale" || args [i] == "--data" || args [i] == "--api") && i + 1 < args.Length) {
 					if (args [i] == "--locale")
 						locale = args [++i];
+					else if (args [i] == "--api")
+						api = args [++i];
 					else
 						data = args [++i];
 				} else {
-					Console.Error.WriteLine ("usage: Device [--locale ll-CC] [--data DIR]   (commands on standard input; see Program.cs)");
+					Console.Error.WriteLine ("usage: Device [--locale ll-CC] [--data DIR] [--api URL]   (commands on standard input; see Program.cs)");
 					return args [i] == "--help" || args [i] == "-h" ? 0 : 2;
 				}
 			}
@@ -98,7 +101,10 @@ namespace BelviVanVelbeLix.DeviceStandIn
 				Console.Error.WriteLine ("no such locale: " + locale + " (give ll-CC, e.g. en-GB)");
 				return 2;
 			}
-			var code = new Phone ().Run (Assembly.Load (AppAssembly));
+			var app = Assembly.Load (AppAssembly);
+			if (api != null)
+				PointAt (app, api);
+			var code = new Phone ().Run (app);
 			Console.Out.Flush ();
 			Environment.Exit (code);
 			return code;
@@ -122,6 +128,23 @@ namespace BelviVanVelbeLix.DeviceStandIn
 				Java.Util.Locale.Default = new Java.Util.Locale (parts [0], parts.Length > 1 ? parts [parts.Length - 1] : "");
 			}
 			Console.WriteLine ("# device: locale " + Java.Util.Locale.Default + ", data folder " + folder);
+		}
+
+		/// <summary>
+		/// The phone's network reaches the accounting API that the app's settings name (CountryAPI.json) at another
+		/// address of this machine, as an emulator maps its host: each setting's scheme, host and port become the URL's.
+		/// </summary>
+		static void PointAt (Assembly app, string url)
+		{
+			var config = (System.Collections.IDictionary)app.GetType ("Sage.BelviVan.VelbeLix.Support.Config.CountryAPIConfig")
+				.GetField ("config", BindingFlags.NonPublic | BindingFlags.Static).GetValue (null);
+			var to = new Uri (url);
+			foreach (var country in config.Values)
+				foreach (var property in country.GetType ().GetProperties ().Where (p => p.PropertyType == typeof (string) && p.CanWrite)) {
+					var value = (string)property.GetValue (country);
+					if (Uri.TryCreate (value, UriKind.Absolute, out Uri from) && from.IsLoopback)
+						property.SetValue (country, new UriBuilder (from) { Scheme = to.Scheme, Host = to.Host, Port = to.Port }.Uri.ToString ().TrimEnd ('/'));
+				}
 		}
 
 		/// <summary>Starts the app of the assembly and plays the device until quit; the exit code.</summary>
