@@ -103,7 +103,8 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
 
         public static  HttpResponseMessage GetResponseFromAPI(string getURL, string queryParams = "")
         {
-            return GetAsyncResponseFromAPI(getURL, queryParams).Result;
+            // Run off the calling thread: blocking the UI thread on a request that resumes on it would deadlock.
+            return Task.Run(() => GetAsyncResponseFromAPI(getURL, queryParams)).Result;
         }
 
         /// <summary>
