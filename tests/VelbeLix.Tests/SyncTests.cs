@@ -11,6 +11,7 @@ using Sage.BelviVan.VelbeLix.BDL.Model.LineItems;
 using Sage.BelviVan.VelbeLix.BDL.Model.Products;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
 using Sage.BelviVan.VelbeLix.BDL.Model.Services;
+using Sage.BelviVan.VelbeLix.Helpers;
 using Sage.BelviVan.VelbeLix.Support.Helpers;
 using Xunit;
 
@@ -29,33 +30,20 @@ namespace VelbeLix.Tests
         }
 
         [Theory]
-        [InlineData("en-GB", "BusinessProfile CurrentVatScheme PeriodType IncomeTypes ExpenseTypes ExpenseMethods FinancialSettings")]
-        [InlineData("es-ES", "PeriodType ContactTypes LedgerAccountTypes IdentifierType ViaType IncomeTypes ExpenseTypes CorrectiveReason")]
-        [InlineData("de-DE", "LedgerAccountTypes IncomeTypes ContactTypes ExpenseTypes TaxOffice FinancialSettings")]
-        [InlineData("en-CA", "ContactTypes LedgerAccountTypes PaymentMethods ServiceSubscriptions TaxProfiles TaxCodes TaxLocations")]
-        [InlineData("en-US", "IncomeTypes PeriodType LedgerAccountTypes ExpenseTypes")]
-        [InlineData("fr-FR", "PeriodType FinancialSettings PaymentMethods ExpenseTypes")]
-        public async Task MasterDataSyncFillsTheLocalTablesOfEachCountry(string culture, string countryEntities)
+        [InlineData("en-GB")]
+        [InlineData("es-ES")]
+        [InlineData("de-DE")]
+        [InlineData("en-CA")]
+        [InlineData("en-US")]
+        [InlineData("fr-FR")]
+        public async Task MasterDataSyncFillsTheLocalTablesOfEachCountry(string culture)
         {
             _server.SignIn(culture);
-            var models = new List<APIObject> { new Country(), new LedgerAccount(), new TaxRate(), new PaymentStatus(), new AccountTypes(), new BankAccounts() };
-            foreach (var name in countryEntities.Split(' '))
-                models.Add((APIObject)Activator.CreateInstance(typeof(APIObject).Assembly.GetTypes().Single(t => t.IsSubclassOf(typeof(APIObject)) && (t.Name == name || t.Name == name.TrimEnd('s') || (name == "CorrectiveReason" && t.Name == "CorrectionReason")))));
-            MasterEntityDataAccess.SaveMasterEntity(models.Select(m => (Sage.BelviVan.VelbeLix.Support.Common.ModelEntityEnum)m.GetEntityId()).ToList());
+            EntitiesSyncHelper.InitialMasterEnity();
 
-            foreach (var model in models)
-            {
-                try
-                {
-                    await model.DataSync(true, true);
-                }
-                catch (NotImplementedException)
-                {
-                    // as EntitiesSyncHelper.SyncEntity: CurrentVatScheme has no list sync, its row is TaxRate's
-                }
-            }
+            await EntitiesSyncHelper.SyncMasterEntity(MasterEntityDataAccess.GetMasterEntity());
 
-            Assert.Empty(MasterEntityDataAccess.GetMasterEntity().Intersect(MasterEntityDataAccess.GetUnSyncedEntities()));
+            Assert.Empty(EntitiesSyncHelper.GetUnSyncedMasterEntity());
             Assert.NotEmpty(CountryDataAccess.GetCountry());
             Assert.NotEmpty(TaxRateDataAccess.GetTaxRates());
         }

@@ -264,6 +264,7 @@ namespace Sage.BelviVan.VelbeLix.Helpers
                         break;
 
                     case (int)ModelEntityEnum.SalesInvoice:
+                    case (int)ModelEntityEnum.CurrentVatScheme:
                     case (int)ModelEntityEnum.Expenditures:
                     case (int)ModelEntityEnum.SalesInvoicePayment:
                         await entity.SyncOneObject(true);
