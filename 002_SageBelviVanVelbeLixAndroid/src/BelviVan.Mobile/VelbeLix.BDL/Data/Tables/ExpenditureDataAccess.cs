@@ -8,6 +8,7 @@ using Sage.BelviVan.VelbeLix.Support.Managers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TableConstants = Sage.BelviVan.VelbeLix.BDL.Data.Tables.Strings;
 
 namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 {
