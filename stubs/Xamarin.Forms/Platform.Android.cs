@@ -147,6 +147,8 @@ namespace Xamarin.Forms.Platform.Android
 			return masterDetail?.Detail != null ? ShownPage (masterDetail.Detail) : page;
 		}
 
+		static readonly HashSet<Type> logged = new HashSet<Type> ();
+
 		static AView Render (Element element, ViewGroup parent)
 		{
 			AView view;
@@ -189,6 +191,9 @@ namespace Xamarin.Forms.Platform.Android
 			Type type = element.GetType ();
 			while (!registry.ContainsKey (type))
 				type = type.BaseType;
+			// The app's own renderers say once (on the log) which element they render.
+			if (registry [type].Assembly != typeof (Platform).Assembly && logged.Add (registry [type]))
+				Console.Error.WriteLine ("[Platform] {0} renders {1}", registry [type].Name, element.GetType ().Name);
 			return Activator.CreateInstance (registry [type], true);
 		}
 
