@@ -294,8 +294,8 @@ namespace Sage.BelviVan.VelbeLix.View.Home
                     if (invoiceSettings?.CanCreateInvoices == false)
                     {
                         //Login in, but do not have stats to view signup page...
-                        await NavigateToUpgradeNotifyPage();
                         this.ReleaseTapLock();
+                        await NavigateToUpgradeNotifyPage();
                         return;
                     }
 
