@@ -200,7 +200,7 @@ namespace BelviVanVelbeLix.DeviceStandIn
 				item.Type = text => Phone.TypeInto (search, XF.SearchBar.TextProperty, text);
 			} else if (element is XF.Button) {
 				var button = (XF.Button) element;
-				item = Add (depth, "button " + Q (button.Text ?? (string) button.Image) + off);
+				item = Add (depth, "button " + Q (button.Text ?? (string) button.Image ?? Property (button, "Background") as string) + off);   // an image-only button: its image or background drawable
 				item.Tap = button.SendClicked;
 			} else if (element is XF.Switch) {
 				var toggle = (XF.Switch) element;
