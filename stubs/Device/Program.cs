@@ -123,7 +123,6 @@ namespace BelviVanVelbeLix.DeviceStandIn
 			if (locale != null) {
 				var culture = new CultureInfo (locale.Replace ('_', '-'));
 				CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = culture;
-				CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = culture;
 				var parts = culture.Name.Split ('-');
 				Java.Util.Locale.Default = new Java.Util.Locale (parts [0], parts.Length > 1 ? parts [parts.Length - 1] : "");
 			}
@@ -293,6 +292,10 @@ namespace BelviVanVelbeLix.DeviceStandIn
 			var showsForms = ShowsForms (activity);
 			if (showsForms && renderPage != null && XF.Application.Current.TopPage != null)
 				Guard (() => { renderPage.Invoke (null, new object[] { XF.Application.Current.TopPage }); return 0; });
+			if (activity != AApp.Activity.Current) {   // a renderer started an activity: read the one now on top
+				activity = AApp.Activity.Current;
+				showsForms = ShowsForms (activity);
+			}
 			try {
 				return Screen.Read (activity, showsForms, Covering (activity), Hud ());
 			} catch (Exception e) {
@@ -601,6 +604,10 @@ namespace BelviVanVelbeLix.DeviceStandIn
 					return;
 				}
 			}
+			var renderer = XF.Platform.Android.Platform.GetRenderer (view);   // a control of the app's own: its renderer's native control takes the tap
+			var control = renderer?.GetType ().GetProperty ("Control")?.GetValue (renderer) as Android.Views.View;
+			if (control != null && control.PerformClick ())
+				return;
 			Console.WriteLine ("(nothing happens)");
 		}
 
