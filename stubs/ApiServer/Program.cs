@@ -10,6 +10,7 @@
 //     grant_type=authorization_code&code=C              the code is taken as the user name
 //   -> {"access_token","token_type":"Bearer","expires_in":3600,"scope","refresh_token"}.
 //   User names: "unsupported..." gets scope "unsupported_service" and "unsupported_service":"true"; "noinvoices..." gets can_create_invoices=false;
+//   A CA token carries "language": "fr" for user names "fr...", else "en".
 //   "cashbook..." gets a "me" reply that lists the cashbook service (which the app does not support).
 //   /{any}/{any}/{entity path}: the first two segments are the base (account base /accounts/v1, core base /core/v1,
 //   any names), the rest is the entity path (contacts, contacts/5, sales_invoices/5/payments, me, user, ...).
@@ -192,6 +193,7 @@ namespace ApiServer
                 ["refresh_token"] = refresh,
             };
             if (user.StartsWith("unsupported", StringComparison.OrdinalIgnoreCase)) answer["unsupported_service"] = "true";
+            if (country == "CA") answer["language"] = user.StartsWith("fr", StringComparison.OrdinalIgnoreCase) ? "fr" : "en";
             return Store.Json(200, answer);
         }
 
