@@ -90,7 +90,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                 .Add("SalesPrice", Convert.ToDecimal(product.SalesPrice))
                 .Add("SalesPriceIncludesTax", DataAccessHelper.GetBoolean(product.SalesPriceIncludesTax))
                 .Add("LastCostPrice", product.LastCostPrice)
-                .Add("LedgerAccountsId", product.SaleType.Id)
+                .Add("LedgerAccountsId", product.SaleType == null ? 0 : product.SaleType.Id)
                 .Add("TaxRatesId", product.GetTaxRateId())
                 .Add("CostPrice", product.CostPrice)
                 .GetInsertSql();

@@ -125,6 +125,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                 Name = service.FormattedSaleType = DataAccessHelper.CheckDbNullString(reader["LedgerAccountName"]),
                 NominalCode = DataAccessHelper.CheckDbNullInt(reader["NominalCode"])
             };
+            service.FormattedSaleType = service.SaleType.Name;
 
             service.TaxCode = new TaxRate
             {
