@@ -35,13 +35,15 @@ namespace VelbeLix.Tests
         }
 
         /// <summary>The server's own records of one kind for a user and country (GET with the user's token).</summary>
-        JArray ServerRecords(string user, string country, string entity, string post = null)
+        JArray ServerRecords(string user, string country, string entity, string post = null, string delete = null)
         {
             using (var client = new HttpClient())
             {
                 var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["username"] = user, ["password"] = "secret" });
                 var token = (string)JObject.Parse(client.PostAsync(_server.BaseUrl + "/oauth/token?country=" + country, form).Result.Content.ReadAsStringAsync().Result)["access_token"];
                 client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+                if (delete != null)
+                    client.DeleteAsync(_server.BaseUrl + "/accounts/v1/" + entity + "/" + delete).Result.Dispose();
                 if (post != null)
                     client.PostAsync(_server.BaseUrl + "/accounts/v1/" + entity, new StringContent(post)).Result.Dispose();
                 return (JArray)JObject.Parse(client.GetStringAsync(_server.BaseUrl + "/accounts/v1/" + entity).Result)["$resources"];
@@ -106,6 +108,22 @@ namespace VelbeLix.Tests
             var service = Assert.Single(ServerRecords(user, "GB", "services"));
             Assert.Equal(80m, (decimal)service["period_rate_price"]);
             Assert.Equal("Day", (string)service["period_type"]["name"]);
+        }
+
+        [Fact]
+        public void AProductDeletedOnTheServerIsOfferedForRestoreAndRestored()
+        {
+            var user = "gb-" + Guid.NewGuid().ToString("N");
+            var phone = new TestPhone(_server, "en-GB");
+            phone.Run(ToProducts(user).Concat(new[] { "tap 5", "type 5 Widget", "pick 7 Sales (4000)", "type 9 12.50", "tap 2" }).ToArray());
+            var id = (string)Assert.Single(ServerRecords(user, "GB", "products"))["id"];
+            ServerRecords(user, "GB", "products", delete: id);
+
+            var screens = phone.Run("tap 1", "tap 7", "tap 7", "tap 7", "tap 7", "screen", "tap 1", "tap 8", "tap 7", "tap 1", "tap 2");
+
+            Assert.Contains("\"This product has been deleted on the web. Do you want to restore it or delete it?\"", screens);
+            Assert.Contains("| [4]  label \"Widget\"", screens.Substring(screens.LastIndexOf("> tap 2")));
+            Assert.Equal("Widget", (string)Assert.Single(ServerRecords(user, "GB", "products"))["description"]);
         }
 
         [Theory]

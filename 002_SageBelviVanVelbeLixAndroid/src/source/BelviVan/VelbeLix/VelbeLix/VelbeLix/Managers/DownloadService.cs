@@ -68,7 +68,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
                     return await client.GetStringAsync(uri);
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is HttpRequestException))
             {
             }
             return "err: ";
