@@ -149,7 +149,7 @@ namespace ApiServer
                 ?? NormCountry(segs[1], true)
                 ?? tok.Country;
             Store store = GetStore(tok.User, country);
-            Reply reply = store.Api(method, segs.Skip(2).ToArray(), query, Store.ParsePairs(body), path);
+            Reply reply = store.Api(method, segs.Skip(2).ToArray(), query, Store.ParsePairs(body), path, headers["Accept"].ToString().Contains("application/pdf"));
             if (method != "GET") Save();
             return reply;
         }

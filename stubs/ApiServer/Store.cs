@@ -64,7 +64,7 @@ namespace ApiServer
             return store;
         }
 
-        public Reply Api(string method, string[] segs, List<KeyValuePair<string, string>> query, List<KeyValuePair<string, string>> form, string source)
+        public Reply Api(string method, string[] segs, List<KeyValuePair<string, string>> query, List<KeyValuePair<string, string>> form, string source, bool pdf = false)
         {
             string path = string.Join("/", segs);
             Reply NotFound() => Program.Error(404, "RecordNotFound", "No resource at " + path, source);
@@ -79,6 +79,8 @@ namespace ApiServer
             string id = segs.Length > 1 ? segs[1] : null;
             JsonObject parent = null;
             if (segs.Length == 3 && segs[0] == "tax_profiles" && segs[2] == "tax_codes") return TaxCodes(id) is JsonObject codes ? Json(200, codes) : NotFound();
+            // The invoice PDF also comes from the invoice itself when the request accepts application/pdf.
+            if (pdf && method == "GET" && segs.Length == 2 && segs[0] == "sales_invoices") return Find(List("sales_invoices"), id) is JsonObject invoice ? new Reply(200, "application/pdf", Pdf(invoice)) : NotFound();
             if (segs.Length >= 3 && segs[0] == "sales_invoices")
             {
                 parent = Find(List("sales_invoices"), id);

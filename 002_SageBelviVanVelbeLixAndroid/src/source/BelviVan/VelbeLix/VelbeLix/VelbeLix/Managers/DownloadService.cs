@@ -68,6 +68,10 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
                     return await client.GetStringAsync(uri);
                 }
             }
+            catch (HttpRequestException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
             }
@@ -208,6 +212,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
                 {
                     var uri = new Uri(pdfUrl);
                     AddEncrytionHeaders("GET", pdfUrl, string.Empty, client);
+                    client.DefaultRequestHeaders.Accept.ParseAdd("application/pdf");
                     Stream result = await client.GetStreamAsync(uri);
 
                     using (var infile = result)
