@@ -1345,7 +1345,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             {
                 if (await App.Instance.Hud.ConfirmDeleteYes())
                 {
-                    salesInvoicePayment.Delete();
+                    await salesInvoicePayment.Delete();
 
                     if (_deletePaymentDelegate != null)
                     {
