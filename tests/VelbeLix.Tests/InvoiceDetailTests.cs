@@ -36,7 +36,7 @@ namespace VelbeLix.Tests
             api.CreateInvoice();
             var phone = new TestPhone(_server, "en-GB");
 
-            var screens = phone.Run(SignIn(user).Concat(OpenInvoice()).Concat(new[] { "tap 6", "tap 1", "tap 4", "back", "tap 3" }).ToArray());
+            var screens = phone.Run(SignIn(user).Concat(OpenInvoice()).Concat(new[] { "tap 6", "tap 1", "tap 7", "tap 1", "tap 8", "tap 1", "tap 4", "back", "tap 3" }).ToArray());
 
             Assert.Contains("+-- SalesInvoiceDetail \"SI-1\"", screens);
             Assert.Contains("label \"Consulting\"", screens);
@@ -44,6 +44,8 @@ namespace VelbeLix.Tests
             Assert.Contains("label \"£120.00\"", screens);
             Assert.Contains("label \"Unpaid\"", screens);
             Assert.Contains("outside the app: phone call 07700900123", screens);
+            Assert.Contains("dat=sms:07700900123", screens);
+            Assert.Contains("typ=message/rfc822 extras={android.intent.extra.EMAIL=[ann@acme.test]}", screens);
             Assert.Contains("+-- ContactDetail \"Contact details\"", screens);
             Assert.Contains("+-- SalesInvoiceCreateEdit", screens);
 
