@@ -208,6 +208,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
                 {
                     var uri = new Uri(pdfUrl);
                     AddEncrytionHeaders("GET", pdfUrl, string.Empty, client);
+                    client.DefaultRequestHeaders.Accept.ParseAdd("application/pdf");
                     Stream result = await client.GetStreamAsync(uri);
 
                     using (var infile = result)
