@@ -54,7 +54,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         /// <returns></returns>
         public override int GetEntityId()
         {
-            return (int)(Support.Common.ModelEntityEnum.TaxRate);
+            return (int)(Support.Common.ModelEntityEnum.CurrentVatScheme);
         }
 
         /// <summary>

@@ -218,6 +218,8 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 
         public static void SaveFinancialSettingsDataSync(IReadOnlyList<FinancialSettings> financialSettingsList, DateTime lastSyncDateTime)
         {
+            foreach (var financialSettings in financialSettingsList)
+                SaveFinancialSettings(financialSettings);
             SaveLastSync((int)Support.Common.ModelEntityEnum.FinancialSettings, lastSyncDateTime);
         }
 

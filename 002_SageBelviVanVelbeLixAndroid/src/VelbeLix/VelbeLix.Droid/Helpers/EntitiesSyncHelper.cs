@@ -266,6 +266,7 @@ namespace Sage.BelviVan.VelbeLix.Helpers
                     case (int)ModelEntityEnum.SalesInvoice:
                     case (int)ModelEntityEnum.Expenditures:
                     case (int)ModelEntityEnum.SalesInvoicePayment:
+                    case (int)ModelEntityEnum.CurrentVatScheme:
                         await entity.SyncOneObject(true);
                         break;
 
