@@ -226,6 +226,7 @@ namespace ApiServer
                 target["editable"] ??= true;
                 target["deletable"] ??= true;
                 target["current"] ??= true;
+                target["$symbol"] = target["name"]?.DeepClone(); // the app shows and sends a US rate's name as its symbol
             }
             if (entity == "payments") target["voided"] ??= false;
         }

@@ -130,6 +130,8 @@ namespace Mono.Data.Sqlcipher
 
 		public void Add (SqliteParameter parameter)
 		{
+			if (inner.Contains (parameter.ParameterName))
+				return; // a repeated name binds the first value given, as Mono.Data.Sqlite does
 			inner.Add (new Ms.SqliteParameter (parameter.ParameterName, parameter.Value ?? System.DBNull.Value));
 		}
 
