@@ -370,6 +370,7 @@ namespace ApiServer
             if (Find(Data["tax_profiles"] as JsonArray, profileId) == null) return null;
             var copy = codes.OfType<JsonObject>().FirstOrDefault()?.DeepClone() as JsonObject ?? new JsonObject { ["prov_name"] = string.Empty, ["profile_tax_codes"] = new JsonArray() };
             copy["profile_id"] = int.Parse(profileId, CultureInfo.InvariantCulture);
+            codes.Add(copy); // kept, so the tax_codes list serves the new profile's codes too
             return copy;
         }
 
