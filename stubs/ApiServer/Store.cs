@@ -228,6 +228,12 @@ namespace ApiServer
                 target["current"] ??= true;
                 target["$symbol"] = target["name"]?.DeepClone(); // the app shows and sends a US rate's name as its symbol
             }
+            if (entity == "business" && target["address"] is JsonObject address)
+            {
+                // An ES address is sent with state and stair, and read back as province and staircase.
+                if (address["state"] != null) address["province"] = address["state"].DeepClone();
+                if (address["stair"] != null) address["staircase"] = address["stair"].DeepClone();
+            }
             if (entity == "payments") target["voided"] ??= false;
         }
 
