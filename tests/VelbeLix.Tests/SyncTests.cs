@@ -45,14 +45,11 @@ namespace VelbeLix.Tests
 
             foreach (var model in models)
             {
-                try
-                {
+                // as EntitiesSyncHelper.SyncEntity: CurrentVatScheme has no list sync, it is synced as one object
+                if (model is CurrentVatScheme)
+                    await model.SyncOneObject(true);
+                else
                     await model.DataSync(true, true);
-                }
-                catch (NotImplementedException)
-                {
-                    // as EntitiesSyncHelper.SyncEntity: CurrentVatScheme has no list sync, its row is TaxRate's
-                }
             }
 
             Assert.Empty(MasterEntityDataAccess.GetMasterEntity().Intersect(MasterEntityDataAccess.GetUnSyncedEntities()));
