@@ -228,6 +228,12 @@ namespace ApiServer
                 target["current"] ??= true;
                 target["$symbol"] = target["name"]?.DeepClone(); // the app shows and sends a US rate's name as its symbol
             }
+            if (entity == "tax_profiles" && target["primary"]?.ToString() is "1" or "true")
+            {
+                // one default profile: the one made default takes it from the others
+                foreach (var other in List("tax_profiles").OfType<JsonObject>().Where(o => o != target))
+                    other["primary"] = false;
+            }
             if (entity == "business" && target["address"] is JsonObject address)
             {
                 // An ES address is sent with state and stair, and read back as province and staircase.

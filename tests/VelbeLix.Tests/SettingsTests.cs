@@ -123,6 +123,7 @@ namespace VelbeLix.Tests
 
             screens = phone.Run("tap 1", "tap 7", "tap 7", "tap 7", "tap 7", "screen", "tap 1", "screen", "tap 9", "tap 6", "screen",
                 "tap 8", "screen", "tap 2", "screen", "tap 2", "screen");
+            Assert.Contains("cell \"Alberta\" |", screens); // after the re-sync only Quebec is the default
             Assert.DoesNotContain("Quebec", Last(screens));
             Assert.DoesNotContain(Server("settings-ca", "CA", "/accounts/v1/tax_profiles")["$resources"], p => (int)p["id"] == 3);
         }
