@@ -228,6 +228,19 @@ namespace ApiServer
                 target["editable"] ??= true;
                 target["deletable"] ??= true;
                 target["current"] ??= true;
+                target["$symbol"] = target["name"]?.DeepClone(); // the app shows and sends a US rate's name as its symbol
+            }
+            if (entity == "tax_profiles" && target["primary"]?.ToString() is "1" or "true")
+            {
+                // one default profile: the one made default takes it from the others
+                foreach (var other in List("tax_profiles").OfType<JsonObject>().Where(o => o != target))
+                    other["primary"] = false;
+            }
+            if (entity == "business" && target["address"] is JsonObject address)
+            {
+                // An ES address is sent with state and stair, and read back as province and staircase.
+                if (address["state"] != null) address["province"] = address["state"].DeepClone();
+                if (address["stair"] != null) address["staircase"] = address["stair"].DeepClone();
             }
             if (entity == "payments") target["voided"] ??= false;
         }
@@ -371,6 +384,7 @@ namespace ApiServer
             if (Find(Data["tax_profiles"] as JsonArray, profileId) == null) return null;
             var copy = codes.OfType<JsonObject>().FirstOrDefault()?.DeepClone() as JsonObject ?? new JsonObject { ["prov_name"] = string.Empty, ["profile_tax_codes"] = new JsonArray() };
             copy["profile_id"] = int.Parse(profileId, CultureInfo.InvariantCulture);
+            codes.Add(copy); // kept, so the tax_codes list serves the new profile's codes too
             return copy;
         }
 
