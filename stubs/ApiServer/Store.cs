@@ -214,12 +214,17 @@ namespace ApiServer
             ExpandRefs(entity, target);
             if (entity == "contacts")
             {
+                // The app sends the company as "company" or "company_name" (per country) and reads either: keep both.
+                var sent = form.LastOrDefault(p => p.Key.EndsWith("[company]") || p.Key.EndsWith("[company_name]"));
+                if (sent.Key != null) { Set(target, "company", sent.Value); Set(target, "company_name", sent.Value); }
                 string contactName = target["name"]?.ToString() ?? string.Empty;
                 string company = (target["company_name"] ?? target["company"])?.ToString();
                 target["name_and_company_name"] = string.IsNullOrEmpty(company) || company == contactName ? contactName : $"{contactName} ({company})";
                 target["editable"] ??= true;
                 target["type_changeable"] ??= true;
                 target["voided"] ??= false;
+                foreach (string address in new[] { "main_address", "delivery_address" })
+                    if ((target[address] ??= new JsonObject()) is JsonObject a) a["$key"] ??= NextSeq("addresses");
             }
             if (entity == "tax_rates")
             {

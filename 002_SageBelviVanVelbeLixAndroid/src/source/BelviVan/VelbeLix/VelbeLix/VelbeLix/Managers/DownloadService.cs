@@ -68,6 +68,10 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
                     return await client.GetStringAsync(uri);
                 }
             }
+            catch (HttpRequestException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
             }
