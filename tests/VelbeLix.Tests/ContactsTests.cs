@@ -26,11 +26,11 @@ namespace VelbeLix.Tests
         /// <summary>A new phone signed in as the user, PIN 1111, on the home page.</summary>
         static string[] NewPhone(string user)
         {
-            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).ToArray();
+            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).Concat(new[] { "screen" }).ToArray();
         }
 
-        /// <summary>A later start: the update alert and the PIN.</summary>
-        static readonly string[] Unlock = { "tap 1", "tap 7", "tap 7", "tap 7", "tap 7" };
+        /// <summary>A later start: the update alert and the PIN, then a moment for the home page (its sync runs off the main thread).</summary>
+        static readonly string[] Unlock = { "tap 1", "tap 7", "tap 7", "tap 7", "tap 7", "screen", "screen", "screen" };
 
         static string[] Run(params object[] parts)
         {
@@ -67,16 +67,16 @@ namespace VelbeLix.Tests
 
             var created = phone.Run(Run(NewPhone(user), "tap 20", "tap 4", "type 5 Zed Smith", "type 7 Acme", "type 16 bad@", "tap 1", "tap 1",
                 "type 16 zed@acme.com", "tap 4", "type 6 1 High St", "type 8 London", "type 10 N1 1AA", "tap 1", "back",
-                "tap 4", "type 5 Anna Bell", "tap 1", "back"));
-            var found = phone.Run(Run(Unlock, "tap 20", "tap 3", "type 5 acme", "tap 7", "tap 2", "type 11 0999", "tap 1"));
+                "tap 4", "type 5 Anna Bell", "tap 1", "back", "tap 3", "type 5 acme"));
+            var edited = phone.Run(Run(Unlock, "tap 20", "tap 7", "tap 2", "type 11 0999", "tap 1"));
             using (var web = Web(user, "GB"))
                 web.PostAsync("contacts", new StringContent("contact[name]=Bob Web&contact[contact_type_id]=1")).Result.EnsureSuccessStatusCode();
             var deleted = phone.Run(Run(Unlock, "tap 20", "tap 8", "tap 3", "tap 2", "tap 2"));
 
             Assert.Contains("\"Please fill in all required fields before saving the contact.\"", created);
             Assert.Contains("| [6]    header \"A\"\n| [7]    cell \"Acme\" | \"Zed Smith\"\n| [8]    cell \"Anna Bell\"", Last(created, "> back"));
-            Assert.Contains("search \"Search\" = \"acme\"\n| [6]  list (1 rows)\n| [7]    cell \"Acme\" | \"Zed Smith\"", found);
-            Assert.Contains("| [9]  label \"0999\"", Last(found, "> tap 1"));
+            Assert.Contains("search \"Search\" = \"acme\"\n| [6]  list (1 rows)\n| [7]    cell \"Acme\" | \"Zed Smith\"", Last(created, "> type 5 acme"));
+            Assert.Contains("| [9]  label \"0999\"", Last(edited, "> tap 1"));
             Assert.Contains("alert \"Delete contact\"", deleted);
             Assert.Contains("cell \"Bob Web\"", Last(deleted, "> tap 2"));
             Assert.DoesNotContain("Anna Bell", Last(deleted, "> tap 2"));
@@ -140,7 +140,7 @@ namespace VelbeLix.Tests
 
         [Theory]
         [InlineData("en-US", "US", "type 5 Acme Inc|type 6 John Doe|tap 4|type 6 1 Main St|type 8 Springfield", "company=Acme Inc|name=John Doe|main_address.line_1=1 Main St|main_address.line_3=Springfield")]
-        [InlineData("en-CA", "CA", "type 5 Jean|type 7 Tremblay|tap 4|type 6 1 Rue Principale|type 9 Quebec", "first_name=Jean|last_name=Tremblay|main_address.line_1=1 Rue Principale|main_address.line_4=Quebec")]
+        [InlineData("en-CA", "CA", "type 5 Jean|type 7 Tremblay|tap 4|type 6 1 Rue Principale|type 9 Quebec", "first_name=Jean|last_name=Tremblay|contact_type_form_proxy_id=5|main_address.line_1=1 Rue Principale|main_address.line_4=Quebec")]
         [InlineData("de-DE", "DE", "type 5 Hans Muster|type 21 DE123456789|type 23 12/345/67890|tap 4|type 6 Hauptstr 1|type 9 Berlin", "name=Hans Muster|tax_number=DE123456789|tax_authentication_number=12/345/67890|main_address.street_one=Hauptstr 1|main_address.town=Berlin")]
         [InlineData("es-ES", "ES", "type 5 Pedro Ruiz|type 13 12345678Z|tap 4|pick 7 Calle|type 8 Mayor|type 9 1|type 13 Madrid|type 14 Madrid|type 15 28013", "name=Pedro Ruiz|vat_number.identifier=12345678Z|main_address.via_type_id=1|main_address.via_name=Mayor|main_address.city=Madrid")]
         public void EachCountrysFormSavesItsOwnFields(string locale, string country, string form, string expected)

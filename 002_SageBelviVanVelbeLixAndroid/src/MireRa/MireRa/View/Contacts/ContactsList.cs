@@ -597,6 +597,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                 {
                     _emptyMessageLabel.IsVisible = false;
                     _contactListLayout.IsVisible = false;
+                    _contactsearchListLayout.IsVisible = true; // ShowOrHideList(false) hid it, which ends its binding
                 }
                 else
                 {
