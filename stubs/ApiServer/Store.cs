@@ -217,6 +217,8 @@ namespace ApiServer
                 // The app sends the company as "company" or "company_name" (per country) and reads either: keep both.
                 var sent = form.LastOrDefault(p => p.Key.EndsWith("[company]") || p.Key.EndsWith("[company_name]"));
                 if (sent.Key != null) { Set(target, "company", sent.Value); Set(target, "company_name", sent.Value); }
+                // CA sends first and last name: the name is made from them.
+                if (target["first_name"] != null || target["last_name"] != null) target["name"] = $"{target["first_name"]} {target["last_name"]}".Trim();
                 string contactName = target["name"]?.ToString() ?? string.Empty;
                 string company = (target["company_name"] ?? target["company"])?.ToString();
                 target["name_and_company_name"] = string.IsNullOrEmpty(company) || company == contactName ? contactName : $"{contactName} ({company})";
