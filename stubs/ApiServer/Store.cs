@@ -137,6 +137,7 @@ namespace ApiServer
 
             Touch(item);
             if (name == "sales_invoices") Recalculate(item);
+            if (name == "expenses") GrossAmount(item);
             if (parent != null) Recalculate(parent);
             return Json(method == "POST" ? 201 : 200, item);
         }
@@ -383,6 +384,16 @@ namespace ApiServer
         }
 
         static decimal R(decimal d) => Math.Round(d, 2, MidpointRounding.AwayFromZero);
+
+        // An expense's gross amount: GB sends the amount and its tax, the others the total and its VAT; included tax adds nothing.
+        static void GrossAmount(JsonObject expense)
+        {
+            bool included = expense["is_tax_included"]?.ToString() == "1" || expense["is_tax_included"]?.ToString() == "true";
+            decimal gross = expense["amount"] != null ? (Num(expense["amount"]) ?? 0) + (included ? 0 : Num(expense["tax_amount"]) ?? 0)
+                : (Num(expense["total"]) ?? 0) + (included ? 0 : Num(expense["vat_value"]) ?? 0);
+            expense["gross_amount"] = R(gross);
+            expense["gross_total"] = R(gross);
+        }
 
         // Totals from the line items (quantity * unit price less discount, tax from the rate), outstanding after payments.
         void Recalculate(JsonObject invoice)

@@ -262,6 +262,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 				contactsList.ContactSelected += (s, selected) =>
 				{
 					Contact = (Contact)selected;
+					_isContactCreated = true;
 					_descEntry.Text = Contact?.DisplayName;
 				};
 				await Navigation.PushAsync(contactsList);
