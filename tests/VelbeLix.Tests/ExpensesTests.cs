@@ -1,0 +1,144 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Sage.BelviVan.VelbeLix.BDL.Helpers;
+using Sage.BelviVan.VelbeLix.BDL.Model;
+using Sage.BelviVan.VelbeLix.BDL.Model.Expenditures;
+using Sage.BelviVan.VelbeLix.Support.Common;
+using Sage.BelviVan.VelbeLix.Support.Helpers;
+using Xunit;
+
+namespace VelbeLix.Tests
+{
+    /// <summary>
+    /// Expenses (jobs 23 to 27): list, date filter, create, detail, delete, categories, per-country tax.
+    /// </summary>
+    public class ExpensesTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture _server;
+
+        public ExpensesTests(ApiServerFixture server)
+        {
+            _server = server;
+        }
+
+        // From the start to the expenses list of a new phone: update alert, sign-in, PIN 1111 three times, menu, Expenses.
+        static string[] ToExpensesList()
+        {
+            return new[] { "tap 1", "screen", "type 1 expenses-" + Guid.NewGuid().ToString("N"), "type 2 secret", "tap 4" }
+                .Concat(Enumerable.Repeat("tap 7", 12))
+                .Concat(new[] { "tap 1", "tap 6" }).ToArray();
+        }
+
+        static string[] Then(params string[] commands)
+        {
+            return ToExpensesList().Concat(commands).ToArray();
+        }
+
+        [Fact]
+        public void AGBExpenseIsRefusedEmptyThenSavedWithANewSupplierAndVatAndListed()
+        {
+            var screens = new TestPhone(_server, "en-GB").Run(Then(
+                "tap 4", "tap 2", "tap 1",
+                "type 3 Acme", "tap 6", "tap 1",
+                "type 6 120", "pick 10 Standard (20)%", "pick 14 Travel", "pick 16 Bank transfer",
+                "tap 2", "back"));
+
+            Assert.Contains("\"Please fill in all required fields.\"", screens);
+            Assert.Contains("+-- ContactCreateEdit \"New contact\"", screens);
+            Assert.Contains("entry \"\" = \"£24.00\"", screens);
+            Assert.Contains("+-- ExpensesDetail", screens);
+            Assert.Contains("label \"£144.00\"", screens);
+            Assert.Contains("cell \"Travel\" | \"Acme\" | ", screens);
+        }
+
+        [Fact]
+        public void TheDateRangeFilterShowsTheExpensesOfTheRangeAndDeleteRemovesOne()
+        {
+            var screens = new TestPhone(_server, "en-GB").Run(Then(
+                "tap 4", "type 6 50", "pick 14 Travel", "pick 16 Bank transfer", "pick 20 2025-01-15", "tap 2", "back",
+                "tap 4", "type 6 70", "pick 14 Office costs", "pick 16 Bank transfer", "tap 2", "back",
+                "tap 3", "tap 6", "pick 4 2025-01-01", "pick 6 2025-01-31", "tap 2",
+                "tap 6", "tap 3", "tap 2"));
+
+            Assert.Contains("list (2 rows)", screens);
+            var filtered = screens.Substring(screens.IndexOf("> tap 2", screens.IndexOf("> pick 6 2025-01-31")));
+            Assert.Contains("list (1 rows)", filtered);
+            Assert.Contains("\"15/01/2025\" | \"£50.00\"", filtered);
+            Assert.Contains("alert \"Delete expense\"", screens);
+            Assert.Contains("You have no expenses yet.", screens.Substring(screens.LastIndexOf("> tap 2")));
+        }
+
+        [Fact]
+        public void ADEExpenseTakesItsTypeFromTheCategoryListAndAddsTheVat()
+        {
+            var screens = new TestPhone(_server, "de-DE").Run(Then(
+                "tap 4", "type 3 Müller", "tap 6", "tap 1", "type 5 Taxi",
+                "tap 6", "tap 5", "type 15 100", "tap 2"));
+
+            Assert.Contains("+-- CategoryList \"Expense type\"", screens);
+            Assert.Contains("picker \"Required\" = \"19%\"", screens);
+            var detail = screens.Substring(screens.LastIndexOf("+-- ExpensesDetail"));
+            Assert.Contains("label \"119,00 €\"", detail);
+            Assert.Contains("label \"19,00 €\"", detail);
+            Assert.Contains("label \"Travel (7400)\"", detail);
+            Assert.Contains("label \"Müller\"", detail);
+        }
+
+        [Fact]
+        public void ACAExpenseSplitsTheTotalIntoSubtotalGstAndPstOfItsTaxLocation()
+        {
+            var screens = new TestPhone(_server, "en-CA").Run(Then(
+                "tap 4", "tap 5", "tap 2", "pick 10 Current account", "pick 12 Credit card",
+                "tap 15", "tap 4", "type 22 113", "tap 2"));
+
+            Assert.Contains("+-- ExpensesCreateEditCA \"Add expense\"", screens);
+            Assert.Contains("+-- TaxProfileListCA", screens);
+            Assert.Contains("entry = \"$100.00\"", screens);
+            Assert.Contains("entry \"\" = \"$5.00\"", screens);
+            Assert.Contains("entry \"\" = \"$8.00\"", screens);
+            var detail = screens.Substring(screens.LastIndexOf("+-- ExpensesDetail"));
+            Assert.Contains("label \"Ontario\"", detail);
+            Assert.Contains("label \"$113.00\"", detail);
+        }
+
+        [Fact]
+        public void AUSExpenseWithAnExpenseTypeFromTheCategoryListIsSaved()
+        {
+            var screens = new TestPhone(_server, "en-US").Run(Then(
+                "tap 4", "type 3 Acme", "tap 6", "type 6 Ann", "tap 1",
+                "type 5 Train", "type 7 100", "pick 9 Current account", "tap 12", "tap 5", "tap 2", "back"));
+
+            Assert.Contains("tap-area \"Expense type | Travel (7400)\"", screens);
+            Assert.Contains("+-- ExpensesDetail", screens);
+            Assert.Contains("cell \"Travel\" | \"Ann\" | ", screens);
+            Assert.Contains("\"$100.00\"", screens.Substring(screens.LastIndexOf("+-- ExpensesList")));
+        }
+
+        [Fact]
+        public async Task GBShowsVatFieldsOnceTheCurrentVatSchemeIsSynced()
+        {
+            _server.SignIn("en-GB");
+            await new BusinessProfile().DataSync(true, true);
+            await new CurrentVatScheme().DataSync(true, true);
+
+            Assert.True(AccountSettingsHelper.ShouldShowVatFields());
+        }
+
+        [Theory]
+        [InlineData(CountryEnum.GB, 144)]
+        [InlineData(CountryEnum.DE, 144)]
+        [InlineData(CountryEnum.US, 130)]
+        [InlineData(CountryEnum.CA, 120)]
+        [InlineData(CountryEnum.ES, 120)]
+        [InlineData(CountryEnum.FR, 120)]
+        public void EachCountryShowsTheGrossAmountItsApiGives(CountryEnum country, int shown)
+        {
+            CountryHelper.CurrentCountry = country;
+
+            var expense = new Expenditures { Amount = 120m, GrossAmount = 144m, Total = 120m, GrossTotal = 130m };
+
+            Assert.Equal(Sage.BelviVan.VelbeLix.Support.Managers.CultureUtilities.FormatCurrencyCulture(shown).Trim(), expense.CurrencyGrossAmount);
+        }
+    }
+}
