@@ -194,6 +194,9 @@ namespace Xamarin.Forms
 		{
 			if (IsFocused)
 				return true;
+			// Not yet in a page: no renderer to take the focus, as on the platform.
+			if (Parent == null)
+				return false;
 			VisualElement previous = focused;
 			focused = this;
 			previous?.Unfocus ();
