@@ -70,6 +70,19 @@ namespace VelbeLix.Tests
         }
 
         [Fact]
+        public void AnEditedExpenseKeepsItsValuesAndSavesTheNewTotal()
+        {
+            var screens = new TestPhone(_server, "en-GB").Run(Then(
+                "tap 4", "type 6 50", "pick 14 Travel", "pick 16 Bank transfer", "tap 2",
+                "tap 2", "type 6 60", "tap 2"));
+
+            var edit = screens.Substring(screens.IndexOf("+-- ExpensesCreateEdit \"Edit expense\""));
+            Assert.Contains("entry \"\" = \"£50.00\"", edit);
+            Assert.Contains("picker \"Required\" = \"Travel\"", edit);
+            Assert.Contains("label \"£60.00\"", screens.Substring(screens.LastIndexOf("+-- ExpensesDetail")));
+        }
+
+        [Fact]
         public void ADEExpenseTakesItsTypeFromTheCategoryListAndAddsTheVat()
         {
             var screens = new TestPhone(_server, "de-DE").Run(Then(
