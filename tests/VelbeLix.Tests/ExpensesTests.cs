@@ -83,6 +83,23 @@ namespace VelbeLix.Tests
         }
 
         [Fact]
+        public async Task AnExpenseDeletedOnTheServerIsRemovedFromThePhoneWhenItsDetailSyncs()
+        {
+            var phone = new TestPhone(_server, "en-GB");
+            var user = "expenses-" + Guid.NewGuid().ToString("N");
+            var toList = new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).Concat(new[] { "tap 1", "tap 6" });
+            phone.Run(toList.Concat(new[] { "tap 4", "type 6 50", "pick 14 Travel", "pick 16 Bank transfer", "tap 2" }).ToArray());
+            _server.SignIn("en-GB", user);
+            var expense = Assert.Single(new Expenditures().TryGet<Expenditures>());
+            await expense.Delete();
+
+            var screens = phone.Run("tap 1", "tap 7", "tap 7", "tap 7", "tap 7", "tap 1", "tap 6", "tap 6");
+
+            Assert.Contains("cell \"Travel\" | ", screens);
+            Assert.Contains("You have no expenses yet.", screens.Substring(screens.LastIndexOf("> tap 6")));
+        }
+
+        [Fact]
         public void ADEExpenseTakesItsTypeFromTheCategoryListAndAddsTheVat()
         {
             var screens = new TestPhone(_server, "de-DE").Run(Then(

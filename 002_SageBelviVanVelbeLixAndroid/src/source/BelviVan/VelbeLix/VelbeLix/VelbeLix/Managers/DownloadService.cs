@@ -70,6 +70,8 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
             }
             catch (Exception ex)
             {
+                // the caller (APIObject.Sync) tells a 404 (deleted on the server) from other failures
+                throw;
             }
             return "err: ";
         }
