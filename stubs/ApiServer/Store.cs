@@ -386,6 +386,7 @@ namespace ApiServer
         static decimal R(decimal d) => Math.Round(d, 2, MidpointRounding.AwayFromZero);
 
         // An expense's gross amount: GB sends the amount and its tax, the others the total and its VAT; included tax adds nothing.
+        // ES: the IRPF withheld and the deductible part are percentages of it.
         static void GrossAmount(JsonObject expense)
         {
             bool included = expense["is_tax_included"]?.ToString() == "1" || expense["is_tax_included"]?.ToString() == "true";
@@ -393,6 +394,8 @@ namespace ApiServer
                 : (Num(expense["total"]) ?? 0) + (included ? 0 : Num(expense["vat_value"]) ?? 0);
             expense["gross_amount"] = R(gross);
             expense["gross_total"] = R(gross);
+            if (expense["w_tax_percentage"] != null) expense["w_tax_amount"] = R(gross * (Num(expense["w_tax_percentage"]) ?? 0) / 100);
+            if (expense["deductible_percentage"] != null) expense["deductible_amount"] = R(gross * (Num(expense["deductible_percentage"]) ?? 0) / 100);
         }
 
         // Totals from the line items (quantity * unit price less discount, tax from the rate), outstanding after payments.

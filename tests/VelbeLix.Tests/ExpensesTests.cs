@@ -100,6 +100,23 @@ namespace VelbeLix.Tests
         }
 
         [Fact]
+        public void CancelLeavesWithoutSavingAndAnESExpenseWithholdsItsIrpf()
+        {
+            var screens = new TestPhone(_server, "es-ES").Run(Then(
+                "tap 4", "type 17 30", "tap 1",
+                "tap 4", "type 3 Garcia", "tap 6", "type 11 B12345678", "tap 1",
+                "tap 5", "tap 2", "type 17 100", "type 19 15", "pick 13 Credit card", "tap 2", "back"));
+
+            var cancelled = screens.Substring(screens.IndexOf("> tap 1", screens.IndexOf("> type 17 30")));
+            Assert.Contains("+-- ExpensesList \"Expenses\"", cancelled.Substring(0, cancelled.IndexOf("> tap 4")));
+            Assert.Contains("You have no expenses yet.", cancelled.Substring(0, cancelled.IndexOf("> tap 4")));
+            var detail = screens.Substring(screens.LastIndexOf("+-- ExpensesDetail"));
+            Assert.Contains("label \"IRPF amount\"", detail);
+            Assert.Contains("label \"15,00 €\"", detail);
+            Assert.Contains("\"100,00 €\" | \"IRPF @ 15% = 15\"", screens.Substring(screens.LastIndexOf("+-- ExpensesList")));
+        }
+
+        [Fact]
         public void ADEExpenseTakesItsTypeFromTheCategoryListAndAddsTheVat()
         {
             var screens = new TestPhone(_server, "de-DE").Run(Then(
