@@ -228,8 +228,8 @@ namespace ApiServer
                 target["editable"] ??= true;
                 target["type_changeable"] ??= true;
                 target["voided"] ??= false;
-                foreach (string address in new[] { "main_address", "delivery_address" })
-                    if ((target[address] ??= new JsonObject()) is JsonObject a) a["$key"] ??= NextSeq("addresses");
+                foreach (string addressName in new[] { "main_address", "delivery_address" })
+                    if ((target[addressName] ??= new JsonObject()) is JsonObject a) a["$key"] ??= NextSeq("addresses");
             }
             if (entity == "tax_rates")
             {
