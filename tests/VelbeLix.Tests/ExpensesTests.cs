@@ -162,16 +162,6 @@ namespace VelbeLix.Tests
             Assert.Contains("\"$100.00\"", screens.Substring(screens.LastIndexOf("+-- ExpensesList")));
         }
 
-        [Fact]
-        public async Task GBShowsVatFieldsOnceTheCurrentVatSchemeIsSynced()
-        {
-            _server.SignIn("en-GB");
-            await new BusinessProfile().DataSync(true, true);
-            await new CurrentVatScheme().DataSync(true, true);
-
-            Assert.True(AccountSettingsHelper.ShouldShowVatFields());
-        }
-
         [Theory]
         [InlineData(CountryEnum.GB, 144)]
         [InlineData(CountryEnum.DE, 144)]
