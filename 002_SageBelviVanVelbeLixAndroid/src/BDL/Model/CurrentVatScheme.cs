@@ -65,7 +65,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         /// <returns></returns>
         protected override bool SyncDataToDatabase(IReadOnlyList<APIObject> syncList, DateTime serverLastResponseTime)
         {
-            throw new NotImplementedException();
+            return SaveToDatabase(syncList.First());
         }
 
         /// <summary>

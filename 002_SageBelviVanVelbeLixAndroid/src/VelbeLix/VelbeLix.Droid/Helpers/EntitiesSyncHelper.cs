@@ -260,6 +260,7 @@ namespace Sage.BelviVan.VelbeLix.Helpers
                 switch (entityEnum)
                 {
                     case (int)ModelEntityEnum.Address:
+                    case (int)ModelEntityEnum.Business:
                         await Sync(entity);
                         break;
 

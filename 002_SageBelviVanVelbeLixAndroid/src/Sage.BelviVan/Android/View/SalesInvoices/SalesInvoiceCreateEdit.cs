@@ -448,6 +448,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                             Percentage = _viewModel.SalesInvoice.CarriageTaxRatePercentage ?? 0
                         }
                     };
+                    _viewModel.SalesInvoice.TaxRate = _viewModel.SalesInvoice.TaxRate ?? _viewModel.Carriage.TaxRate;
                 }
 
                 if(_countryCode == CountryEnum.CA)
