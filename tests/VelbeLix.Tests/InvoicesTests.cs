@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using Sage.BelviVan.VelbeLix.BDL.Model;
+using Sage.BelviVan.VelbeLix.BDL.Model.LineItems;
+using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
+using Xunit;
+
+namespace VelbeLix.Tests
+{
+    /// <summary>
+    /// Sales invoices (jobs 15 to 19 and 27): list, filters and search, create and edit with line items,
+    /// GB carriage, CA tax profile, FR payment method, ES corrective invoices, DE next number.
+    /// </summary>
+    public class InvoicesTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture _server;
+
+        public InvoicesTests(ApiServerFixture server)
+        {
+            _server = server;
+        }
+
+        static readonly string[] NewPhone = new[] { "tap 1", "screen", "type 1 user", "type 2 secret", "tap 4" }
+            .Concat(Enumerable.Repeat("tap 7", 12)).Concat(new[] { "screen" }).ToArray();
+
+        static readonly string[] KnownPhone = new[] { "tap 1" }.Concat(Enumerable.Repeat("tap 7", 4)).Concat(new[] { "screen" }).ToArray();
+
+        static string[] Steps(string[] start, params string[] commands)
+        {
+            return start.Concat(commands).ToArray();
+        }
+
+        static string After(string screens, string command)
+        {
+            return screens.Substring(screens.LastIndexOf("> " + command + "\n", System.StringComparison.Ordinal));
+        }
+
+        [Fact]
+        public void AGbInvoiceWithAProductAServiceAndCarriageIsSavedFoundUnderItsFilterAndBySearchAndEdited()
+        {
+            var phone = new TestPhone(_server, "en-GB");
+            var created = phone.Run(Steps(NewPhone,
+                "tap 14",                                                   // New invoice
+                "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme Ltd", "tap 1", // a new contact from the picker
+                "tap 9", "tap 4", "tap 4", "type 5 Widget", "pick 7 Sales (4000)", "type 9 100", "pick 13 Standard (20)%", "tap 2", "back", "tap 6", "tap 1",
+                "tap 14", "tap 4", "tap 4", "tap 4", "type 5 Consulting", "pick 7 Sales (4000)", "type 9 50", "pick 11 Hour", "pick 15 Standard (20)%", "tap 2", "back", "tap 6", "tap 1",
+                "tap 23", "type 4 10", "pick 6 Standard (20)%", "tap 2",  // carriage
+                "tap 1"));                                                  // Save
+
+            var detail = After(created, "tap 1");
+            Assert.Contains("+-- SalesInvoiceDetail \"SI-1\"", detail);
+            Assert.Contains("label \"Widget\"", detail);
+            Assert.Contains("label \"Consulting\"", detail);
+            Assert.Contains("label \"£160.00\"", detail);
+            Assert.Contains("label \"£32.00\"", detail);
+            Assert.Contains("label \"£192.00\"", detail);
+
+            var found = phone.Run(Steps(KnownPhone, "tap 11", "tap 3", "tap 7", "tap 4", "type 6 nobody", "type 6 acme", "tap 8", "tap 3"));
+
+            Assert.Contains("+-- SalesInvoiceList \"Outstanding\"", found);
+            Assert.Contains("label \"No results found\"", After(found, "type 6 nobody"));
+            Assert.Contains("cell \"Acme Ltd\" | \"Alice Smith\"", After(found, "type 6 acme"));
+            var edit = After(found, "tap 3");
+            Assert.Contains("+-- SalesInvoiceCreateEdit \"Edit SI-1\"", edit);
+            Assert.Contains("tap-area \"Carriage | £10.00\"", edit);
+            Assert.Contains("label \"£32.00\"", edit);
+            Assert.Contains("label \"£192.00\"", edit);
+        }
+    }
+}
