@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Sage.BelviVan.VelbeLix.BDL.Model;
 using Sage.BelviVan.VelbeLix.BDL.Model.LineItems;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
@@ -65,6 +66,76 @@ namespace VelbeLix.Tests
             Assert.Contains("tap-area \"Carriage | £10.00\"", edit);
             Assert.Contains("label \"£32.00\"", edit);
             Assert.Contains("label \"£192.00\"", edit);
+        }
+
+        [Fact]
+        public void SavingAnInvoiceWithoutAContactOrLineItemsIsRefused()
+        {
+            var screens = new TestPhone(_server, "en-GB").Run(Steps(NewPhone, "tap 14", "tap 1"));
+
+            Assert.Contains("\"Please fill in all required fields.\"", After(screens, "tap 1"));
+            Assert.DoesNotContain("SalesInvoiceDetail", After(screens, "tap 1"));
+        }
+
+        [Fact]
+        public void AnEsCorrectiveInvoiceTakesAReasonAndIrpfAndIsSaved()
+        {
+            var screens = new TestPhone(_server, "es-ES").Run(Steps(NewPhone,
+                "tap 14",
+                "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme SL", "type 11 B99999999",
+                "tap 4", "pick 7 Calle", "type 8 Mayor", "type 9 2", "type 13 Madrid", "type 14 Madrid", "type 15 28013", "pick 17 Spain", "tap 1",
+                "tap 9", "tap 4", "tap 4", "type 5 Widget", "pick 7 Sales (4000)", "type 9 100", "pick 13 General (21)%", "tap 2", "back", "tap 6", "tap 1",
+                "type 19 15", "toggle 32", "tap 31", "tap 3", "screen", "tap 1"));
+
+            Assert.Contains("cell \"Goods returned\"", After(screens, "tap 31"));
+            var form = After(screens, "screen");
+            Assert.Contains("tap-area \"Correction reason | Goods returned\"", form);
+            Assert.Contains("label \"15,00 €\"", form);     // IRPF 15 % of 100
+            Assert.Contains("label \"106,00 €\"", form);    // 100 + 21 VAT - 15 IRPF
+            Assert.Contains("+-- SalesInvoiceDetail", After(screens, "tap 1"));
+        }
+
+        [Fact]
+        public void ADeInvoiceTakesTheNextNumberFromTheServer()
+        {
+            var screens = new TestPhone(_server, "de-DE").Run(Steps(NewPhone, "tap 14"));
+
+            var form = After(screens, "tap 14");
+            Assert.Contains("label \"Invoice number\"", form);
+            Assert.Contains("entry = \"SI-1\"", form);
+        }
+
+        [Fact]
+        public async Task GbCarriageVatFollowsTheVatSchemeSyncedFromTheServer()
+        {
+            _server.SignIn("en-GB");
+            var invoice = new SalesInvoice { Carriage = 10m, TaxRate = new TaxRate { Id = 1, Percentage = 20m },
+                LineItems = new List<LineItem> { new LineItem { Description = "Widget", Quantity = 2, UnitPrice = 50m, TaxAmount = 20m } } };
+
+            invoice.Recalculate();
+            Assert.Equal(0m, invoice.TotalTax);                 // no VAT scheme yet: no VAT
+
+            await new BusinessProfile().DataSync(true, true);
+            await new CurrentVatScheme().DataSync(true, true);
+            invoice.Recalculate();
+
+            Assert.Equal(110m, invoice.TotalNet);
+            Assert.Equal(22m, invoice.TotalTax);
+            Assert.Equal(132m, invoice.Total);
+        }
+
+        [Fact]
+        public void EsTotalsTakeLineDiscountsAndWithholdIrpf()
+        {
+            _server.SignIn("es-ES");
+            var invoice = new SalesInvoice { IRPFPercentage = 15m,
+                LineItems = new List<LineItem> { new LineItem { Description = "Widget", Quantity = 2, UnitPrice = 50m, DiscountPercentage = 10m, TaxAmount = 18.9m } } };
+
+            invoice.Recalculate();
+
+            Assert.Equal(90m, invoice.TotalNet);
+            Assert.Equal(13.5m, invoice.IRPFAmount);
+            Assert.Equal(95.4m, invoice.Total);
         }
     }
 }
