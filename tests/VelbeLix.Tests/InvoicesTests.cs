@@ -106,6 +106,23 @@ namespace VelbeLix.Tests
         }
 
         [Fact]
+        public void ACaInvoiceTakesItsTaxProfileFromTheList()
+        {
+            var screens = new TestPhone(_server, "en-CA").Run(Steps(NewPhone, "tap 14", "tap 9", "tap 4"));
+
+            Assert.Contains("cell \"Ontario\" | \"HST\"", After(screens, "tap 9"));
+            Assert.Contains("tap-area \"Tax profile | Ontario\"", After(screens, "tap 4"));
+        }
+
+        [Fact]
+        public void AFrInvoiceOffersThePaymentMethodOfTheInvoiceSettings()
+        {
+            var screens = new TestPhone(_server, "fr-FR").Run(Steps(NewPhone, "tap 14"));
+
+            Assert.Contains("picker \"Required\" = \"Bank transfer\"", After(screens, "tap 14"));
+        }
+
+        [Fact]
         public async Task GbCarriageVatFollowsTheVatSchemeSyncedFromTheServer()
         {
             _server.SignIn("en-GB");
