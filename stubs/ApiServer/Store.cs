@@ -412,7 +412,9 @@ namespace ApiServer
             string id = IdOf(invoice);
             decimal paid = Objects(Data["payments"]).Where(p => p["sales_invoice_id"]?.ToString() == id && p["voided"]?.ToString() != "true")
                 .Sum(p => Num(p["amount"]) ?? 0);
-            decimal total = net + tax, outstanding = Math.Max(0, total - paid);
+            decimal withheld = R(net * (Num(invoice["w_tax_percentage"]) ?? 0) / 100); // ES IRPF
+            decimal total = net + tax - withheld, outstanding = Math.Max(0, total - paid);
+            invoice["w_tax_amount"] = withheld;
             invoice["net_amount"] = net;
             invoice["total_net_amount"] = net;
             invoice["tax_amount"] = tax;

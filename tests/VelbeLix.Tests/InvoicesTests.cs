@@ -92,7 +92,10 @@ namespace VelbeLix.Tests
             Assert.Contains("tap-area \"Correction reason | Goods returned\"", form);
             Assert.Contains("label \"15,00 €\"", form);     // IRPF 15 % of 100
             Assert.Contains("label \"106,00 €\"", form);    // 100 + 21 VAT - 15 IRPF
-            Assert.Contains("+-- SalesInvoiceDetail", After(screens, "tap 1"));
+            var detail = After(screens, "tap 1");
+            Assert.Contains("+-- SalesInvoiceDetail", detail);
+            Assert.Contains("label \"IRPF amount\"\n| [23] label \"15,00 €\"", detail);
+            Assert.Contains("label \"Total\"\n| [25] label \"106,00 €\"", detail);
         }
 
         [Fact]
