@@ -431,7 +431,7 @@ namespace ApiServer
             {
                 int number = NextSeq("invoice_number");
                 invoice["invoice_number"] = InvoicePrefix() + number;
-                invoice["artefact_number_prefix"] ??= InvoicePrefix();
+                invoice["artefact_number_prefix"] ??= invoice["artefact_number"] == null ? InvoicePrefix() : ""; // DE sends the whole number
                 invoice["artefact_number"] ??= number.ToString(CultureInfo.InvariantCulture);
                 if (Data["invoice_settings"] is JsonObject settings) settings["sales_invoice_next_number"] = (number + 1).ToString(CultureInfo.InvariantCulture);
             }

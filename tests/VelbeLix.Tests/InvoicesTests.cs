@@ -101,11 +101,21 @@ namespace VelbeLix.Tests
         [Fact]
         public void ADeInvoiceTakesTheNextNumberFromTheServer()
         {
-            var screens = new TestPhone(_server, "de-DE").Run(Steps(NewPhone, "tap 14"));
+            var phone = new TestPhone(_server, "de-DE");
+            var screens = phone.Run(Steps(NewPhone,
+                "tap 14", "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme GmbH", "tap 1",
+                "tap 13", "type 3 Widget", "pick 6 Sales (4000)", "type 12 100", "pick 14 19%", "tap 1",
+                "tap 18", "type 3 Consulting", "pick 6 Services (4001)", "type 12 50", "pick 14 7%", "tap 1",
+                "screen", "tap 1"));
 
-            var form = After(screens, "tap 14");
-            Assert.Contains("label \"Invoice number\"", form);
-            Assert.Contains("entry = \"SI-1\"", form);
+            Assert.Contains("label \"Invoice number\"\n| [6]  entry = \"SI-1\"", After(screens, "screen"));
+            var detail = After(screens, "tap 1");
+            Assert.Contains("+-- SalesInvoiceDetail \"SI-1\"", detail);
+            Assert.Contains("label \"22,50 €\"", detail);   // 19 % of 100 + 7 % of 50
+            Assert.Contains("label \"172,50 €\"", detail);
+
+            var next = phone.Run(Steps(KnownPhone, "tap 14"));
+            Assert.Contains("label \"Invoice number\"\n| [6]  entry = \"SI-2\"", After(next, "tap 14"));
         }
 
         [Fact]
