@@ -119,20 +119,37 @@ namespace VelbeLix.Tests
         }
 
         [Fact]
-        public void ACaInvoiceTakesItsTaxProfileFromTheList()
+        public void ACaInvoiceTakesItsTaxProfileAndTaxCodesAndIsSaved()
         {
-            var screens = new TestPhone(_server, "en-CA").Run(Steps(NewPhone, "tap 14", "tap 9", "tap 4"));
+            var screens = new TestPhone(_server, "en-CA").Run(Steps(NewPhone,
+                "tap 14", "tap 4", "tap 3", "type 5 Alice", "type 7 Smith", "type 8 Acme Inc", "tap 1",
+                "tap 9", "tap 4",                                           // tax profile Ontario
+                "tap 13", "type 3 Widget", "type 8 100", "pick 12 HST", "tap 1",
+                "tap 18", "type 3 Consulting", "type 8 50", "pick 12 HST", "tap 1",
+                "screen", "tap 1"));
 
             Assert.Contains("cell \"Ontario\" | \"HST\"", After(screens, "tap 9"));
-            Assert.Contains("tap-area \"Tax profile | Ontario\"", After(screens, "tap 4"));
+            Assert.Contains("tap-area \"Tax profile | Ontario\"", After(screens, "screen"));
+            var detail = After(screens, "tap 1");
+            Assert.Contains("+-- SalesInvoiceDetail \"SI-1\"", detail);
+            Assert.Contains("label \"$150.00\"", detail);
+            Assert.Contains("label \"$169.50\"", detail);   // 13 % HST
         }
 
         [Fact]
-        public void AFrInvoiceOffersThePaymentMethodOfTheInvoiceSettings()
+        public void AFrInvoiceWithAPaymentMethodAndALineDiscountIsSaved()
         {
-            var screens = new TestPhone(_server, "fr-FR").Run(Steps(NewPhone, "tap 14"));
+            var screens = new TestPhone(_server, "fr-FR").Run(Steps(NewPhone,
+                "tap 14", "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme SARL", "tap 4", "type 6 1 rue de Paris", "type 8 75001", "type 9 Paris", "tap 1",
+                "tap 11", "type 3 Widget", "type 8 100", "tap 1",
+                "tap 16", "type 3 Consulting", "type 6 2", "type 8 50", "type 10 10", "tap 1",
+                "screen", "tap 1"));
 
-            Assert.Contains("picker \"Required\" = \"Bank transfer\"", After(screens, "tap 14"));
+            Assert.Contains("picker \"Required\" = \"Bank transfer\"", After(screens, "screen"));
+            var detail = After(screens, "tap 1");
+            Assert.Contains("+-- SalesInvoiceDetail \"SI-1\"", detail);
+            Assert.Contains("label \"10% discount = 10,00 €\"", detail);
+            Assert.Contains("label \"190,00 €\"", detail);
         }
 
         [Fact]
