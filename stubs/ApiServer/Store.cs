@@ -449,7 +449,9 @@ namespace ApiServer
             string id = IdOf(invoice);
             decimal paid = Objects(Data["payments"]).Where(p => p["sales_invoice_id"]?.ToString() == id && p["voided"]?.ToString() != "true")
                 .Sum(p => Num(p["amount"]) ?? 0);
-            decimal total = net + tax, outstanding = Math.Max(0, total - paid);
+            decimal withheld = R(net * (Num(invoice["w_tax_percentage"]) ?? 0) / 100); // ES IRPF
+            decimal total = net + tax - withheld, outstanding = Math.Max(0, total - paid);
+            invoice["w_tax_amount"] = withheld;
             invoice["net_amount"] = net;
             invoice["total_net_amount"] = net;
             invoice["tax_amount"] = tax;
@@ -466,7 +468,7 @@ namespace ApiServer
             {
                 int number = NextSeq("invoice_number");
                 invoice["invoice_number"] = InvoicePrefix() + number;
-                invoice["artefact_number_prefix"] ??= InvoicePrefix();
+                invoice["artefact_number_prefix"] ??= invoice["artefact_number"] == null ? InvoicePrefix() : ""; // DE sends the whole number
                 invoice["artefact_number"] ??= number.ToString(CultureInfo.InvariantCulture);
                 if (Data["invoice_settings"] is JsonObject settings) settings["sales_invoice_next_number"] = (number + 1).ToString(CultureInfo.InvariantCulture);
             }
