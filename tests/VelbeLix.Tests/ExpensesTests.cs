@@ -158,7 +158,7 @@ namespace VelbeLix.Tests
 
             Assert.Contains("tap-area \"Expense type | Travel (7400)\"", screens);
             Assert.Contains("+-- ExpensesDetail", screens);
-            Assert.Contains("cell \"Travel\" | \"Ann\" | ", screens);
+            Assert.Contains("cell \"Travel\" | \"Acme\" | ", screens);
             Assert.Contains("\"$100.00\"", screens.Substring(screens.LastIndexOf("+-- ExpensesList")));
         }
 
