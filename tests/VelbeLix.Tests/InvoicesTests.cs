@@ -105,7 +105,7 @@ namespace VelbeLix.Tests
             var screens = phone.Run(Steps(NewPhone,
                 "tap 14", "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme GmbH", "tap 1",
                 "tap 13", "type 3 Widget", "pick 6 Sales (4000)", "type 12 100", "pick 14 19%", "tap 1",
-                "tap 18", "type 3 Consulting", "pick 6 Services (4001)", "type 12 50", "pick 14 7%", "tap 1",
+                "tap 18", "type 3 Consulting", "pick 6 Other income (4900)", "type 12 50", "pick 14 7%", "tap 1",
                 "screen", "tap 1"));
 
             Assert.Contains("label \"Invoice number\"\n| [6]  entry = \"SI-1\"", After(screens, "screen"));
@@ -141,8 +141,8 @@ namespace VelbeLix.Tests
         {
             var screens = new TestPhone(_server, "fr-FR").Run(Steps(NewPhone,
                 "tap 14", "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme SARL", "tap 4", "type 6 1 rue de Paris", "type 8 75001", "type 9 Paris", "tap 1",
-                "tap 11", "type 3 Widget", "type 8 100", "tap 1",
-                "tap 16", "type 3 Consulting", "type 6 2", "type 8 50", "type 10 10", "tap 1",
+                "tap 11", "type 3 Widget", "type 8 100", "pick 12 Exonere", "tap 1",
+                "tap 16", "type 3 Consulting", "type 6 2", "type 8 50", "type 10 10", "pick 12 Exonere", "tap 1",
                 "screen", "tap 1"));
 
             Assert.Contains("picker \"Required\" = \"Bank transfer\"", After(screens, "screen"));
