@@ -69,6 +69,37 @@ namespace VelbeLix.Tests
         }
 
         [Fact]
+        public void AUsInvoiceTakesTheUsTaxRatesAndIsSavedFoundUnderItsFilterAndBySearchAndEdited()
+        {
+            var phone = new TestPhone(_server, "en-US");
+            var created = phone.Run(Steps(NewPhone,
+                "tap 14",
+                "tap 4", "tap 3", "type 5 Acme Inc", "type 6 Alice Smith", "tap 1",
+                "tap 9", "tap 4", "tap 4", "type 5 Widget", "pick 7 Sales", "type 9 100", "pick 13 Sales tax", "tap 2", "back", "tap 6", "tap 1",
+                "tap 15", "tap 4", "tap 4", "tap 4", "type 5 Consulting", "pick 7 Sales", "type 9 50", "pick 15 Combined tax", "tap 2", "back", "tap 6", "tap 1",
+                "tap 1"));
+
+            var detail = After(created, "tap 1");
+            Assert.Contains("+-- SalesInvoiceDetail \"SI-1\"", detail);
+            Assert.Contains("label \"Widget\"", detail);
+            Assert.Contains("label \"Consulting\"", detail);
+            Assert.Contains("label \"$150.00\"", detail);
+            Assert.Contains("label \"$13.00\"", detail);     // 8 % sales tax of 100 + 10 % combined (7 + 3) of 50
+            Assert.Contains("label \"$163.00\"", detail);
+
+            var found = phone.Run(Steps(KnownPhone, "tap 11", "tap 3", "tap 7", "tap 4", "type 6 nobody", "type 6 acme", "tap 8", "tap 3", "type 34 Thank you", "tap 1"));
+
+            Assert.Contains("+-- SalesInvoiceList \"Outstanding\"", found);
+            Assert.Contains("label \"No results found\"", After(found, "type 6 nobody"));
+            Assert.Contains("cell \"Acme Inc\" | \"Alice Smith\"", After(found, "type 6 acme"));
+            Assert.Contains("+-- SalesInvoiceCreateEdit \"Edit SI-1\"", After(found, "tap 3"));
+            var edited = After(found, "tap 1");
+            Assert.Contains("+-- SalesInvoiceDetail \"SI-1\"", edited);
+            Assert.Contains("label \"Thank you\"", edited);
+            Assert.Contains("label \"$163.00\"", edited);
+        }
+
+        [Fact]
         public void SavingAnInvoiceWithoutAContactOrLineItemsIsRefused()
         {
             var screens = new TestPhone(_server, "en-GB").Run(Steps(NewPhone, "tap 14", "tap 1"));

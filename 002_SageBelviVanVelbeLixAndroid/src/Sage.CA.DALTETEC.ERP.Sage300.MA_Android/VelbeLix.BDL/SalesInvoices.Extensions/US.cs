@@ -83,7 +83,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices.Extensions
 
             LineItems.Add(new KeyValuePair<string, string>("ledger_account_id", itemDetail.LedgerAccountId.ToString()));
             LineItems.Add(new KeyValuePair<string, string>("quantity", itemDetail.Quantity.ToString(CultureInfo.InvariantCulture)));
-            LineItems.Add(new KeyValuePair<string, string>("tax_rate_id", itemDetail.TaxCode.Id.ToString()));
+            LineItems.Add(new KeyValuePair<string, string>("tax_rate_id", (itemDetail.TaxCode?.Id ?? itemDetail.GetTaxCodeId()).ToString()));
             LineItems.Add(new KeyValuePair<string, string>("unit_price", itemDetail.UnitPrice.ToString(CultureInfo.InvariantCulture)));
 
 
