@@ -109,6 +109,8 @@ namespace ApiServer
             JsonArray list = List(name);
             string parentId = parent == null ? null : IdOf(parent);
             JsonObject item = id == null ? null : Find(list, id);
+            if (name == "expenses" && (method == "POST" || method == "PUT") && ExpenseRefusal(form) is string refusal)
+                return Program.Error(422, "ValidationError", refusal, source);
             if (item != null && parent != null && item["sales_invoice_id"]?.ToString() != parentId) item = null;
             switch (method)
             {
@@ -407,6 +409,14 @@ namespace ApiServer
         }
 
         static decimal R(decimal d) => Math.Round(d, 2, MidpointRounding.AwayFromZero);
+
+        // As the API does: an expense needs an amount above zero and a category (GB destination, the others a ledger account).
+        static string ExpenseRefusal(List<KeyValuePair<string, string>> form)
+        {
+            bool Positive(params string[] fields) => form.Any(p => fields.Any(f => p.Key.EndsWith("[" + f + "]")) && Num(JsonValue.Create(p.Value)) > 0);
+            if (!Positive("amount", "total", "sub_total")) return "An expense needs an amount above zero.";
+            return Positive("destination_id", "ledger_account_id") ? null : "An expense needs a category.";
+        }
 
         // An expense's gross amount: GB sends the amount and its tax, the others the total and its VAT; included tax adds nothing.
         // ES: the IRPF withheld and the deductible part are percentages of it.

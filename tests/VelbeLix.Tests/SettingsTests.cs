@@ -114,7 +114,7 @@ namespace VelbeLix.Tests
                 "tap 6", "screen", "tap 1", "screen", "tap 2", "screen", "tap 1",
                 "tap 4", "screen", "tap 3", "screen", "tap 2", "screen"));
             Assert.Contains("Please fill in all required fields.", screens);
-            Assert.Contains("cell \"Quebec\" | \"Exempt\"", Last(screens));
+            Assert.Contains("cell \"Quebec\" | \"GST\"", Last(screens));
 
             screens = phone.Run("tap 1", "tap 7", "tap 7", "tap 7", "tap 7", "screen", "tap 1", "screen", "tap 9", "tap 6", "screen",
                 "tap 8", "screen", "tap 1", "screen", "toggle 10", "tap 2", "screen");

@@ -58,7 +58,7 @@ namespace VelbeLix.Tests
             var service = (Service)await new Service { Description = "Consulting", PeriodRatePrice = 80m, LedgerAccountId = 3 }.Save();
             var invoice = (SalesInvoice)await new SalesInvoice { Contact = contact, ContactId = contact.Id, InvoiceDate = "2026-12-01", DueDate = "2026-12-31",
                 LineItems = new List<LineItem> { new LineItem { Description = "Widget", Quantity = 2, UnitPrice = 10m, TaxCode = new TaxRate { Id = 1 }, LedgerAccount = new LedgerAccount { Id = 2 } } } }.Save();
-            var expense = (Expenditures)await new Expenditures { Date = "2026-11-30", Reference = "R1", GrossAmount = 12m, TaxAmount = 2m, Contact = contact,
+            var expense = (Expenditures)await new Expenditures { Date = "2026-11-30", Reference = "R1", Amount = 10m, GrossAmount = 12m, TaxAmount = 2m, Contact = contact,
                 Destination = new ExpenseTypes { Id = 1 }, PaymentMethod = new ExpenseMethods { Id = 1 }, TaxRate = new TaxRate { Id = 1 },
                 BankAccount = new BankAccounts { LedgerAccount = new LedgerAccount { Id = 1 } } }.Save();
 
