@@ -177,5 +177,21 @@ namespace VelbeLix.Tests
 
             Assert.Equal(Sage.BelviVan.VelbeLix.Support.Managers.CultureUtilities.FormatCurrencyCulture(shown).Trim(), expense.CurrencyGrossAmount);
         }
+
+        [Fact]
+        public void AGBExpensePaidInCashWithVatIncludedIsSavedFromTheCashInHandAccount()
+        {
+            var screens = new TestPhone(_server, "en-GB").Run(Then(
+                "tap 4", "type 3 Acme", "tap 6", "tap 1",
+                "toggle 8", "type 6 120", "pick 10 Standard (20)%", "pick 14 Travel", "pick 16 Cash", "tap 2"));
+
+            Assert.DoesNotContain("Please set up a bank account", screens);
+            Assert.Contains("picker \"Required\" = \"Cash in hand\" (1 choices)", screens);
+            Assert.Contains("entry \"\" = \"£20.00\"", screens);
+            var detail = screens.Substring(screens.LastIndexOf("+-- ExpensesDetail"));
+            Assert.Contains("label \"£120.00\"", detail);
+            Assert.Contains("label \"£20.00\"", detail);
+            Assert.Contains("label \"Cash in hand (1210)\"", detail);
+        }
     }
 }
