@@ -177,5 +177,24 @@ namespace VelbeLix.Tests
 
             Assert.Equal(Sage.BelviVan.VelbeLix.Support.Managers.CultureUtilities.FormatCurrencyCulture(shown).Trim(), expense.CurrencyGrossAmount);
         }
+
+        [Fact]
+        public void ACAExpenseInAlbertaTakesItsGstFromTheTotalAndIsRefusedWithoutACategoryOrAnAmount()
+        {
+            var screens = new TestPhone(_server, "en-CA").Run(Then(
+                "tap 4", "tap 2", "tap 1",
+                "tap 5", "tap 2", "pick 10 Current account", "pick 12 Credit card", "pick 20 GST", "tap 2", "tap 1",
+                "type 22 105", "tap 2"));
+
+            Assert.Contains("\"Please fill in all required fields.\"", screens);
+            Assert.Contains("\"A problem occurred creating the expense. Please try again.\"", screens);
+            Assert.Contains("entry = \"$100.00\"", screens);
+            Assert.Contains("entry \"\" = \"$5.00\"", screens);
+            var detail = screens.Substring(screens.LastIndexOf("+-- ExpensesDetail"));
+            Assert.Contains("label \"Alberta\"", detail);
+            Assert.Contains("label \"$100.00\"", detail);
+            Assert.Contains("label \"$5.00\"", detail);
+            Assert.Contains("label \"$105.00\"", detail);
+        }
     }
 }
