@@ -177,5 +177,19 @@ namespace VelbeLix.Tests
 
             Assert.Equal(Sage.BelviVan.VelbeLix.Support.Managers.CultureUtilities.FormatCurrencyCulture(shown).Trim(), expense.CurrencyGrossAmount);
         }
+
+        [Fact]
+        public void AnESExpenseIsSavedWithThePaymentMethodPicked()
+        {
+            var phone = new TestPhone(_server, "es-ES");
+            var user = "expenses-" + Guid.NewGuid().ToString("N");
+            var toList = new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).Concat(new[] { "tap 1", "tap 6" });
+            var screens = phone.Run(toList.Concat(new[] { "tap 4", "tap 5", "tap 2", "type 17 40", "pick 13 Credit card", "tap 2" }).ToArray());
+            _server.SignIn("es-ES", user);
+
+            Assert.Contains("+-- ExpensesDetail", screens);
+            var expense = Assert.Single(new Expenditures().TryGet<Expenditures>());
+            Assert.Equal(4, expense.PaymentMethod.Id);
+        }
     }
 }
