@@ -177,5 +177,25 @@ namespace VelbeLix.Tests
 
             Assert.Equal(Sage.BelviVan.VelbeLix.Support.Managers.CultureUtilities.FormatCurrencyCulture(shown).Trim(), expense.CurrencyGrossAmount);
         }
+
+        [Fact]
+        public void AFRExpenseIsRefusedEmptyThenSavedWithTheVatIncludedInItsTotal()
+        {
+            var screens = new TestPhone(_server, "fr-FR").Run(Then(
+                "tap 4", "tap 2", "tap 1",
+                "type 3 Dupont", "tap 6", "tap 1", "tap 5", "tap 5",
+                "type 10 120", "pick 12 Credit card", "tap 2"));
+
+            Assert.Contains("\"A problem occurred creating the expense. Please try again.\"", screens);
+            var form = screens.Substring(screens.IndexOf("> type 10 120"));
+            Assert.Contains("picker \"Required\" = \"Normal (20)%\"", form);
+            Assert.Contains("label \"20,00 €\"", form.Substring(0, form.IndexOf("> pick 12")));
+            var detail = screens.Substring(screens.LastIndexOf("+-- ExpensesDetail"));
+            Assert.Contains("label \"120,00 €\"", detail);
+            Assert.DoesNotContain("140,00 €", detail);
+            Assert.Contains("label \"Credit card\"", detail);
+            Assert.Contains("label \"20%\"", detail);
+            Assert.Contains("label \"20,00 €\"", detail);
+        }
     }
 }

@@ -194,7 +194,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			}
 			else
 			{
-				_paymethod = _paymentMethods.FirstOrDefault(p => p.Name.Contains("Bank transfer"));
+				_paymethod = _paymentMethods.FirstOrDefault(p => p.Name == _paymentMethodPicker.Items.ElementAtOrDefault(_paymentMethodPicker.SelectedIndex));
 				_expensesViewModel.Expenses.PaymentMethodUs = _paymethod;
 				switch (App.Country)
 				{

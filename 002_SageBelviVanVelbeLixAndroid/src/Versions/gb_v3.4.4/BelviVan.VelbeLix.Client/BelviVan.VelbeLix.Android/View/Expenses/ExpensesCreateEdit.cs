@@ -99,7 +99,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             {
                 if (taxRate != null)
                 {
-                    _vatPicker.SelectedIndex = _vatPicker.Items.IndexOf(taxRate.FormatPercentage);
+                    _vatPicker.SelectedIndex = _vatPicker.Items.IndexOf(App.Country != CountryEnum.DE ? taxRate.FormatVatScheme : taxRate.FormatPercentage);
                     
                     _vatPicker.IsEnabled = selectedCategory.IsVatChangeable;
                 }

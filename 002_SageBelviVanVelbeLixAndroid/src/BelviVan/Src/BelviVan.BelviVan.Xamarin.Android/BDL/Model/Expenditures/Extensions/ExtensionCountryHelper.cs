@@ -65,6 +65,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Expenditures.Extensions
                 .AddPairs(taxBuilder.AddNullable(x => x.Id, "tax_rate_id", isRequired: true, includeIsCreated: true))
                 .AddValue(x => x.Amount, "total", isRequired: true, includeIsCreated: true)
                 .AddNullable(x => x.VatAmount, null, false, true)
+                .AddValue(x => x.ExpensesIncludesTax, "is_tax_included", false, true)
                 .ToString();
 
             return result;
