@@ -219,6 +219,23 @@ namespace VelbeLix.Tests
             Assert.Contains("+-- ExpensesDetail", screens);
             var expense = Assert.Single(new Expenditures().TryGet<Expenditures>());
             Assert.Equal(4, expense.PaymentMethod.Id);
+        public void AFRExpenseIsRefusedEmptyThenSavedWithTheVatIncludedInItsTotal()
+        {
+            var screens = new TestPhone(_server, "fr-FR").Run(Then(
+                "tap 4", "tap 2", "tap 1",
+                "type 3 Dupont", "tap 6", "tap 1", "tap 5", "tap 5",
+                "type 10 120", "pick 12 Credit card", "tap 2"));
+
+            Assert.Contains("\"A problem occurred creating the expense. Please try again.\"", screens);
+            var form = screens.Substring(screens.IndexOf("> type 10 120"));
+            Assert.Contains("picker \"Required\" = \"Normal (20)%\"", form);
+            Assert.Contains("label \"20,00 €\"", form.Substring(0, form.IndexOf("> pick 12")));
+            var detail = screens.Substring(screens.LastIndexOf("+-- ExpensesDetail"));
+            Assert.Contains("label \"120,00 €\"", detail);
+            Assert.DoesNotContain("140,00 €", detail);
+            Assert.Contains("label \"Credit card\"", detail);
+            Assert.Contains("label \"20%\"", detail);
+            Assert.Contains("label \"20,00 €\"", detail);
         }
     }
 }
