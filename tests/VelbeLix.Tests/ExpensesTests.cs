@@ -192,6 +192,9 @@ namespace VelbeLix.Tests
             Assert.Contains("label \"£120.00\"", detail);
             Assert.Contains("label \"£20.00\"", detail);
             Assert.Contains("label \"Cash in hand (1210)\"", detail);
+        }
+
+        [Fact]
         public void ACAExpenseInAlbertaTakesItsGstFromTheTotalAndIsRefusedWithoutACategoryOrAnAmount()
         {
             var screens = new TestPhone(_server, "en-CA").Run(Then(
@@ -208,6 +211,9 @@ namespace VelbeLix.Tests
             Assert.Contains("label \"$100.00\"", detail);
             Assert.Contains("label \"$5.00\"", detail);
             Assert.Contains("label \"$105.00\"", detail);
+        }
+
+        [Fact]
         public void AnESExpenseIsSavedWithThePaymentMethodPicked()
         {
             var phone = new TestPhone(_server, "es-ES");
@@ -219,6 +225,9 @@ namespace VelbeLix.Tests
             Assert.Contains("+-- ExpensesDetail", screens);
             var expense = Assert.Single(new Expenditures().TryGet<Expenditures>());
             Assert.Equal(4, expense.PaymentMethod.Id);
+        }
+
+        [Fact]
         public void AFRExpenseIsRefusedEmptyThenSavedWithTheVatIncludedInItsTotal()
         {
             var screens = new TestPhone(_server, "fr-FR").Run(Then(
