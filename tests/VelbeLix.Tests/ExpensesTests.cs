@@ -23,16 +23,16 @@ namespace VelbeLix.Tests
         }
 
         // From the start to the expenses list of a new phone: update alert, sign-in, PIN 1111 three times, menu, Expenses.
-        static string[] ToExpensesList()
+        static string[] ToExpensesList(string user)
         {
-            return new[] { "tap 1", "screen", "type 1 expenses-" + Guid.NewGuid().ToString("N"), "type 2 secret", "tap 4" }
+            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }
                 .Concat(Enumerable.Repeat("tap 7", 12))
                 .Concat(new[] { "tap 1", "tap 6" }).ToArray();
         }
 
         static string[] Then(params string[] commands)
         {
-            return ToExpensesList().Concat(commands).ToArray();
+            return ToExpensesList("expenses-" + Guid.NewGuid().ToString("N")).Concat(commands).ToArray();
         }
 
         [Fact]
@@ -87,8 +87,7 @@ namespace VelbeLix.Tests
         {
             var phone = new TestPhone(_server, "en-GB");
             var user = "expenses-" + Guid.NewGuid().ToString("N");
-            var toList = new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).Concat(new[] { "tap 1", "tap 6" });
-            phone.Run(toList.Concat(new[] { "tap 4", "type 6 50", "pick 14 Travel", "pick 16 Bank transfer", "tap 2" }).ToArray());
+            phone.Run(ToExpensesList(user).Concat(new[] { "tap 4", "type 6 50", "pick 14 Travel", "pick 16 Bank transfer", "tap 2" }).ToArray());
             _server.SignIn("en-GB", user);
             var expense = Assert.Single(new Expenditures().TryGet<Expenditures>());
             await expense.Delete();
@@ -218,8 +217,7 @@ namespace VelbeLix.Tests
         {
             var phone = new TestPhone(_server, "es-ES");
             var user = "expenses-" + Guid.NewGuid().ToString("N");
-            var toList = new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).Concat(new[] { "tap 1", "tap 6" });
-            var screens = phone.Run(toList.Concat(new[] { "tap 4", "tap 5", "tap 2", "type 17 40", "pick 13 Credit card", "tap 2" }).ToArray());
+            var screens = phone.Run(ToExpensesList(user).Concat(new[] { "tap 4", "tap 5", "tap 2", "type 17 40", "pick 13 Credit card", "tap 2" }).ToArray());
             _server.SignIn("es-ES", user);
 
             Assert.Contains("+-- ExpensesDetail", screens);
