@@ -9,12 +9,14 @@
 //     grant_type=refresh_token&refresh_token=R
 //     grant_type=authorization_code&code=C              the code is taken as the user name
 //   -> {"access_token","token_type":"Bearer","expires_in":3600,"scope","refresh_token"}.
-//   User names: "unsupported..." gets scope "unsupported_service" and "unsupported_service":"true"; "noinvoices..." gets can_create_invoices=false;
+//   User names: "unsupported..." gets scope "unsupported_service" and "unsupported_service":"true";
 //   A CA token carries "language": "fr" for user names "fr...", else "en".
 //   "cashbook..." gets a "me" reply that lists the cashbook service (which the app does not support).
 //   /{any}/{any}/{entity path}: the first two segments are the base (account base /accounts/v1, core base /core/v1,
 //   any names), the rest is the entity path (contacts, contacts/5, sales_invoices/5/payments, me, user, ...).
 //   Every API call needs "Authorization: Bearer {access_token}".
+//   Every user's plan has no invoicing (can_create_invoices=false, invoices_left_to_create=0), whatever the app sends.
+//   Tests only: POST /test/invoicing?user=NAME[&left=N] gives NAME's stores, in every country, invoicing and N (100) invoices.
 //
 // Country: each user has one data store per country, seeded from seed.json ("common" plus the country's own part).
 //   The country of a request is, first found: an X-Country header, a "country" query parameter, a base version
@@ -52,6 +54,7 @@ namespace ApiServer
         public Dictionary<string, Tok> Tokens { get; set; } = new Dictionary<string, Tok>();
         public Dictionary<string, Tok> RefreshTokens { get; set; } = new Dictionary<string, Tok>();
         public Dictionary<string, Store> Stores { get; set; } = new Dictionary<string, Store>();
+        public Dictionary<string, int> Invoicing { get; set; } = new Dictionary<string, int>();
     }
 
     public static class Program
@@ -132,6 +135,15 @@ namespace ApiServer
             {
                 var form = Store.ParsePairs(body).Concat(query).GroupBy(p => p.Key).ToDictionary(g => g.Key, g => g.First().Value);
                 return Token(form, headers);
+            }
+
+            if (method == "POST" && path == "/test/invoicing")
+            {
+                string name = query.LastOrDefault(p => p.Key == "user").Value ?? string.Empty;
+                state.Invoicing[name] = int.TryParse(query.LastOrDefault(p => p.Key == "left").Value, out int left) ? left : 100;
+                foreach (Store each in state.Stores.Values.Where(s => s.User == name)) each.Plan(state.Invoicing[name]);
+                Save();
+                return new Reply(204, null, null);
             }
 
             string auth = headers["Authorization"].ToString().Trim();
@@ -223,6 +235,7 @@ namespace ApiServer
             if (!state.Stores.TryGetValue(key, out Store store))
             {
                 store = Store.Create(user, country, seed);
+                store.Plan(state.Invoicing.TryGetValue(user, out int left) ? left : (int?)null);
                 state.Stores[key] = store;
             }
             return store;

@@ -37,6 +37,7 @@ namespace ApiServer
         public string Country { get; set; }
         public JsonObject Data { get; set; }
         public Dictionary<string, int> Seq { get; set; } = new Dictionary<string, int>();
+        public int? Invoices { get; set; }
 
         public static Store Create(string user, string country, JsonObject seed)
         {
@@ -49,11 +50,6 @@ namespace ApiServer
             string name = user.Contains('@') ? user.Substring(0, user.IndexOf('@')) : user;
             data["user"]["first_name"] = name;
             data["user"]["email"] = user.Contains('@') ? user : user + "@example.com";
-            if (user.StartsWith("noinvoices", StringComparison.OrdinalIgnoreCase))
-            {
-                data["invoice_settings"]["can_create_invoices"] = false;
-                data["invoice_settings"]["invoices_left_to_create"] = 0;
-            }
             for (int pass = 0; pass < 2; pass++)
             {
                 foreach (var pair in data.ToList())
@@ -62,6 +58,14 @@ namespace ApiServer
                 }
             }
             return store;
+        }
+
+        // The user's plan: invoicing with this many invoices left, or (null) none.
+        public void Plan(int? invoices)
+        {
+            Invoices = invoices;
+            Data["invoice_settings"]["can_create_invoices"] = invoices != null;
+            Data["invoice_settings"]["invoices_left_to_create"] = invoices ?? 0;
         }
 
         public Reply Api(string method, string[] segs, List<KeyValuePair<string, string>> query, List<KeyValuePair<string, string>> form, string source, bool pdf = false)
@@ -101,6 +105,7 @@ namespace ApiServer
                 if (method == "GET") return Json(200, single);
                 if (method != "PUT" && method != "POST") return Program.Error(405, "MethodNotAllowed", method + " is not allowed on " + path, source);
                 Merge(name, single, form);
+                if (name == "invoice_settings") Plan(Invoices);
                 Touch(single);
                 return Json(200, single);
             }

@@ -85,6 +85,15 @@ namespace VelbeLix.Tests
             }
         }
 
+        /// <summary>
+        /// Gives the user's plan invoicing, through the server replacement's route for tests.
+        /// </summary>
+        public void GrantInvoicing(string userName)
+        {
+            using (var client = new HttpClient())
+                client.PostAsync(BaseUrl + "/test/invoicing?user=" + Uri.EscapeDataString(userName), null).Result.EnsureSuccessStatusCode();
+        }
+
         public void Dispose()
         {
             _server.Kill(true);
