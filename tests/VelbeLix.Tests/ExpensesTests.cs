@@ -101,10 +101,11 @@ namespace VelbeLix.Tests
         [Fact]
         public void CancelLeavesWithoutSavingAndAnESExpenseWithholdsItsIrpf()
         {
-            var screens = new TestPhone(_server, "es-ES").Run(Then(
+            var user = "expenses-" + Guid.NewGuid().ToString("N");
+            var screens = new TestPhone(_server, "es-ES").Run(ToExpensesList(user).Concat(new[] {
                 "tap 4", "type 17 30", "tap 1",
                 "tap 4", "type 3 Garcia", "tap 6", "type 11 B12345678", "tap 1",
-                "tap 5", "tap 2", "type 17 100", "type 19 15", "pick 13 Credit card", "tap 2", "back"));
+                "tap 5", "tap 2", "type 17 100", "type 19 15", "pick 13 Credit card", "tap 2", "back" }).ToArray());
 
             var cancelled = screens.Substring(screens.IndexOf("> tap 1", screens.IndexOf("> type 17 30")));
             Assert.Contains("+-- ExpensesList \"Expenses\"", cancelled.Substring(0, cancelled.IndexOf("> tap 4")));
@@ -113,6 +114,8 @@ namespace VelbeLix.Tests
             Assert.Contains("label \"IRPF amount\"", detail);
             Assert.Contains("label \"15,00 €\"", detail);
             Assert.Contains("\"100,00 €\" | \"IRPF @ 15% = 15\"", screens.Substring(screens.LastIndexOf("+-- ExpensesList")));
+            _server.SignIn("es-ES", user);
+            Assert.Equal(4, Assert.Single(new Expenditures().TryGet<Expenditures>()).PaymentMethod.Id);   // Credit card
         }
 
         [Fact]
@@ -210,19 +213,6 @@ namespace VelbeLix.Tests
             Assert.Contains("label \"$100.00\"", detail);
             Assert.Contains("label \"$5.00\"", detail);
             Assert.Contains("label \"$105.00\"", detail);
-        }
-
-        [Fact]
-        public void AnESExpenseIsSavedWithThePaymentMethodPicked()
-        {
-            var phone = new TestPhone(_server, "es-ES");
-            var user = "expenses-" + Guid.NewGuid().ToString("N");
-            var screens = phone.Run(ToExpensesList(user).Concat(new[] { "tap 4", "tap 5", "tap 2", "type 17 40", "pick 13 Credit card", "tap 2" }).ToArray());
-            _server.SignIn("es-ES", user);
-
-            Assert.Contains("+-- ExpensesDetail", screens);
-            var expense = Assert.Single(new Expenditures().TryGet<Expenditures>());
-            Assert.Equal(4, expense.PaymentMethod.Id);
         }
 
         [Fact]

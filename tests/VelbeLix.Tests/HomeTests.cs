@@ -73,6 +73,7 @@ namespace VelbeLix.Tests
         public void TheHomePageShowsTheServersInvoiceTotalsAndItsTilesOpenTheLists()
         {
             var user = "home-" + Guid.NewGuid();
+            _server.GrantInvoicing(user);
             PostTwoInvoices(Token(user));
 
             var screens = new TestPhone(_server, "en-GB").Run(SignedIn(user, "tap 7", "back", "tap 11"));
@@ -112,12 +113,20 @@ namespace VelbeLix.Tests
         }
 
         [Fact]
-        public void NewInvoiceShowsTheUpgradeNoticeWhenTheBusinessCannotCreateInvoices()
+        public void NewInvoiceAndAddInvoiceShowTheUpgradeNoticeUntilThePlanHasInvoicing()
         {
-            var screens = new TestPhone(_server, "en-GB").Run(SignedIn("noinvoices-" + Guid.NewGuid(), "tap 14"));
+            var user = "plan-" + Guid.NewGuid();
+            var phone = new TestPhone(_server, "en-GB");
+            var screens = phone.Run(SignedIn(user, "tap 14", "back", "tap 11", "tap 5"));
 
             Assert.Contains("+-- UpgradeNotifyPage -  < back", After(screens, "tap 14"));
+            Assert.Contains("+-- UpgradeNotifyPage -  < back", After(screens, "tap 5"));
             Assert.DoesNotContain("SalesInvoiceCreateEdit", screens);
+
+            _server.GrantInvoicing(user);
+            screens = phone.Run(new[] { "tap 1" }.Concat(Enumerable.Repeat("tap 7", 4)).Concat(new[] { "tap 14" }).ToArray());
+
+            Assert.Contains("+-- SalesInvoiceCreateEdit", After(screens, "tap 14"));
         }
 
         [Fact]
@@ -125,6 +134,7 @@ namespace VelbeLix.Tests
         {
             var user = "summary-" + Guid.NewGuid();
             _server.SignIn("en-GB", user);
+            _server.GrantInvoicing(user);
             PostTwoInvoices(TokenHelper.TokenDetails.AccessToken);
             var home = new HomeViewModel();
 
@@ -147,16 +157,6 @@ namespace VelbeLix.Tests
             Assert.Equal(0, home.UnpaidInvoiceCount);
             Assert.Equal("£0.00", home.UnpaidInvoiceAmount);
             Assert.Equal("£0.00", home.OverdueInvoiceAmount);
-        }
-
-        [Fact]
-        public async Task ABusinessNamedNoInvoicesCannotCreateInvoices()
-        {
-            _server.SignIn("en-GB", "noinvoices-" + Guid.NewGuid());
-
-            var settings = (InvoiceSettings)await new InvoiceSettings().SyncOneObject(false);
-
-            Assert.False(settings.CanCreateInvoices);
         }
     }
 }

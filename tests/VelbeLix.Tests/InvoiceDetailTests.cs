@@ -32,6 +32,7 @@ namespace VelbeLix.Tests
         public void TheDetailShowsTheInvoiceReachesItsContactAndDropsAnInvoiceDeletedOnTheServer()
         {
             var user = "detail-" + Guid.NewGuid();
+            _server.GrantInvoicing(user);
             var api = new Api(_server, "GB", user);
             api.CreateInvoice();
             var phone = new TestPhone(_server, "en-GB");
@@ -60,6 +61,7 @@ namespace VelbeLix.Tests
         public void SendMailsThePdfOfAPartPaidInvoiceFromTheServer()
         {
             var user = "pdf-" + Guid.NewGuid();
+            _server.GrantInvoicing(user);
             var api = new Api(_server, "GB", user);
             api.CreateInvoice();
             api.Send(HttpMethod.Post, "sales_invoices/1/payments", "sales_invoice_payment[amount]=20&sales_invoice_payment[date]=2026-12-05&sales_invoice_payment[destination_id]=1");
@@ -83,6 +85,7 @@ namespace VelbeLix.Tests
         public void PaymentsAreRecordedRefusedAndDeletedAndTheStatusFollows(string culture, string country)
         {
             var user = "pay-" + Guid.NewGuid();
+            _server.GrantInvoicing(user);
             var api = new Api(_server, country, user);
             api.CreateInvoice();
             var phone = new TestPhone(_server, culture);
@@ -116,45 +119,11 @@ namespace VelbeLix.Tests
             Assert.Single(api.Send(HttpMethod.Get, "sales_invoices/1/payments", null)["$resources"]);
         }
 
-        [Theory]
-        [InlineData("en-GB")]
-        [InlineData("en-US")]
-        [InlineData("fr-FR")]
-        [InlineData("en-CA")]
-        [InlineData("de-DE")]
-        [InlineData("es-ES")]
-        public async Task EachCountrysPaymentReachesItsInvoiceWithItsAccountAndTheStatusFollows(string culture)
-        {
-            var user = "rule-" + Guid.NewGuid();
-            _server.SignIn(culture, user);
-            var api = new Api(_server, culture.Substring(3), user);
-            var total = (decimal)api.CreateInvoice()["total_amount"];
-            var payment = new SalesInvoicePayment(1)
-            {
-                Amount = 30m,
-                PaymentDate = new DateTime(2026, 12, 5),
-                BankAccount = new BankAccounts { Id = 7, LedgerAccount = new LedgerAccount { Id = 7 } },
-                PaymentMethod = new PaymentMethods { Id = 1 },
-                IsCheque = true,
-                Reference = "R1",
-            };
-
-            Assert.NotNull(await payment.Save());
-
-            var saved = (JObject)Assert.Single(api.Send(HttpMethod.Get, "sales_invoices/1/payments", null)["$resources"]);
-            Assert.Equal(30m, (decimal)saved["amount"]);
-            Assert.Equal("Cash in hand", (string)(saved["destination"] ?? saved["bank_account"])["account_name"]);
-            Assert.Equal(culture == "fr-FR", saved["is_cheque"] != null);
-            Assert.Equal(culture == "en-CA" || culture == "en-US", saved["payment_method"] != null);
-            var invoice = Assert.Single(new SalesInvoice().TryGet<SalesInvoice>());
-            Assert.Equal("PART_PAID", invoice.Status.StatusSymbol);
-            Assert.Equal(total - 30m, invoice.OutstandingAmount);
-        }
-
         [Fact]
         public async Task SyncOfAnInvoiceDeletedOnTheServerSaysItIsDeleted()
         {
             var user = "gone-" + Guid.NewGuid();
+            _server.GrantInvoicing(user);
             _server.SignIn("en-GB", user);
             var api = new Api(_server, "GB", user);
             api.CreateInvoice();

@@ -19,6 +19,7 @@ namespace VelbeLix.Tests
         public InvoicesTests(ApiServerFixture server)
         {
             _server = server;
+            _server.GrantInvoicing("user");     // the invoice jobs need a plan with invoicing
         }
 
         static readonly string[] NewPhone = new[] { "tap 1", "screen", "type 1 user", "type 2 secret", "tap 4" }

@@ -51,7 +51,9 @@ namespace VelbeLix.Tests
         [Fact]
         public async Task RecordsSavedByTheModelsReachTheServerAndDeleteRemovesThem()
         {
-            _server.SignIn("en-GB");
+            var user = "sync-" + Guid.NewGuid();
+            _server.SignIn("en-GB", user);
+            _server.GrantInvoicing(user);
             await new TaxRate().DataSync(true, true);
             var contact = (Contact)await new Contact { Name = "Acme", ContactType = new ContactTypes { Id = 1 }, MainAddress = new Address { Street1 = "1 High St", Country = new Country { Id = 1 } }, DeliveryAddress = new Address { Country = new Country { Id = 1 } } }.Save();
             var product = (Product)await new Product { Description = "Widget", ProductCode = "W1", SalesPrice = 10m, LedgerAccountId = 2 }.Save();
