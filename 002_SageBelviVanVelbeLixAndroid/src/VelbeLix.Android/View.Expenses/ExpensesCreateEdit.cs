@@ -87,6 +87,44 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			_addEditExpenseFormLayout.IsVisible = true;
 		}
 
+#if OTHER_APP_VERSION // GetContactRestoreAlertAndriod and OnDeleteClicked are built from their other copies, in Xamarin_7.5.0.0/Source/VelbeLix_Android/View/Expenses/ExpensesCreateEdit.cs
+		/// <summary>
+		/// Get restored contact alert
+		/// </summary>
+		public async void GetContactRestoreAlertAndriod()
+		{
+
+			_contactViewModel = new ContactViewModel()
+			{
+				Contact = _contact
+			};
+
+		    _contactViewModel.IsContactDeletedFromWeb = true;
+			var restore = await DisplayAlert(string.Empty, Catalog.GetString("Deleted_Contact_Message"), Catalog.GetString("Restore_Contact_Button"), Catalog.GetString("Delete_Contact_Button"));
+			if (!restore)
+			{
+				OnDeleteClicked();
+			}
+			else
+			{
+				OnRestoreClicked();
+			}
+		}
+
+		/// <summary>
+		/// Delete click
+		/// </summary>
+		private async void OnDeleteClicked()
+		{
+		    _expensesViewModel.TotalContacts.Remove(_expensesViewModel.TotalContacts.SingleOrDefault(cs => cs.ContactID == _contact.ContactID));
+		    _contactViewModel = new ContactViewModel() { Contact = _contact };
+            _contactViewModel.IsContactDeletedFromWeb = true;
+			var contactEditPage = new ContactCreateEdit(_contactViewModel);
+			contactEditPage.SetContactSaveDelegate(ContactUpdatedDelegate);
+			await Navigation.PushModalAsync(new NavigationPage(contactEditPage));
+		}
+#endif
+
 		/// <summary>
 		/// Confirm and delete the expense
         /// </summary>
@@ -183,7 +221,11 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 		/// Gets payment method as per app
 		/// Updates bank account(s) accordingly.
 		/// </summary>
+#if OTHER_APP_VERSION // first-commit name; UpdateBankAccountLayout is built from this copy, under the name its callers use (its copy in Innovation/Sage.BelviVan.VelbeLix.Android/View/Expenses/ExpensesCreateEdit.cs stays out)
+		private async Task SetPaymentMethod()
+#else
 		private async Task UpdateBankAccountLayout()
+#endif
 		{
 			_expensesViewModel.Expenses.PaymentMethod = _expensemethods.FirstOrDefault(m => m.Name == _paymentMethodPicker.Items.ElementAtOrDefault(_paymentMethodPicker.SelectedIndex));
 			if (App.Instance.CultureSettings.UseUKPaymentMethod)
@@ -238,7 +280,11 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			}
 		}
 
+#if OTHER_APP_VERSION // first-commit name; PaymentMethodSelectedIndexChangedEvent is built from this copy, under the name its callers use (its copy in Innovation/Sage.BelviVan.VelbeLix.Android/View/Expenses/ExpensesCreateEdit.cs stays out)
+        private async void UpdateBankAccountSelection(Picker paymentmethodPicker)
+#else
         private async void PaymentMethodSelectedIndexChangedEvent(object sender, EventArgs e)
+#endif
         {
             // Update the bank account layout once a payment method is selected
             if (_paymentMethodPicker.SelectedIndex == -1)
@@ -258,7 +304,11 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			{
 				var contactType = App.Instance.CultureSettings.UseSupplierContact ? 2 : 3;
 				var contactsList = new ContactsList(contactType, false, true);
+#if OTHER_APP_VERSION // GetCreatedContact (Code/Sage.BelviVan.VelbeLix.Xam/View/Expenses/ExpensesCreateEdit.cs) calls classes that exist nowhere in the tree; ContactSavedDelegate in VelbeLix/BelviVan.VelbeLix/View/Expenses/ExpensesCreateEdit.cs is built
+				contactsList.SetContactSaveDelegate(GetCreatedContact);
+#else
 				contactsList.SetContactSaveDelegate(ContactSavedDelegate);
+#endif
 				contactsList.ContactSelected += (s, selected) =>
 				{
 					Contact = (Contact)selected;

@@ -164,6 +164,20 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             InitalizeView();
         }
 
+#if OTHER_APP_VERSION // NavigateToContactDetail calls classes that exist nowhere in the tree (DetailsViewModelFactory, ContactDetailsPage); ContactSelected in VelbeLix/BelviVan.VelbeLix/View/Expenses/ExpensesCreateEdit.cs is built in its place
+        async void NavigateToContactDetail(string contactId)
+        {
+            _contactViewModel = await DetailsViewModelFactory.GetExpenseContacts(contactId, _apiObject);
+            _contactViewModel.OnContactDeleted = ContactDeletedDelegate;
+            await _contactViewModel.LoadAccountInformation(_contactViewModel.BankAccount);
+            var detailsPage = new ContactDetailsPage(_contactViewModel)
+            {
+                OnContactUpdated = ContactUpdated
+            };
+            await Navigation.PushAsync(detailsPage);
+        }
+#endif
+
         void ContactDeletedDelegate(Contact contact)
         {
             _contactViewModel = new ContactViewModel { Contact = contact };
@@ -175,6 +189,16 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             _expensesViewModel.TotalContacts.Remove(_expensesViewModel.TotalContacts.SingleOrDefault(r => r.Id == oldContactId));
             UpdateContactList(newContactId);
         }
+
+#if OTHER_APP_VERSION // GetCreatedContact calls classes that exist nowhere in the tree (DetailsViewModelFactory, ContactDetailsPage); ContactSavedDelegate in VelbeLix/BelviVan.VelbeLix/View/Expenses/ExpensesCreateEdit.cs is built in its place
+        async void GetCreatedContact(Contact contact)
+        {
+            _contactViewModel = await DetailsViewModelFactory.GetExpenseContacts(contact.ApiId, _apiObject);
+            _contactViewModel.OnContactDeleted = ContactDeletedDelegate;
+            await _contactViewModel.LoadAccountInformation(_contactViewModel.BankAccount);
+            await Navigation.PushAsync(new ContactDetailsPage(_contactViewModel));
+        }
+#endif
 
         /// <summary>
         /// Contact updated within details page
@@ -189,6 +213,87 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                 _expensesViewModel.GetContacts();
             }
         }
+
+#if OTHER_APP_VERSION // SaveExpenses calls classes that exist nowhere in the tree (SaveExpensesCommand, AttachmentViewModel, AttachmentDataService, UserDialogs, ExceptionHandlingService); GetSaveConfirmation in VelbeLix/BelviVan.VelbeLix/View/Expenses/ExpensesCreateEdit.cs is built in its place
+        private async void SaveExpenses()
+        {
+
+#pragma warning disable  4014 // Call is not awaited as it will execute on a different thread
+            if (IsBusy || IsInProcess)
+            {
+                return;
+            }
+
+            try
+            {
+                IsInProcess = true;
+                ShowIndicatorWithoutMessage();
+                _isSaving = true;
+                ToolbarItems.Clear();
+
+                _expensesViewModel.Expenses.Date = CultureUtilities.GetDateByLocale(_expensesViewModel.CreationDateTime);
+                var validationError = AttachmentViewModel.ValidateModel(AttachmentsList);
+                if (validationError != null)
+                {
+                    Alert(validationError.FriendlyError.Title, validationError.FriendlyError.FirstLine);
+                }
+                else
+                {
+                    // Save Expenses
+                    var command = new SaveExpensesCommand(_expensesViewModel.Expenses, false);
+                    SaveResult saveResult = await command.ExecuteSave();
+
+                    if (saveResult.Success)
+                    {
+                        _expensesViewModel.ExpenseSaved = true;
+                        await SaveAttachmentsAsync(_expensesViewModel.Expenses.Id, saveResult.Guid);
+                        // Service call to send Attachments to the file server
+                        if (AttachmentViewModel.NewAttachments(AttachmentsList).Count > 0 && ServiceHelper.RequestRequiresAttachmentToBeUploaded())
+                        {
+                            try
+                            {
+                                SendAttachmentResult result = null;
+                                await Task.Run(async () => result = await AttachmentDataService.UploadAttachments(AttachmentsList, _expensesViewModel.Expenses.Id));
+
+                                if (result != null && result.Success)
+                                {
+                                    AttachmentDataManager.DeleteAllForRecord(_expensesViewModel.Expenses.Id, false);
+                                    AttachmentsList = null;
+                                }
+                                else
+                                {
+                                    UserDialogs.AlertWarning(Catalog.GetString("OperationCouldNotBeCompletedKey"));
+                                    Navigation.PopAsync();
+                                    HideIndicatorWithoutMessage();
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                Logger.Error(ex);
+                                ExceptionHandlingService.ProcessException(ex);
+                            }
+                        }
+                    }
+                }
+                // close request
+                _callbackCommand = null;
+                _isSaving = false;
+                this.ToolbarItems.Clear();
+                SetTitleView();
+                SaveAttachmentAction();
+                PopViewWhenBackButtonPressed = true;
+                await Navigation.PopAsync();
+                HideIndicatorWithoutMessage();
+                IsInProcess = false;
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                ExceptionHandlingService.ProcessException(ex);
+            }
+#pragma warning restore
+        }
+#endif
 
         /// <summary>
         /// To create and initialize the picker controls

@@ -339,6 +339,195 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             layout.Children.Add(paymentmethodStack);
         }
 
+#if OTHER_APP_VERSION // PaymentMethodSelectedIndexChangedEvent and UpdateBankAccountLayout are built from their other copies, in VelbeLix.Android/View.Expenses/ExpensesCreateEdit.cs
+        private async void PaymentMethodSelectedIndexChangedEvent(object sender, EventArgs e)
+        {
+            if (_paymentMethodPicker.SelectedIndex < 0)
+            {
+                return;
+            }
+            if (App.Instance.CultureSettings.UseUSLayout || App.Country == CountryEnum.FR)
+            {
+                var selectedMethod = _paymentMethods.FirstOrDefault(
+                                s =>
+                                    s.Name ==
+                                    _paymentMethodPicker.Items[
+                                        _paymentMethodPicker.SelectedIndex]);
+                _expensesViewModel.Expenses.PaymentMethodUs = selectedMethod;
+            }else
+            {
+                var foundMethod =
+                _expensemethods.FirstOrDefault(
+                    s =>
+                        s.Name ==
+                        _paymentMethodPicker.Items[
+                            _paymentMethodPicker.SelectedIndex]);
+                _expensesViewModel.Expenses.PaymentMethod = foundMethod;
+            }
+            if(IsExistingExpense)
+            {
+                // Ticket:FSA-1062, when payment method is changed, old selected bank should be, if present bank is greater then last bank, present one will be taken into consideration.
+                if (_expensesViewModel.Expenses.PaymentMethod != null)
+                {
+                    var presentIndex = _expensesViewModel.PaymentMethods == null ? -1 : Array.IndexOf(
+                        Enum.GetValues(typeof(PaymentMethodType)), _expensesViewModel.PaymentMethods.PaymentMethodType);
+                    bool runUpdate = _expensesViewModel.PaymentMethods != null;
+
+                    if (App.Instance.CultureSettings.UseUSLayout || App.Country == CountryEnum.FR)
+                    {
+                        if (_paymethod.Id != presentIndex)
+                        {
+                            runUpdate = true;
+                        }
+                        if (_paymethod.Id == (int)PaymentMethodType.DirectDebit ||
+                            _paymethod.Id == (int)PaymentMethodType.Bacs)
+                        {
+                            runUpdate = false;
+                        }
+					}else{
+
+						if (_expensesViewModel.Expenses.PaymentMethod.Id != presentIndex)
+						{
+							runUpdate = true;
+						}
+						if (_expensesViewModel.Expenses.PaymentMethod.Id == (int)PaymentMethodType.DirectDebit ||
+							_expensesViewModel.Expenses.PaymentMethod.Id == (int)PaymentMethodType.Bacs)
+						{
+							runUpdate = false;
+						}
+                    }
+                    if (runUpdate)
+                    {
+                        var bankAccounts =
+                            await _expensesViewModel.SelectBankAccountAccordingToPaymentMethod(_bankAccounts);
+                        if (bankAccounts != null)
+                        {
+                            UpdateBankAccountsAsPerEnum(bankAccounts);
+                        }
+                        UpdateBankAccountLayout();
+                    }
+                }
+            }
+            else
+            {
+                if (App.Instance.CultureSettings.UseUSLayout || App.Country == CountryEnum.FR)
+                {
+                    if (_paymethod.Id == (int)PaymentMethodType.DirectDebit || _paymethod.Id == (int)PaymentMethodType.Bacs)
+                {
+                        _expensesViewModel.BankTypeSelection((int)_paymethod.Id, 0, 0);
+                }else
+                {
+                        var bankAccounts =
+                            await
+                                _expensesViewModel.SelectBankAccountAccordingToPaymentMethod(_bankAccounts);
+                    if (bankAccounts != null)
+                    {
+                        UpdateBankAccountsAsPerEnum(bankAccounts);
+                    }
+                    UpdateBankAccountLayout();
+                }
+                }
+                else if (_expensesViewModel.Expenses.PaymentMethod.Id == (int) PaymentMethodType.DirectDebit ||
+                    _expensesViewModel.Expenses.PaymentMethod.Id == (int) PaymentMethodType.Bacs)
+                {
+                    _expensesViewModel.BankTypeSelection(_expensesViewModel.Expenses.PaymentMethod.Id, 0, 0);
+                }
+                else
+                {
+                    var bankAccounts =
+                        await
+                            _expensesViewModel.SelectBankAccountAccordingToPaymentMethod(_bankAccounts);
+                    if (bankAccounts != null)
+                    {
+                        UpdateBankAccountsAsPerEnum(bankAccounts);
+                    }
+
+                    UpdateBankAccountLayout();
+                }
+                if (_paymentMethodPicker.SelectedIndex != 2 && _paymentMethodPicker.SelectedIndex!=7)
+                {
+                    _deviceWidth = _deviceWidth - _deviceWidth * 0.14;
+					_bankAccountPicker.WidthRequest = _deviceWidth;
+                }
+                else
+                {
+                    _bankAccountPicker.WidthRequest = Device.OnPlatform<int>(140, 160, 160);
+                }
+            }
+        }
+
+        private async Task UpdateBankAccountLayout()
+        {
+            if (_expensesViewModel.Expenses.BankAccount == null &&
+                ((_expensesViewModel.Expenses.PaymentMethod != null) || _paymethod != null) &&
+                (App.Instance.CultureSettings.UseUSLayout || (int)_paymethod.Id != (int)PaymentMethodType.DirectDebit ||
+                 (int)_paymethod.Id == (int)PaymentMethodType.Bacs ||
+                 (int)_paymethod.Id == (int)PaymentMethodType.DirectDepsit ||
+                 (int)_paymethod.Id != (int)PaymentMethodType.DebitCard ||
+                 (int)_paymethod.Id != (int)PaymentMethodType.Cash ||
+                 (int)_expensesViewModel.Expenses.PaymentMethod.Id !=
+                 (int)PaymentMethodType.DirectDebit || (int)_expensesViewModel.Expenses.PaymentMethod.Id != (int)PaymentMethodType.Bacs ||
+                (int)_expensesViewModel.Expenses.PaymentMethod.Id !=
+                 (int)PaymentMethodType.DirectDepsit ||
+                 (int)_expensesViewModel.Expenses.PaymentMethod.Id != (int)PaymentMethodType.DebitCard ||
+                 (int)_expensesViewModel.Expenses.PaymentMethod.Id != (int)PaymentMethodType.Cash))
+            {
+                var bankAccounts =
+                    await _expensesViewModel.SelectBankAccountAccordingToPaymentMethod(_bankAccounts);
+                if (bankAccounts != null)
+                {
+                    UpdateBankAccountsAsPerEnum(bankAccounts);
+                }
+            }
+            else
+            {
+                    _bankAccountPicker.SelectedIndex = ((App.Instance.CultureSettings.UseUSLayout || _paymethod !=null)
+                    && (int)_paymethod.Id != (int)PaymentMethodType.DebitCard &&
+                    (int)_paymethod.Id != (int)PaymentMethodType.Cash && (int)_paymethod.Id !=
+                    (int)PaymentMethodType.DirectDepsit)
+                    ? _bankAccounts.ToList().IndexOf(_expensesViewModel.Expenses.BankAccount)
+                    : _expensesViewModel.DefaultBankIndex;
+
+
+                _expensesViewModel.Expenses.BankAccount =
+                    (App.Instance.CultureSettings.UseUSLayout || _paymethod != null) && (int)_paymethod.Id != (int)PaymentMethodType.DebitCard &&
+                    (int)_paymethod.Id != (int)PaymentMethodType.Cash && (int)_paymethod.Id !=
+                    (int)PaymentMethodType.DirectDepsit
+                        ? _bankAccounts[_expensesViewModel.Expenses.BankAccount.Id]
+                        : _bankAccounts[_expensesViewModel.DefaultBankIndex];
+                _paymethod = ((App.Instance.CultureSettings.UseUSLayout || App.Country == CountryEnum.FR)
+                    && (int)_paymethod.Id != (int)PaymentMethodType.DebitCard &&
+                    (int)_paymethod.Id != (int)PaymentMethodType.Cash && (int)_paymethod.Id != (int)PaymentMethodType.DirectDepsit)
+                    ? _paymentMethods.FirstOrDefault(s => s.Id == _expensesViewModel.Expenses.PaymentMethodUs.Id)
+                    : (int)_expensesViewModel.Expenses.PaymentMethod.Id != (int)PaymentMethodType.DebitCard &&
+                      (int)_expensesViewModel.Expenses.PaymentMethod.Id != (int)PaymentMethodType.Cash &&
+                      (int)_expensesViewModel.Expenses.PaymentMethod.Id != (int)PaymentMethodType.DirectDepsit?_expensemethods[_expensesViewModel.Expenses.PaymentMethod.Id]:null;
+
+
+            }
+            if ((App.Instance.CultureSettings.UseUSLayout || _paymethod != null ) && (int)_paymethod.Id != (int)PaymentMethodType.DebitCard &&
+                (int)_paymethod.Id != (int)PaymentMethodType.Cash && (int)_paymethod.Id != (int)PaymentMethodType.DirectDepsit)
+            {
+                if (_expensesViewModel.Expenses.BankAccount.Status)
+                {
+                    _bankAccountPicker.WidthRequest = Device.OnPlatform<double>(_deviceWidth * 0.183, 160, 160);
+                    _bankAccountPicker.SelectedIndexChanged += (sender, e) =>
+                    {
+                        _expensesViewModel.Expenses.BankAccount =
+                            _bankAccounts[_bankAccountPicker.SelectedIndex];
+                    };
+                }
+            }
+            else
+            {
+                _bankAccountPicker.WidthRequest = Device.OnPlatform<double>(_deviceWidth * 0.014, 160, 160);
+                _bankAccountPicker.TextColor = Color.Transparent;
+                _bankAccountPicker.InputTransparent = true;
+                _bankAccountPicker.Title = null;
+            }
+        }
+#endif
+
         #endregion
 
     }

@@ -136,6 +136,28 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			_paymentMethods = PaymentMethodDataAccess.GetPaymentMethodsForExpenditure();
 		}
 
+#if OTHER_APP_VERSION // OnDelete in VelbeLix.Android/View.Expenses/ExpensesCreateEdit.cs is built in its place; GetDeleteConfirmation calls members that exist nowhere in the tree (GetDeleteAlertTitle, DeleteSelfAsync, _logger, _firstsyncEventsDelegate, DeletePendingTransactionMessage)
+		private async void GetDeleteConfirmation(Expenditures expenses)
+		{
+			var result = await this
+				.DisplayAlert(
+					this._expensesViewModel.Expenses.GetDeleteAlertTitle(),
+					this._expensesViewModel.Expenses.GetDeleteAlertMessage(),
+					Catalog.GetString("DELETE"),
+					Catalog.GetString("CancelButton"));
+
+			if (result)
+			{
+				await this._expensesViewModel.Expenses.DeleteSelfAsync();
+				this._logger.Log(@"Successfully deleted Expense.");
+
+				var app = (App)App.Current;
+				app._firstsyncEventsDelegate.LastDeleteEventTime = expenses.ModifiedAt;
+				await this._expensesViewModel.DeletePendingTransactionMessage(Catalog.GetString("ExpenseDeleted_Message") + " " + _expensesViewModel.Expenses.Payee);
+			}
+		}
+#endif
+
 		private BankAccountTypeEnum GetbankAccountTypeEnum()
 		{
 			if (App.Instance.CultureSettings.UseUKPaymentMethod)
@@ -243,7 +265,11 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 			IsFormValid();
 			MessagingCenter.Subscribe<ContactCellWithGrouping, string>(this, "ContactId", (sender, arg) =>
 			{
+#if OTHER_APP_VERSION // NavigateToContactDetail (Code/Sage.BelviVan.VelbeLix.Xam/View/Expenses/ExpensesCreateEdit.cs) calls classes that exist nowhere in the tree; ContactSelected above is built in its place
+				this.NavigateToContactDetail(arg);
+#else
 				this.ContactSelected(arg);
+#endif
 			});
 			if (this._isInitialLoad)
 			{

@@ -152,6 +152,10 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
         private const string NoVATLabel = "No VAT";
 
+#if OTHER_APP_VERSION // Contact is built from its other copy, in Xamarin_7.5.0.0/Source/VelbeLix_Android/View/Expenses/ExpensesCreateEdit.cs
+        private Sage.BelviVan.VelbeLix.BDL.Model.Contacts.Contact Contact { get; set; }
+#endif
+
         public ExpensesCreateEdit(ExpensesViewModel viewmodel)
         {
             DependencyService.Get<IDeviceDetails>().showDialog();
@@ -286,7 +290,11 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                         HorizontalOptions = LayoutOptions.StartAndExpand
                     };
 
+#if OTHER_APP_VERSION // GetDeleteConfirmation (VelbeLix/BelviVan.VelbeLix/View/Expenses/ExpensesCreateEdit.cs) calls members that exist nowhere in the tree; OnDelete in VelbeLix.Android/View.Expenses/ExpensesCreateEdit.cs is built in its place
+                    deleteButton.Clicked += (sender, e) => GetDeleteConfirmation(_expensesViewModel.Expenses);
+#else
                     deleteButton.Clicked += (sender, e) => OnDelete();
+#endif
                     deleteButton.SetBinding(IsVisibleProperty, "IsViewVisible");
                     layout.Children.Add(deleteButton);
                 }, null, null, null);
@@ -298,7 +306,141 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+#if OTHER_APP_VERSION // OnAppearing: this body calls classes that exist nowhere in the tree (MasterDetailPageNavigationRequestedEventArgs, MoneyJson, DinoSerializationHelper, ILocalizeService, ApplicationSettingsDataAccess); InitializeView in VelbeLix/BelviVan.VelbeLix/View/Expenses/ExpensesCreateEdit.cs is built in its place
+            IsEditVisible = true;
+            MessagingCenter.Send(new MasterDetailPageNavigationRequestedEventArgs(false), "ToggleNavigation");
+
+            // Enable Sync to happen; this happens when the user creates a contact while recording an expense; using MessageCenter we receive the Notification
+            // of a new Contact created.
+            MessagingCenter.Subscribe<ContactCellWithGrouping, string>(this, "ContactId", async (sender, contactUuid) =>
+            {
+               await CreateContactInUI();
+            });
+
+            if (!_isInitialLoad)
+            {
+                _isInitialLoad = true;
+                return;
+            }
+
+            _contactViewModel.SyncCompletedEvent += SyncContactCellCompletedEvent;
+
+            if (App.DataCreatedOnLaunch)
+            {
+                App.DataCreatedOnLaunch = false;
+                _deviceDetails.showDialog();
+            }
+
+            if (_expensesViewModel.VendorCreationCompleted)
+            {
+                _deviceDetails.showDialog();
+                _expensesViewModel.VendorCreationCompleted = false;
+            }
+
+            if (_expensesViewModel.IsLedgerCreationCompleted)
+            {
+                _deviceDetails.showDialog();
+            }
+
+            if (_expensesViewModel.PaymentMethodCreationCompleted)
+            {
+                _deviceDetails.showDialog();
+            }
+
+            if (!IsNewExpense)
+            {
+                if (LedgerAccountDataAccess.IsLedgerCreationCompleted) 
+                {
+                    LedgerAccountDataAccess.IsLedgerCreationCompleted = false;
+                }    
+
+                if (_expensesViewModel.Expenses.Money == null)
+                {
+                    _expensesViewModel.Expenses.Money = new MoneyJson();
+                }
+
+                if (_expensesViewModel.IsExpensesDeletedFromWeb)
+                {
+                    _deviceDetails.HideDialog();
+                    await DisplayAlert(string.Empty, Catalog.GetString("expensesDeletedMessage"), Catalog.GetString("OKButton"));
+                    _expensesDeleteDelegate();
+                    return;
+                }
+                
+                _expensesViewModel.Expenses = ExpenditureDataAccess.GetExpenditures(_expensesViewModel.Expenses.Id);
+
+                if (!_expensesViewModel.Expenses.IsDirty)
+                {
+                    // check whether the expense was marked for deletion AFTER a connection was re-established
+                    _expensesDeleteDelegate();
+                    return;
+                }
+
+                try
+                {
+                    _isInitialLoad = true;
+
+                    switch (App.Country)
+                    {
+                        case CountryEnum.GB:
+                            BuildView(_addEditExpenseFormLayout);
+                            break;
+                        case CountryEnum.US:
+                            BuildViewForUSCountry();
+                            break;
+                        case CountryEnum.DE:
+                            BindDEEmployee();
+                            SetContent();
+                            break;
+                        case CountryEnum.ES:
+                            BindESSupplier();
+                            Content = new ScrollView { Content = ContentView };
+                            break;
+                        case CountryEnum.FR:
+                            Content = new ScrollView { Content = ContentView };
+                            break;
+                    }
+
+                    if (_expensesViewModel.Expenses.BankAccount != null)
+                    {
+                        var paymentDate = DinoSerializationHelper.FormatSageDate(_expensesViewModel.Expenses.BankAccount.PaymentDate);
+                        PaymentDate.Text = Xamarin.Forms.DependencyService.Get<ILocalizeService>().FormatDate(paymentDate.Date.Date);
+                    }
+
+                    InitializeMasterData();
+                }
+                catch (Exception exception)
+                {
+                    ShowIssueReport(IssueReportType.Error, "Expense_CreateEdit_BindExpenseDetails", exception, "Expense creation form Error");
+                    _deviceDetails.HideDialog();
+                    await DisplayAlert(string.Empty, Catalog.GetString("DefaultExceptionMessage"), Catalog.GetString("OKButton"));
+                    _expensesDeleteDelegate();
+                    return;
+                }
+            }
+            else
+            {
+                if (ContactDataAccess.IsContactCreationCompleted)
+                {
+                    _deviceDetails.showDialog();
+                    _contactViewModel.SyncCompletedEvent -= SyncContactCellCompletedEvent;
+                }
+            }
+
+            SetContent();
+
+            if (!(Contact == null)) return;
+
+            VendorCell.SetValueText(Catalog.GetString("Vendor_Placeholder"));
+
+            var boolVal = bool.Parse(ApplicationSettingsDataAccess.Get(ApplicationSettingsConstants.IsSyncingEnabled));
+            if (boolVal)
+            {
+                _deviceDetails.showDialog();
+            }
+#else
             InitializeView();
+#endif
         }
 
         protected override void OnDisappearing()
@@ -358,12 +500,44 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
         private void AddToolBarItems()
         {
+#if OTHER_APP_VERSION // Cancel toolbar item: this handler calls classes that exist nowhere in the tree (MasterDetailPageNavigationRequestedEventArgs, ValidationHelper); OnPageTapped in VelbeLix.Android/View.Expenses/ExpensesCreateEdit.cs is built in its place
+            ToolbarItems.Add(new ToolbarItem(Catalog.GetString("Cancel"), null, async () =>
+            {
+                MessagingCenter.Send(new MasterDetailPageNavigationRequestedEventArgs(true), "ToggleNavigation");
+                if (_expensescancelDelegate != null)
+                {
+                    await _deviceDetails.showContactCreatedDialog();
+                }
+
+                if (ValidationHelper.HasChangedData(_expensesViewModel, this))
+                {
+                    bool isTransaction = CultureUtilities.TransactionDialogQuestion();
+                    if ((isTransaction && _expensescancelDelegate != null) || !isTransaction)
+                    {
+                        _expensescancelDelegate();
+                    }
+                    else
+                    {
+                        _deviceDetails.HideDialog();
+                    }
+                }
+                else
+                {
+                    _expensescancelDelegate();
+                }
+            }, 
+#else
             ToolbarItems.Add(new ToolbarItem(Catalog.GetString("Cancel"), null, () => OnPageTapped(this, EventArgs.Empty), 
+#endif
             ToolbarItemOrder.Primary, 
             _toolBarCancelPriority));
 
             var saveButtonText = Device.OnPlatform(Catalog.GetString("SaveLabel_IOS"), Catalog.GetString("SaveLabel_Andr"), Catalog.GetString("SaveLabel_Win"));
+#if OTHER_APP_VERSION // SaveExpenses (Code/Sage.BelviVan.VelbeLix.Xam/View/Expenses/ExpensesCreateEdit.cs) calls classes that exist nowhere in the tree; GetSaveConfirmation in VelbeLix/BelviVan.VelbeLix/View/Expenses/ExpensesCreateEdit.cs is built in its place
+            var toolBarSave = new ToolbarItem(saveButtonText, null, SaveExpenses, ToolbarItemOrder.Primary, _toolBarSavePriority);
+#else
             var toolBarSave = new ToolbarItem(saveButtonText, null, GetSaveConfirmation, ToolbarItemOrder.Primary, _toolBarSavePriority);
+#endif
             ToolbarItems.Add(toolBarSave);
         }
 

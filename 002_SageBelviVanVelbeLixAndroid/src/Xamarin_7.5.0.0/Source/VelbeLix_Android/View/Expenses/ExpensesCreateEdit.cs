@@ -328,7 +328,54 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
             //+++ Image on-tap:
             var tgr = new TapGestureRecognizer();
+#if OTHER_APP_VERSION // contact icon tap: OnContactTapped in VelbeLix.Android/View.Expenses/ExpensesCreateEdit.cs is built in place of this handler, which calls classes that exist nowhere in the tree (EditContactPage, NewContactPage, AddressBookService)
+            tgr.Tapped += async (sender, e) =>
+            {
+                if (_isContactCreated == false)
+                {
+                    _isContactCreated = true;
+                    var contact = _expensesViewModel.CreateNewContact(App.Instance.CultureSettings.ContactType) as EditContactPage;
+
+                    if (contact != null)
+                    {
+                        Contact = contact.ContactViewModel.Contact;
+
+                        if (App.Instance.CultureSettings.ContactType is ContactTypeEnum)
+                            Contact.Type = (ContactTypeEnum)App.Instance.CultureSettings.ContactType;
+                        
+
+                        await contact.ReturnDeletedContactText(Catalog.GetString(App.Instance.CultureSettings.UseSupplierContact
+                            ? "Deleted_Supplier_Detele_Message"
+                            : "Deleted_Contact_Detele_Message"));
+
+                        var newContactPage = new NewContactPage(contact);
+
+                        await Navigation.PushAsync(newContactPage);
+                    }
+                }
+                else
+                {
+                    _isContactCreated = false;
+                    _expensesViewModel.Busy = true;
+
+                    if (_contact != null)
+                    {
+                        Contact = _contact;
+                        _contactViewModel.IsContactDeletedFromWeb = false;
+                    }
+
+                    if (_taxrate != null)
+                        _taxrate = _expensesViewModel.TaxRate;
+
+                    _expensesViewModel.Busy = false;
+                }
+
+                _isContactCreated = !_isContactCreated;
+                ((ExpensesViewModel)BindingContext).Expenses.Contact = new AddressBookService().GetContact(_descEntry.Text);
+            };
+#else
             tgr.Tapped += OnContactTapped;
+#endif
 
             picIcon.GestureRecognizers.Add(tgr);
 
@@ -426,7 +473,11 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
         private ListView GetList()
         {
             var listView = new CustomListView();
+#if OTHER_APP_VERSION // OnListItemTapped in VelbeLix.Android/View.Expenses/ExpensesCreateEdit.cs is built in place of ItemTapped below
+            listView.ItemTapped += (sender, e) => ItemTapped(e);
+#else
             listView.ItemTapped += (sender, e) => OnListItemTapped(e);
+#endif
 
             listView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "LstContacts");
             listView.HasUnevenRows = true;
@@ -435,6 +486,50 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             listView.ItemTemplate = template;
             return listView;
         }
+
+#if OTHER_APP_VERSION // OnListItemTapped in VelbeLix.Android/View.Expenses/ExpensesCreateEdit.cs is built in its place; ItemTapped calls members that exist nowhere in the tree (_tapManager, Constants.ButtonTapDurationMsec)
+        async private void ItemTapped(ItemTappedEventArgs args)
+        {
+            _tapManager.LockScreen();
+            await Task.Delay(Constants.ButtonTapDurationMsec);
+
+            if (args != null && args.Item != null)
+            {
+                var listView = _contactListView;
+
+                if (listView != null)
+                    ((ListView)listView).ClearValue(ListView.SelectedItemProperty);
+
+                _expensesViewModel.Busy = true;
+                _contact = _expensesViewModel.Expenses.Contact;
+                _expensesViewModel.Expenses.Contact = args.Item as Contact;
+
+                if (_contact != null)
+                    _contactViewModel = new ContactViewModel { Contact = _contact };
+
+                if (_taxrate != null)
+                    _taxrate = _expensesViewModel.TaxRate;
+
+                _descEntry.Text = _expensesViewModel.Expenses.Contact.DisplayName;
+
+                _expensesViewModel.IsViewVisible = true;
+                _contactListView.IsVisible = false;
+                _expensesViewModel.Busy = false;
+                _addEditExpenseFormLayout.IsVisible = true;
+
+                if (Device.OS == TargetPlatform.iOS)
+                {
+                    GetContactRestoreAlertIOS();
+                }
+                else
+                {
+                    GetContactRestoreAlertAndriod();
+                }
+            }
+
+            _tapManager.UnlockScreen();
+        }
+#endif
 
         async private void GetContactRestoreAlertIOS()
         {

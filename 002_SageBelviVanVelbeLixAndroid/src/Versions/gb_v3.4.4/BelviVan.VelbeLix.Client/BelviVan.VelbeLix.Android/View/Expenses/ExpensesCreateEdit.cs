@@ -73,7 +73,11 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             var allItemsIconLayout = new StackLayout {Orientation = StackOrientation.Vertical, VerticalOptions = LayoutOptions.Center, Children = {allItemsIcon}};
 
             var tapCategories = new TapGestureRecognizer();
+#if OTHER_APP_VERSION // OnCategoryTapped in VelbeLix.Android/View.Expenses/ExpensesCreateEdit.cs is built in place of CategoryTapped below
+            tapCategories.Tapped += CategoryTapped;
+#else
             tapCategories.Tapped += OnCategoryTapped;
+#endif
             var categoryDetailsStackLayout = new StackLayout
             {
                 HeightRequest = Device.OnPlatform(40, 48,48),
@@ -85,6 +89,63 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             categoryDetailsStackLayout.GestureRecognizers.Add(tapCategories);
             layout.Children.Add(categoryDetailsStackLayout);
         }
+
+#if OTHER_APP_VERSION // OnCategoryTapped in VelbeLix.Android/View.Expenses/ExpensesCreateEdit.cs is built in its place; CategoryTapped calls classes that exist nowhere in the tree (ExpenseCategoryListPage, ExpenseCategoryListPageEs, AppNavigation)
+        private async void CategoryTapped(object sender, EventArgs e)
+        {
+            switch (App.Country)
+            {
+                case CountryEnum.ES:
+                case CountryEnum.FR:
+                    ExpenseCategoryListPageEs categoryPageEs;
+                   
+                    switch (_expensesViewModel.Expenses.Action)
+                    {
+                        case Constants.CreateOrEdit.Edit:
+                            categoryPageEs = Support.Managers.PageFactory.NewExpenseCategoryListPageEs(_expensesViewModel.LedgerTypesList.FilteredCategoryList(),
+                                _expensesViewModel.CurrentExpenses.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEventES);
+                            break;
+
+                        case Constants.CreateOrEdit.Copy:
+                            categoryPageEs = Support.Managers.PageFactory.NewExpenseCategoryListPageEs(_expensesViewModel.LedgerTypesList.FilteredCategoryList(),
+                                _expensesViewModel.CopiedExpenses.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEventES);
+                            break;
+
+                        default:
+                            categoryPageEs = Support.Managers.PageFactory.NewExpenseCategoryListPageEs(_expensesViewModel.LedgerTypesList.FilteredCategoryList(),
+                                _expensesViewModel.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEventES);
+                            break;
+                    }
+
+                    await AppNavigation.PushAsync(categoryPageEs);
+                    break;
+
+                default:
+                    ExpenseCategoryListPage categoryPage;
+                    
+                    switch (_expensesViewModel.Expenses.Action)
+                    {
+                        case Constants.CreateOrEdit.Edit:
+                            categoryPage = Support.Managers.PageFactory.NewExpenseCategoryListPage(_expensesViewModel.ExpenseTypesList.FilteredCategoryList(),
+                                _expensesViewModel.CurrentExpenses.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEvent);
+                            break;
+                       
+                        case Constants.CreateOrEdit.Copy:
+                            categoryPage = Support.Managers.PageFactory.NewExpenseCategoryListPage(_expensesViewModel.ExpenseTypesList.FilteredCategoryList(),
+                                _expensesViewModel.CopiedExpenses.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEvent);
+                            break;
+                        
+                        default:
+                            categoryPage = Support.Managers.PageFactory.NewExpenseCategoryListPage(_expensesViewModel.ExpenseTypesList.FilteredCategoryList(),
+                                _expensesViewModel.Expenses.Destination.DefaultLedgerAccountId, CategoryList_CategorySelectedEvent);
+                            break;
+                    }
+
+                    await AppNavigation.PushAsync(categoryPage);
+                    break;
+            }
+        }
+#endif
 
         private void CategoryList_CategorySelectedEvent(object sender, ItemTappedEventArgs args)
         {
