@@ -378,7 +378,12 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 		/// </summary>
 		async Task AddNewLineItemToInvoice()
 		{
+#if OTHER_APP_VERSION // AddNewLineItemToInvoice: this body calls a class that exists nowhere in the tree (AddLineItemToInvoice); AddNewLineItem in VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
+			var linesvisualElements = Layout.Children.Where(element => element.StyleId == "Lines");
+			await Navigation.PushAsync(new AddLineItemToInvoice { IsEnabled = false, LinesVisualElements = linesvisualElements }, true);
+#else
 			await AddNewLineItem();
+#endif
 		}
 
 		/// <summary>
