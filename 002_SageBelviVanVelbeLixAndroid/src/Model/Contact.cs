@@ -125,15 +125,6 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Contacts
             get { return Id == 0 ? 0 : (Voided || !string.IsNullOrEmpty(DeletedAt) ? 2 : 1); }
         }
 
-        /// <summary>
-        /// Which contacts a contact list shows, as its contact type id
-        /// </summary>
-        public enum ContactFlag
-        {
-            ANewContactAndCustomers = 1,
-            NewContactAndCustomersAndSuppliers = 3
-        }
-
 		public string StreetAddress
 		{
 			get
