@@ -122,7 +122,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             layout.Children.Add(GetBoxView);
         }
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // NavigateToContacts is built from its other copy, in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs
         async Task NavigateToContacts()
         {
             if (await this.TapLock()) return;
@@ -191,7 +191,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             _isContactCreated = true;
         }
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // GetCreatedContact is built from its other copy, in VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs
         private async void GetCreatedContact(Contact contact)
         {
             await Task.Delay(5);

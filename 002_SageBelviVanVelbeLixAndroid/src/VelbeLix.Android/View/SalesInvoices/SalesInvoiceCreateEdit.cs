@@ -246,7 +246,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             }
         }
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // SyncCompletedEvent is built from its other copy, in Sage.BelviVan/Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs
         /// <summary>
         /// Handles the sync event fired from View model.
         /// </summary>

@@ -125,7 +125,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         }
         #endregion
         #region Lifecycle
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // OnAppearing is built from its other copy, in VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs
         protected override async void OnAppearing()
         {
             base.OnAppearing();
@@ -483,7 +483,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
              null,
                 async () =>
                 {
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // Save toolbar item: this handler calls a member that exists nowhere in the tree (App.SetDefaultOrEditedInvoice); Save in Sage.BelviVan.VelbeLix/Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
                     _deviceDetails.showDialog();
 
                     _isSaveClicked = true;
@@ -498,7 +498,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             ToolbarItems.Add(new ToolbarItem(Catalog.GetString("Cancel"), null, async () =>
             {
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // Cancel toolbar item: this handler calls classes that exist nowhere in the tree (HttpClientExtensions, GenericHelper, FireAndForget); CancelClicked in VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
                 if (App.Instance.LocalAppContent.IsOnPopupPage || TapLock.IsNavLocked)
                 {
                     return;

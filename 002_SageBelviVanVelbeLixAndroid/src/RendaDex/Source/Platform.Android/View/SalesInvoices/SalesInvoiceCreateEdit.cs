@@ -22,7 +22,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
   {
     #region Methods
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // UpdateLineItem calls classes and members that exist nowhere in the tree (CompanyManager, IsBusyOverlayEnabled, LineItem.GetInclusiveAmountFromNet); nothing calls it
     /// <summary>
     /// Updates the line item.
     /// </summary>
@@ -135,7 +135,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
     }
 
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // SetCarriageToInvoice calls classes that exist nowhere in the tree (LookupManager, CompanyManager, LookupNavigateParameter); CarriageTapped in Sage.BelviVan.VelbeLix/Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
     /// <summary>
     /// Sets the carriage to invoice.
     /// </summary>

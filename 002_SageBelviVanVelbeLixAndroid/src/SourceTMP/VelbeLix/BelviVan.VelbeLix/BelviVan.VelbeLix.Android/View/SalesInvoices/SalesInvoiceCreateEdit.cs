@@ -94,7 +94,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             return correctionReasonLayout;
         }
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // CorrectionReasonTapped is built from its other copy, in Sage.BelviVan.VelbeLix/Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs
         private async void CorrectionReasonTapped(object sender, EventArgs e)
         {
             var correctionReasons = CorrectionReasonDataAccess.GetCorrectionReasonsWithFilterChange();
@@ -181,7 +181,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         {
         }
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // OnSaveClick is built from its other copy, in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs; IsDataValid and IsDataValidSpecificToLocale from theirs, in Sage.BelviVan.VelbeLix/Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs; SaveSalesInvoice calls classes that exist nowhere in the tree (IListDetails, ListDetails, InsightsHelper, ToastIOS.Toast)
         private async Task OnSaveClick()
         {
             var isDataValid = await IsDataValid();
@@ -285,7 +285,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             return list;
         }
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // NavigateToContactDetail calls members that exist nowhere in the tree (ContactDataAccess.CheckContactIfValid, PushCompatAsync); ShowContactDetail in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
         private async void NavigateToContactDetail(string contactId)
         {
             var contactServiceObject = await ContactDataAccess.CheckContactIfValid(contactId);
@@ -320,7 +320,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             UpdateContactList(newContactId);
         }
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // ItemTapped: OnItemSelected in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place; CreateNewContact calls a class and a member that exist nowhere in the tree (MvxContactViewType, IsContactRecordExists), and NavigateToContacts there is built in its place; ValidateRequiredAddressFields and IsContactAddressUpdated are built from their other copies, in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs
         private async void ItemTapped(ItemTappedEventArgs args)
         {
             if (args != null)
@@ -544,7 +544,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             await DisplayAlert(Catalog.GetString("Deleted_Contact_Message_Title"), message, Catalog.GetString("Delete_Or_Restore_Contact_Button"));
         }
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // GetContactRestoreAlertAndriod is built from its other copy, in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs
         private void GetContactRestoreAlertAndriod()
         {
             _contactViewModel = new ContactViewModel { Contact = _contact };
@@ -579,7 +579,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             }
         }
 
-#if OTHER_APP_VERSION
+#if OTHER_APP_VERSION // OnRestoreClicked is built from its other copy, in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs
         private async void OnRestoreClicked()
         {
             ISmartClient _smartClient;
