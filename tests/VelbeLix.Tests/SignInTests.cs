@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
 using Sage.BelviVan.VelbeLix;
 using Sage.BelviVan.VelbeLix.Android.DependencyService;
 using Sage.BelviVan.VelbeLix.BDL.Helpers;
@@ -204,6 +205,22 @@ namespace VelbeLix.Tests
 
             _server.SignIn("en-GB");
             Assert.True(await AccountSettingsHelper.HasSupportedService());
+        }
+
+        [Fact]
+        public void AnExpiredTokenIsRefreshedFromThePinUnlockAndStored()
+        {
+            var phone = PhoneWithPin("tess");
+            var accounts = Path.Combine(phone.DataFolder, "accounts-BelviVan-US.json");
+            var account = JArray.Parse(File.ReadAllText(accounts));
+            var expired = (string)account[0]["Properties"]["access_token"];
+            account[0]["Properties"]["expires_in"] = "01/01/2020 00:00:00";
+            File.WriteAllText(accounts, account.ToString());
+
+            var screens = phone.Run(new[] { "tap 1" }.Concat(Taps("7", 4)).ToArray());
+
+            Assert.Contains("+-- HomePage", screens);
+            Assert.NotEqual(expired, (string)JArray.Parse(File.ReadAllText(accounts))[0]["Properties"]["access_token"]);
         }
     }
 }

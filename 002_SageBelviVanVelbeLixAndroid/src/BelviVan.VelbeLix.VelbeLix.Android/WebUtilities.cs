@@ -17,9 +17,9 @@ namespace Sage.BelviVan.VelbeLix
 		{
 			using (var client = new HttpClient(new NativeMessageHandler()))
 			{
-				var response = await client.PostAsync(tokenUri, new FormUrlEncodedContent(data));
+				var response = await client.PostAsync(tokenUri, new FormUrlEncodedContent(data)).ConfigureAwait(false);
 				response.EnsureSuccessStatusCode();
-				var json = JObject.Parse(await response.Content.ReadAsStringAsync());
+				var json = JObject.Parse(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
 				return json.Properties().ToDictionary(p => p.Name, p => p.Value.ToString());
 			}
 		}
