@@ -147,6 +147,8 @@ namespace ApiServer
             Touch(item);
             if (name == "sales_invoices") Recalculate(item);
             if (name == "expenses") GrossAmount(item);
+            // GB posts a product's or service's notes as extra_info; it reads them back as notes.
+            if ((name == "products" || name == "services") && Country == "GB") item["notes"] = item["extra_info"]?.DeepClone();
             if (parent != null) Recalculate(parent);
             return Json(method == "POST" ? 201 : 200, item);
         }

@@ -115,7 +115,8 @@ namespace VelbeLix.Tests
         {
             var user = "gb-" + Guid.NewGuid().ToString("N");
             var phone = new TestPhone(_server, "en-GB");
-            phone.Run(ToProducts(user).Concat(new[] { "tap 5", "type 5 Widget", "pick 7 Sales (4000)", "type 9 12.50", "tap 2" }).ToArray());
+            var created = phone.Run(ToProducts(user).Concat(new[] { "tap 5", "type 5 Widget", "pick 7 Sales (4000)", "type 9 12.50", "type 15 Blue paint", "tap 2" }).ToArray());
+            Assert.Contains("| [12] editor = \"Blue paint\" (disabled)", created);
             var id = (string)Assert.Single(ServerRecords(user, "GB", "products"))["id"];
             ServerRecords(user, "GB", "products", delete: id);
 
@@ -123,7 +124,9 @@ namespace VelbeLix.Tests
 
             Assert.Contains("\"This product has been deleted on the web. Do you want to restore it or delete it?\"", screens);
             Assert.Contains("| [4]  label \"Widget\"", screens.Substring(screens.LastIndexOf("> tap 2")));
-            Assert.Equal("Widget", (string)Assert.Single(ServerRecords(user, "GB", "products"))["description"]);
+            var restored = Assert.Single(ServerRecords(user, "GB", "products"));
+            Assert.Equal("Widget", (string)restored["description"]);
+            Assert.Equal("Blue paint", (string)restored["notes"]);
         }
 
         [Theory]
