@@ -27,7 +27,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 			get
 			{
 				return string.Format(
-					"Create table if not exists {0} ({1} INTEGER PRIMARY KEY, {2} VARCHAR, {3} VARCHAR, {4} VARCHAR, {5} INTEGER, {6} VARCHAR, {7} VARCHAR, {8} VARCHAR, {9} VARCHAR, {10} VARCHAR, {11} VARCHAR, {12} INTEGER, {13} VARCHAR, {14} VARCHAR, {15} DECIMAL, {16} DECIMAL, {17} DECIMAL, {18} DECIMAL, {19} DECIMAL, {20} VARCHAR, {21} VARCHAR, {22} BOOLEAN, {23} VARCHAR, {24} INTEGER, {25} INTEGER, {26} DECIMAL, {27} DECIMAL, {28} DECIMAL, {29} BOOLEAN)",
+					"Create table if not exists {0} ({1} INTEGER PRIMARY KEY, {2} VARCHAR, {3} VARCHAR, {4} VARCHAR, {5} INTEGER, {6} VARCHAR, {7} VARCHAR, {8} VARCHAR, {9} VARCHAR, {10} VARCHAR, {11} VARCHAR, {12} INTEGER, {13} VARCHAR, {14} VARCHAR, {15} DECIMAL, {16} DECIMAL, {17} DECIMAL, {18} DECIMAL, {19} DECIMAL, {20} VARCHAR, {21} VARCHAR, {22} BOOLEAN, {23} VARCHAR, {24} INTEGER, {25} INTEGER, {26} DECIMAL, {27} DECIMAL, {28} DECIMAL, {29} BOOLEAN, {30} INTEGER, {31} INTEGER)",
 					TableName,
 					"Id",
 					"InvoiceNumber",
@@ -57,7 +57,9 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 					"IRPFPercentage",
 					"IRPFAmount",
 					"EquivalenceSurchargeAmount",
-					"IsCorrectiveInvoice");
+					"IsCorrectiveInvoice",
+					"CarriageTaxId",
+					"CorrectionReasonId");
 			}
 		}
 
@@ -147,6 +149,8 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 				.Add("IRPFAmount", salesInvoice.IRPFAmount)
 				.Add("EquivalenceSurchargeAmount", salesInvoice.EquivalenceSurchargeAmount)
 				.Add("IsCorrectiveInvoice", DataAccessHelper.GetBoolean(salesInvoice.IsCorrectiveInvoice))
+				.Add("CarriageTaxId", salesInvoice.TaxRate == null ? salesInvoice.CarriageTaxId : salesInvoice.TaxRate.Id)
+				.Add("CorrectionReasonId", salesInvoice.CorrectionReason == null ? 0 : salesInvoice.CorrectionReason.Id)
 				.GetInsertSql();
 
 			// the invoice's old line items go, in the same transaction, before its current ones are inserted
@@ -227,6 +231,13 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 			}
 
 			salesInvoice.LineItems = GetLineItems(id).ToList();
+			// the tax code and ledger account the forms read, from the tables of tax rates and ledger accounts
+			salesInvoice.LineItems.ForEach(lineItem =>
+			{
+				lineItem.TaxCode = TaxRateDataAccess.GetTaxRate(lineItem.TaxCodeId);
+				lineItem.LedgerAccount = lineItem.LedgerAccountId == 0 ? null : LedgerAccountDataAccess.GetLedgerAccount(lineItem.LedgerAccountId);
+			});
+			salesInvoice.CorrectionReason = CorrectionReasonDataAccess.GetCorrectionReason(salesInvoice.CorrectionReasonId);
 
 			if (salesInvoice.ContactId > 0)
 			{
@@ -315,7 +326,9 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 				IRPFPercentage = DataAccessHelper.CheckDbNullDecimal(reader["IRPFPercentage"]),
 				IRPFAmount = DataAccessHelper.CheckDbNullDecimal(reader["IRPFAmount"]),
 				EquivalenceSurchargeAmount = DataAccessHelper.CheckDbNullDecimal(reader["EquivalenceSurchargeAmount"]),
-				IsCorrectiveInvoice = DataAccessHelper.CheckDbNullBool(reader["IsCorrectiveInvoice"])
+				IsCorrectiveInvoice = DataAccessHelper.CheckDbNullBool(reader["IsCorrectiveInvoice"]),
+				CarriageTaxId = reader["CarriageTaxId"] == DBNull.Value ? (int?)null : DataAccessHelper.CheckDbNullInt(reader["CarriageTaxId"]),
+				CorrectionReasonId = DataAccessHelper.CheckDbNullInt(reader["CorrectionReasonId"])
 			};
 		}
 
