@@ -215,5 +215,44 @@ namespace VelbeLix.Tests
             Assert.Equal(13.5m, invoice.IRPFAmount);
             Assert.Equal(95.4m, invoice.Total);
         }
+
+        [Fact]
+        public void AGbInvoiceEditedInItsNotesKeepsItsLineAndCarriageVat()
+        {
+            _server.GrantInvoicing("gbedit");
+            var screens = new TestPhone(_server, "en-GB").Run(Steps(SignIn("gbedit"),
+                "tap 14", "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme Ltd", "tap 1",
+                "tap 9", "type 3 Widget", "type 6 2", "type 8 150", "pick 12 Standard (20)%", "tap 1",
+                "tap 14", "type 3 Book", "type 8 25", "pick 12 Zero", "tap 1",
+                "tap 23", "type 4 7.50", "pick 6 Standard (20)%", "tap 2", "tap 1",
+                "tap 3", "type 34 Thanks", "tap 1", "tap 3", "tap 23"));
+
+            var detail = After(screens, "type 34 Thanks");
+            Assert.Contains("label \"Thanks\"", detail);
+            Assert.Contains("label \"VAT\"\n| [24] label \"£61.50\"", detail);    // 20 % of 300 and of 7.50 carriage
+            Assert.Contains("label \"Total\"\n| [26] label \"£394.00\"", detail);
+            Assert.Contains("picker \"Required\" = \"Standard (20)%\"", After(screens, "tap 23"));
+        }
+
+        [Fact]
+        public void AnEsCorrectiveInvoiceIsEditedWithItsReason()
+        {
+            _server.GrantInvoicing("esedit");
+            var screens = new TestPhone(_server, "es-ES").Run(Steps(SignIn("esedit"),
+                "tap 14", "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme SL", "type 11 B99999999",
+                "tap 4", "pick 7 Calle", "type 8 Mayor", "type 9 2", "type 13 Madrid", "type 14 Madrid", "type 15 28013", "pick 17 Spain", "tap 1",
+                "tap 9", "type 3 Widget", "type 8 100", "pick 12 General (21)%", "tap 1",
+                "toggle 32", "tap 31", "tap 4", "tap 1", "tap 3", "type 33 Gracias", "tap 1"));
+
+            Assert.Contains("label \"Corrective reason:\"\n| [31] label \"Discount after invoicing\"", After(screens, "tap 3"));
+            var detail = After(screens, "type 33 Gracias");
+            Assert.Contains("+-- SalesInvoiceDetail", detail);
+            Assert.Contains("label \"Discount after invoicing\"\n| [30] label \"Notes\"\n| [31] label \"Gracias\"", detail);
+        }
+
+        static string[] SignIn(string user)
+        {
+            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).ToArray();
+        }
     }
 }
