@@ -13,8 +13,9 @@ namespace Mono.Data.Sqlcipher
 
 		public SqliteConnection (string connectionString)
 		{
-			// SQLCipher leaves foreign keys unenforced, as SQLite does unless asked; the served SQLite enforces them.
-			inner = new Ms.SqliteConnection (new Ms.SqliteConnectionStringBuilder (connectionString) { ForeignKeys = false }.ToString ());
+			// SQLCipher leaves foreign keys unenforced, as SQLite does unless asked (the served SQLite enforces them),
+			// and pools no connections: a closed one lets go of its file, which the app's ResetDatabase may delete.
+			inner = new Ms.SqliteConnection (new Ms.SqliteConnectionStringBuilder (connectionString) { ForeignKeys = false, Pooling = false }.ToString ());
 		}
 
 		public string Password { get; private set; }

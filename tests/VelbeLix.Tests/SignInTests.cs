@@ -205,5 +205,16 @@ namespace VelbeLix.Tests
             _server.SignIn("en-GB");
             Assert.True(await AccountSettingsHelper.HasSupportedService());
         }
+
+        [Fact]
+        public void SigningInAgainInTheSameRunKeepsTheDatabase()
+        {
+            var phone = new TestPhone(_server, "en-GB");
+            phone.Run(SignIn("rita").Concat(Taps("7", 12)).Concat(new[] { "tap 1", "tap 10", "tap 2", "tap 6", "tap 1" }).Concat(SignIn("rita")).Concat(Taps("7", 12)).ToArray());
+            Assert.True(File.Exists(Path.Combine(phone.DataFolder, "VelbeLix.db3")));
+
+            var next = phone.Run(new[] { "tap 1" }.Concat(Taps("7", 4)).Concat(new[] { "tap 1", "tap 9", "tap 6" }).ToArray());
+            Assert.Contains("label \"Standard\"", Last(next, "> tap 6"));
+        }
     }
 }
