@@ -1,6 +1,6 @@
 // Stand-in for Mono.Data.Sqlcipher (SQLCipher's ADO.NET provider): the connection, command,
-// parameter and reader types the app calls, handed on to Microsoft.Data.Sqlite.
-// The password is kept but the file is not encrypted: the served SQLite has no cipher.
+// parameter and reader types the app calls, handed on to Microsoft.Data.Sqlite over SQLite3 Multiple Ciphers
+// (package SQLite3MC.PCLRaw.bundle): the password keys the database, so the file on disk is encrypted.
 using System.Data;
 using System.Data.Common;
 using Ms = Microsoft.Data.Sqlite;
@@ -18,13 +18,11 @@ namespace Mono.Data.Sqlcipher
 			inner = new Ms.SqliteConnection (new Ms.SqliteConnectionStringBuilder (connectionString) { ForeignKeys = false, Pooling = false }.ToString ());
 		}
 
-		public string Password { get; private set; }
-
 		public ConnectionState State { get { return inner.State; } }
 
 		public void SetPassword (string password)
 		{
-			Password = password;
+			inner.ConnectionString = new Ms.SqliteConnectionStringBuilder (inner.ConnectionString) { Password = password }.ToString ();
 		}
 
 		public void Open ()

@@ -105,5 +105,15 @@ namespace VelbeLix.Tests
             Assert.Equal(12m, read.GrossAmount);
             Assert.Single(ExpenditureDataAccess.GetExpendituresByFilterForList(new DateTime(2026, 11, 1), new DateTime(2026, 12, 31), ExpenseFilterEnum.All));
         }
+
+        [Fact]
+        public void TheDatabaseFileIsEncryptedAndReadBackWithItsPassword()
+        {
+            ContactDataAccess.SaveContact(new Contact { Id = 8, Name = "Zebedee Quaintance", ContactType = new ContactTypes { Id = 1 }, MainAddress = new Address(), DeliveryAddress = new Address() });
+            VelbeLixDatabase.CloseDbConnection();
+
+            Assert.Equal("Zebedee Quaintance", ContactDataAccess.GetContact(8).Name);
+            Assert.DoesNotContain("Zebedee", File.ReadAllText(Path.Combine(Logger.DatabaseFilePath, Database.DatabaseName)));
+        }
     }
 }
