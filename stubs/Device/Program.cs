@@ -120,6 +120,8 @@ namespace BelviVanVelbeLix.DeviceStandIn
 			var folder = Path.GetFullPath (data);
 			Directory.CreateDirectory (folder);
 			Environment.SetEnvironmentVariable ("XDG_DOCUMENTS_DIR", folder);
+			// A plain phone's build, not an emulator's ("generic..."): the app's root check looks for su on its paths.
+			Android.OS.Build.Fingerprint = "google/bullhead/bullhead:6.0/MRA58K/2256973:user/release-keys";
 			if (locale != null) {
 				var culture = new CultureInfo (locale.Replace ('_', '-'));
 				CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = culture;
