@@ -135,7 +135,7 @@ namespace Android.OS
 		}
 	}
 
-	/// <summary>What the device says about itself. It is a generic (emulator) build.</summary>
+	/// <summary>What the device says about itself. Unset, it is a generic (emulator) build; the device stand-in sets a plain phone's fingerprint.</summary>
 	public static class Build
 	{
 		public static string Fingerprint { get; set; } = "generic/sdk_phone/generic:6.0/MRA58K/1:userdebug/test-keys";
