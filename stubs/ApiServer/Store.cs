@@ -224,9 +224,10 @@ namespace ApiServer
             ExpandRefs(entity, target);
             if (entity == "contacts")
             {
-                // The app sends the company as "company" or "company_name" (per country) and reads either: keep both.
+                // The app sends the company as "company" or "company_name" (per country) and reads either: keep both, empty when none (as the API).
                 var sent = form.LastOrDefault(p => p.Key.EndsWith("[company]") || p.Key.EndsWith("[company_name]"));
                 if (sent.Key != null) { Set(target, "company", sent.Value); Set(target, "company_name", sent.Value); }
+                target["company"] ??= string.Empty; target["company_name"] ??= string.Empty;
                 // CA sends first and last name: the name is made from them.
                 if (target["first_name"] != null || target["last_name"] != null) target["name"] = $"{target["first_name"]} {target["last_name"]}".Trim();
                 string contactName = target["name"]?.ToString() ?? string.Empty;

@@ -176,5 +176,20 @@ namespace VelbeLix.Tests
             Assert.Equal(line1, contact.StreetAddress);
             Assert.Equal(line2, contact.CountyAddress);
         }
+
+        [Fact]
+        public void AWebContactWithoutACompanyBroughtByTheListsSyncIsSearched()
+        {
+            var user = "search-" + Guid.NewGuid().ToString("N");
+            var phone = new TestPhone(_server, "en-GB");
+            phone.Run(NewPhone(user));
+            using (var web = Web(user, "GB"))
+                web.PostAsync("contacts", new StringContent("contact[name]=Bob Web&contact[contact_type_id]=1")).Result.EnsureSuccessStatusCode();
+
+            var screens = phone.Run(Run(Unlock, "tap 20", "tap 3", "type 5 zz", "type 5 web"));
+
+            Assert.Contains("label \"No results found\"", Last(screens, "> type 5 zz"));
+            Assert.Contains("list (1 rows)\n| [7]    cell \"Bob Web\"", Last(screens, "> type 5 web"));
+        }
     }
 }
