@@ -140,7 +140,7 @@ namespace VelbeLix.Tests
 
         [Theory]
         [InlineData("en-US", "US", "type 5 Acme Inc|type 6 John Doe|tap 4|type 6 1 Main St|type 8 Springfield", "company=Acme Inc|name=John Doe|main_address.line_1=1 Main St|main_address.line_3=Springfield")]
-        [InlineData("en-CA", "CA", "type 5 Jean|type 7 Tremblay|tap 4|type 6 1 Rue Principale|type 9 Quebec", "name=Jean Tremblay|first_name=Jean|last_name=Tremblay|contact_type_form_proxy_id=5|main_address.line_1=1 Rue Principale|main_address.line_4=Quebec")]
+        [InlineData("en-CA", "CA", "type 5 Jean|type 7 Tremblay|tap 4|type 6 1 Rue Principale|type 9 Quebec", "name=Jean Tremblay|first_name=Jean|last_name=Tremblay|contact_type_form_proxy_id=3|main_address.line_1=1 Rue Principale|main_address.line_4=Quebec")]
         [InlineData("de-DE", "DE", "type 5 Hans Muster|type 21 DE123456789|type 23 12/345/67890|tap 4|type 6 Hauptstr 1|type 9 Berlin", "name=Hans Muster|tax_number=DE123456789|tax_authentication_number=12/345/67890|main_address.street_one=Hauptstr 1|main_address.town=Berlin")]
         [InlineData("es-ES", "ES", "type 5 Pedro Ruiz|type 13 12345678Z|tap 4|pick 7 Calle|type 8 Mayor|type 9 1|type 13 Madrid|type 14 Madrid|type 15 28013", "name=Pedro Ruiz|vat_number.identifier=12345678Z|main_address.via_type_id=1|main_address.via_name=Mayor|main_address.city=Madrid")]
         public void EachCountrysFormSavesItsOwnFields(string locale, string country, string form, string expected)

@@ -244,5 +244,15 @@ namespace VelbeLix.Tests
             Assert.Contains("label \"20%\"", detail);
             Assert.Contains("label \"20,00 €\"", detail);
         }
+
+        [Theory]
+        [InlineData("en-GB")]
+        [InlineData("en-CA")]
+        public void TheExpenseContactPageListsTheContactTypeItAsksForAndOneMadeThereIsOfferedNextTime(string locale)
+        {
+            var screens = new TestPhone(_server, locale).Run(Then("tap 4", "tap 4", "tap 3", "type 5 Ann", "tap 1", "tap 4"));
+
+            Assert.Contains("cell \"Ann\"\n| [7]      image \"info\" (tap)", screens.Substring(screens.LastIndexOf("> tap 4")));
+        }
     }
 }

@@ -229,7 +229,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 
                 if (App.Country == CountryEnum.CA && _contactViewModel.RootPage != ModelEntityEnum.SalesInvoice)
                 {
-                    defaultContactTypeId = 5;
+                    defaultContactTypeId = (int)ContactTypeEnum.All;
                 }
 
                 if (contactTypes.FirstOrDefault(x => x.Id == defaultContactTypeId) != null)
