@@ -102,7 +102,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             var tapGestureRecognizer = new TapGestureRecognizer();
             tapGestureRecognizer.Tapped += async (sender, e) =>
             {
+#if OTHER_APP_VERSION // NavigateToContacts: this file's copy, which opens the contact list, stays out (it calls classes that exist nowhere in the tree: ContactsPage, ContactListViewModel, ContactsCategory), the copy built, in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs, creates a new contact; SelectContact in VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs, which opens the contact list, is built in its place
+                await NavigateToContacts();
+#else
                 await SelectContact();
+#endif
             };
             uriImage.GestureRecognizers.Add(tapGestureRecognizer);
 

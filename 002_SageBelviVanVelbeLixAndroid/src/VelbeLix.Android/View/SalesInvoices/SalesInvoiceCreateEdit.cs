@@ -66,7 +66,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             //Fired when Contact is selected
             MessagingCenter.Subscribe<ContactCellWithGrouping, string>(this, "ContactId", (sender, arg) =>
             {
+#if OTHER_APP_VERSION // NavigateToContactDetail (SourceTMP/VelbeLix/BelviVan.VelbeLix/BelviVan.VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs) calls members that exist nowhere in the tree (ContactDataAccess.CheckContactIfValid, PushCompatAsync); ShowContactDetail in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
+                NavigateToContactDetail(arg);
+#else
                 ShowContactDetail(arg);
+#endif
             });
 
             //Automatically initialise data on screen load for contacts.

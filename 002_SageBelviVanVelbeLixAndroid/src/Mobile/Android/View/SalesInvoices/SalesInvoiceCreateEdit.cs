@@ -222,7 +222,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         /// <returns>nothing</returns>
         async Task NavigateToTaxLocation()
         {
+#if OTHER_APP_VERSION // SelectTaxProfileForSalesInvoice exists nowhere in the tree; SelectTaxProfile in VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
+            await Navigation.PushAsync(new SelectTaxProfileForSalesInvoice(GetTaxProfile) { TaxProfiles = _taxProfiles });
+#else
             await SelectTaxProfile();
+#endif
         }
         /// <summary>
         /// Selects the tax profile CA.
@@ -421,7 +425,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 var viewTap = new TapGestureRecognizer();
                 viewTap.Tapped += async (s, e) =>
                 {
+#if OTHER_APP_VERSION // AddLineItemToInvoice exists nowhere in the tree; DisplayItemActionSheet in VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
+                    await Navigation.PushAsync(new AddLineItemToInvoice(lineItem) { IsEnabled = true });
+#else
                     await DisplayItemActionSheet(lineItem);
+#endif
                 };
                 var lineItemView = new StackLayout
                 {

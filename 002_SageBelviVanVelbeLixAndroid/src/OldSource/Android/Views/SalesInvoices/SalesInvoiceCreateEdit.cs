@@ -53,7 +53,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             if (_contact.Name == Catalog.GetString("SalesInvoice_CreateEdit_CreateNewContact"))
             {
+#if OTHER_APP_VERSION // CreateNewContact (SourceTMP/VelbeLix/BelviVan.VelbeLix/BelviVan.VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs) calls a class and a member that exist nowhere in the tree (MvxContactViewType, IsContactRecordExists); NavigateToContacts below is built in its place
+                await CreateNewContact();
+#else
                 await NavigateToContacts();
+#endif
                 return;
             }
 

@@ -85,7 +85,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             {
                 if (await IsDataValidSpecificToLocale())
                 {
+#if OTHER_APP_VERSION // SaveSalesInvoice (SourceTMP/VelbeLix/BelviVan.VelbeLix/BelviVan.VelbeLix.Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs) calls classes that exist nowhere in the tree (IListDetails, ListDetails, InsightsHelper, ToastIOS.Toast); OnSaveClick in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
+                    await SaveSalesInvoice();
+#else
                     await OnSaveClick();
+#endif
                 }
             }
         }

@@ -515,7 +515,11 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                     //Remove tax rates where IsActive != true
                     foreach(var tr in _contactViewModel.Contact.TaxRateList.ToList())
                     {
+#if OTHER_APP_VERSION // TaxRate.IsActive exists nowhere in the tree; TaxRate.Current (VelbeLix/VelbeLix/BDL/Model/TaxRate.cs) is built in its place
+                        if (tr.IsActive != true || 
+#else
                         if (tr.Current != true || 
+#endif
                             tr.Id == 10)
                         {
                             _contactViewModel.Contact.TaxRateList.Remove(tr);
@@ -633,7 +637,11 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                 if (view == _descEntryName && string.IsNullOrWhiteSpace(_descEntryName.Text))
                 {
                     _contactViewModel.TabIndex = 0;
+#if OTHER_APP_VERSION // IApp.HandleSaveEvent exists nowhere in the tree; SaveContact in VelbeLix.Android/View/Contacts/ContactCreateEdit.cs is built in its place
+                    await (App.Current as IApp).HandleSaveEvent(ContactCancel, ContactDeleted);
+#else
                     SaveContact();
+#endif
                     return;
                 }               
             }
@@ -644,12 +652,20 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                     (view == _address1 || view == _address2))
                 {
                     _contactViewModel.TabIndex = 1;
+#if OTHER_APP_VERSION // IApp.HandleSaveEvent exists nowhere in the tree; SaveContact in VelbeLix.Android/View/Contacts/ContactCreateEdit.cs is built in its place
+                    await (App.Current as IApp).HandleSaveEvent(ContactCancel, ContactDeleted);
+#else
                     SaveContact();
+#endif
                     return;
                 }
             }
             _contactViewModel.TabIndex = -1;
+#if OTHER_APP_VERSION // IApp.HandleSaveEvent exists nowhere in the tree; SaveContact in VelbeLix.Android/View/Contacts/ContactCreateEdit.cs is built in its place
+            await (App.Current as IApp).HandleSaveEvent(ContactCancel, ContactDeleted);
+#else
             SaveContact();
+#endif
         }
 
         private static IEnumerable<Entry> GetEntryList(Layout<Xamarin.Forms.View> layout)

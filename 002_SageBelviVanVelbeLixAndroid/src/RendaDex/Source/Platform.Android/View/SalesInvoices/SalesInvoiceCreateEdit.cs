@@ -117,7 +117,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
       var arrowTapped = new TapGestureRecognizer();
 
+#if OTHER_APP_VERSION // SetCarriageToInvoice, below, calls classes that exist nowhere in the tree (LookupManager, CompanyManager, LookupNavigateParameter); CarriageTapped in Sage.BelviVan.VelbeLix/Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
+      arrowTapped.Tapped += async (sender, e) => await SetCarriageToInvoice(carriageAmount);
+#else
       arrowTapped.Tapped += async (sender, e) => await CarriageTapped(carriageAmount);
+#endif
 
       var groupedCarriageLayout = new StackLayout
       {

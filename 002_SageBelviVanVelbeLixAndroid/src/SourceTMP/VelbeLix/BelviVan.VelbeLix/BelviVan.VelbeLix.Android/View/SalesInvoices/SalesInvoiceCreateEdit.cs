@@ -72,7 +72,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
 
             TapGestureRecognizer labelTap = new TapGestureRecognizer();
+#if OTHER_APP_VERSION // CorrectionReasonTapped(object, EventArgs), this file's copy below, stays out; CorrectionReasonTapped() in Sage.BelviVan.VelbeLix/Android/View/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
+            labelTap.Tapped += CorrectionReasonTapped;
+#else
             labelTap.Tapped += (sender, e) => CorrectionReasonTapped();
+#endif
 
             var correctionReasonLayout = new StackLayout
                 {
@@ -275,7 +279,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         {
             ListView list = new CustomListView();
 
+#if OTHER_APP_VERSION // ItemTapped, below, stays out (it calls CreateNewContact and NavigateToContactDetail, which call classes and members that exist nowhere in the tree); OnItemSelected in OldSource/Android/Views/SalesInvoices/SalesInvoiceCreateEdit.cs is built in its place
+            list.ItemTapped += (sender, e) => ItemTapped(e);
+#else
             list.ItemTapped += OnItemSelected;
+#endif
             list.SetBinding(ListView.ItemsSourceProperty, "LstContacts");
             list.HasUnevenRows = true;
 

@@ -15,7 +15,11 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         private async Task GetSalesInvoicesToFilter()
         {
             //get the list of associated sales invoices
+#if OTHER_APP_VERSION // the fields _invoicesService and _contactId exist nowhere in the tree; Using<ISalesInvoiceService>() in BDL.Droid/View/Contacts/ContactCreateEdit.cs and the view model's contact's Id are built in their place
+            _associatedInvoices = await Task.Run(() => _invoicesService.GetSalesInvoiceByContact(_contactId.ToString()));
+#else
             _associatedInvoices = await Task.Run(() => Using<ISalesInvoiceService>().GetSalesInvoiceByContact(_contactViewModel.Contact.Id.ToString()));
+#endif
 
             #region keep only the invoices that are not paid
 
@@ -53,7 +57,11 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                 _contactViewModel.IsClicked = true;
                 var taxRateList = new TaxRateList(_contactViewModel.Contact.TaxRate);
                 taxRateList.SetTaxRateSaveDelegate(OnNewTaxRateSelected);
+#if OTHER_APP_VERSION // TaxSelected exists nowhere in this class (only ProductAndServiceCreateEdit has one); TaxRateItemTapped in VelbeLix.Android/View/Contacts/ContactCreateEdit.cs is built in its place
+                taxRateList.TaxRateSelectedEvent += TaxSelected;
+#else
                 taxRateList.TaxRateSelectedEvent += TaxRateItemTapped;
+#endif
 
                 await Navigation.PushAsync(taxRateList);
             }
