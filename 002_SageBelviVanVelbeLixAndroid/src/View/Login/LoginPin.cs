@@ -207,6 +207,22 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                         App.Instance.CheckDetails();
 
                                         App.Instance.isForceUpdate = true;
+#if OTHER_APP_VERSION // App.CheckForConnection and App.NavigateToHomepage exist nowhere in the tree; HasInternet and OnPasscodeSuccess in xmd/Sage.BelviVan.VelbeLix.Android/App.cs are built in their place
+                                        var canConnect = App.Instance.CheckForConnection();
+                                        if (canConnect)
+                                        {
+                                            var isUpdated = await App.Instance.VersionCheck();
+                                            if (!isUpdated)
+                                            {
+                                                App.Instance.NavigateToHomepage();
+                                            }
+
+                                        }
+                                        else {
+                                            App.Instance.NavigateToHomepage();
+
+                                        }
+#else
                                         var canConnect = App.Instance.HasInternet;
                                         if (canConnect)
                                         {
@@ -221,6 +237,7 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                             App.Instance.OnPasscodeSuccess(true);
 
                                         }
+#endif
 
                                     }
                                     else {
@@ -262,6 +279,22 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                         App.Instance.CheckDetails();
 
                                         App.Instance.isForceUpdate = true;
+#if OTHER_APP_VERSION // App.CheckForConnection and App.NavigateToHomepage exist nowhere in the tree; HasInternet and OnPasscodeSuccess in xmd/Sage.BelviVan.VelbeLix.Android/App.cs are built in their place
+                                        var canConnect = App.Instance.CheckForConnection();
+                                        if (canConnect)
+                                        {
+                                            var isUpdated = await App.Instance.VersionCheck();
+                                            if (!isUpdated)
+                                            {
+                                                App.Instance.NavigateToHomepage();
+                                            }
+
+                                        }
+                                        else {
+                                            App.Instance.NavigateToHomepage();
+
+                                        }
+#else
                                         var canConnect = App.Instance.HasInternet;
                                         if (canConnect)
                                         {
@@ -276,6 +309,7 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                             App.Instance.OnPasscodeSuccess(false);
 
                                         }
+#endif
                                     }
                                     else {
                                         if (_counter == _maxattemptcount)
@@ -346,8 +380,13 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                     if (_firstString.Equals(_pinString))
                                     {
                                         //Save Pin
+#if OTHER_APP_VERSION // ISecureStorage (Sage.BelviVan.VelbeLix.Android/DependencyService/ISecureStorage.cs) declares neither DeletePassword nor SetPassword; its SavePassword is built in their place
+                                        _isecureStaorage.DeletePassword(App.Instance.GlobalSettings.PinKey);
+                                        _isecureStaorage.SetPassword(App.Instance.GlobalSettings.PinKey, _pinString);
+#else
                                         _isecureStaorage.SavePassword(App.Instance.GlobalSettings.PinKey, string.Empty);
                                         _isecureStaorage.SavePassword(App.Instance.GlobalSettings.PinKey, _pinString);
+#endif
                                         _password = _pinString;
                                         _isConfirmation = false;
                                         _digitCount = 0;

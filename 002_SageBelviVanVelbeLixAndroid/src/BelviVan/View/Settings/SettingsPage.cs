@@ -239,7 +239,11 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
 			//click to open the create/edit pages
 			gestureRecognizer.Tapped += async (sender, e) =>
 			{
+#if OTHER_APP_VERSION // TaxProfileCreateEdit exists nowhere in the tree; the lists TaxProfileListCA (CA) and TaxRateList (the other countries) are built in its place
+				await Navigation.PushModalAsync(new NavigationPage(new TaxProfileCreateEdit(country)));
+#else
 				await Navigation.PushModalAsync(new NavigationPage(country == CountryEnum.CA ? (Page)new TaxProfile.TaxProfileListCA(new BDL.Model.TaxProfiles(), true) : new TaxProfile.TaxRateList(null, true)));
+#endif
 			};
 
 			taxProfileRowLayout.GestureRecognizers.Add (gestureRecognizer);

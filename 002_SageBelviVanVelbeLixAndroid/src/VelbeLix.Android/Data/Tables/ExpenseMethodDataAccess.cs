@@ -152,7 +152,11 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                         string selectStatement = string.Format("Select ET.{0}, ET.{1}, {2}, {3}, {4}, {6} , LA.{1} as {5},TR.{1} as {7}, TR.{8}, TR.{9}, ET.{13} " +
                             "from {10} ET " +
                             "Left Join {12} TR On ET.{6} = TR.{0} " +
+#if OTHER_APP_VERSION // LedgerAccountTypeTable and TaxRatesTable exist nowhere in the tree; LedgerAccountTypeDataAccess.TableName (Code/Sage.BelviVan.VelbeLix/BDL.Data/Tables/LedgerAccountTypeDataAccess.cs) and Tables.TaxRates (BelviVan.VelbeLix.Xamarin/BelviVan.VelbeLix.BDL/Data/DataAccessTables/Tables.cs) are built in their place
+                            "Left Join {11} LA On ET.{4} = LA.{0} ", ExpenseTypeTable.Id, ExpenseTypeTable.Name, ExpenseTypeTable.Nominal,ExpenseTypeTable.DisplayName, ExpenseTypeTable.LedgerAccountTypeId, ExpenseTypeTable.LedgerAccountTypeName, ExpenseTypeTable.TaxRatesId, ExpenseTypeTable.TaxRatesName, ExpenseTypeTable.Percentage, ExpenseTypeTable.Current, ExpenseTypeTable.Table, LedgerAccountTypeTable.Table, TaxRatesTable.Table, ExpenseTypeTable.IsVatChangeable);
+#else
                             "Left Join {11} LA On ET.{4} = LA.{0} ", ExpenseTypeTable.Id, ExpenseTypeTable.Name, ExpenseTypeTable.Nominal,ExpenseTypeTable.DisplayName, ExpenseTypeTable.LedgerAccountTypeId, ExpenseTypeTable.LedgerAccountTypeName, ExpenseTypeTable.TaxRatesId, ExpenseTypeTable.TaxRatesName, ExpenseTypeTable.Percentage, ExpenseTypeTable.Current, ExpenseTypeTable.Table, LedgerAccountTypeDataAccess.TableName, Tables.TaxRates, ExpenseTypeTable.IsVatChangeable);
+#endif
 
 
                         dbCommand.CommandText = selectStatement;

@@ -52,7 +52,11 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
 
         private async void SyncData()
         {
+#if OTHER_APP_VERSION // User.SyncData exists nowhere in the tree; Sync in SharedProjects/VelbeLix.SE.Shared/BDL/Model/APIObject.cs is built in its place
+            await _viewModel.UserInfo.SyncData();
+#else
             await _viewModel.UserInfo.Sync();
+#endif
         }
 
         private void AddToolBarItems()

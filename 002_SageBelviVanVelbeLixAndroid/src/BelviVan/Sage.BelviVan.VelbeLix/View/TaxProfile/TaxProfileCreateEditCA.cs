@@ -194,6 +194,25 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
         {
             if (HasInternet == true)
             {
+#if OTHER_APP_VERSION // App.DefaultDatabase and the view model's Syncing exist nowhere in the tree; the tax profile, synced through EntitiesSyncHelper.DataSync (VelbeLix/VelbeLix.Droid/Helpers/EntitiesSyncHelper.cs), and Notifier.IsSyncing are built in their place
+                if (App.DefaultDatabase != null)
+                {
+                    if (_taxProfileViewModel.Syncing == true)
+                    {
+
+                    }
+                    else
+                    {
+                        _taxProfileViewModel.Syncing = true;
+
+                        if (App.DefaultDatabase != null)
+                        {
+                            await App.DefaultDatabase.Sync();
+                        }
+                        _taxProfileViewModel.Syncing = false;
+                    }
+                }
+#else
                 if (_taxProfileViewModel.TaxProfile != null)
                 {
                     if (_taxProfileViewModel.IsSyncing == true)
@@ -211,6 +230,7 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
                         _taxProfileViewModel.IsSyncing = false;
                     }
                 }
+#endif
 
             }
         }

@@ -480,7 +480,11 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         public async Task Delete()
         {
             string entityAPIUrl = string.Format("{0}/{1}/{2}", this.GetBaseURL(), this.EntityAPIURL(), this.PrimaryKey());
+#if OTHER_APP_VERSION // NetworkUtilities.DeleteAsyncFromAPI exists nowhere in the tree; NetworkUtilities.Delete in source/BelviVan/VelbeLix/VelbeLix/VelbeLix/Managers/DownloadService.cs is built in its place
+            HttpResponseMessage response = await NetworkUtilities.DeleteAsyncFromAPI(entityAPIUrl);
+#else
             HttpResponseMessage response = await NetworkUtilities.Delete(entityAPIUrl);
+#endif
         }
 
         /// <summary>

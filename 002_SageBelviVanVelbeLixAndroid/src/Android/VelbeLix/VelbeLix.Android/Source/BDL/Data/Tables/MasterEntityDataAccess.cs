@@ -137,7 +137,11 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 
             if (!string.IsNullOrEmpty(lastSyncTable))
             {
+#if OTHER_APP_VERSION // the constants LastSync and IsMasterDataSync exist nowhere in the tree; LastSyncDataAccess.TableName and LastSyncDataAccess.FieldIsMasterDataSync (Code/Sage.BelviVan.VelbeLix/BDL.Data/Tables/LastSyncDataAccess.cs) are built in their place
+                var strSqlInsert = string.Format("Update {0} set {1} = '{2}' , {3} = {4}  WHERE {5} = {6}", LastSync, IsMasterDataSync, success, "IsMasterData", 1,
+#else
                 var strSqlInsert = string.Format("Update {0} set {1} = '{2}' , {3} = {4}  WHERE {5} = {6}", LastSyncDataAccess.TableName, LastSyncDataAccess.FieldIsMasterDataSync, success, "IsMasterData", 1,
+#endif
                     Id, modelEntityEnumId);
                 PerformNonQuery(new string[] {strSqlInsert});
             }
@@ -159,7 +163,11 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 
         public static List<ModelEntityEnum> GetUnSyncedEntities()
         {
+#if OTHER_APP_VERSION // the constants LastSync and LastServerResponseTime exist nowhere in the tree; LastSyncDataAccess.TableName and LastSyncDataAccess.FieldLastServerResponseTime (Code/Sage.BelviVan.VelbeLix/BDL.Data/Tables/LastSyncDataAccess.cs) are built in their place
+            var sql = string.Format("Select {0} from {1} WHERE {2} = ''", Id, LastSync, LastServerResponseTime);
+#else
             var sql = string.Format("Select {0} from {1} WHERE {2} = ''", Id, LastSyncDataAccess.TableName, LastSyncDataAccess.FieldLastServerResponseTime);
+#endif
             return GetEntitiesBySql(sql);
         }
 
