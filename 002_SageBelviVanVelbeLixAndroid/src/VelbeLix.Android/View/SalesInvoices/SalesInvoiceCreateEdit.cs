@@ -91,7 +91,11 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             if (this.AcquireTapLock())
             {
                 //Create contact list with new contact and contacts added.
+#if OTHER_APP_VERSION // Contact.ContactFlag exists nowhere in the tree; ContactsList takes the contact types of ContactTypeEnum
+                var contactsListPage = App.Instance.CultureSettings.GetAllContacts ? new ContactsList((int)Contact.ContactFlag.NewContactAndCustomersAndSuppliers, allowContactCreation: true) : new ContactsList((int)Contact.ContactFlag.ANewContactAndCustomers, allowContactCreation: true);
+#else
                 var contactsListPage = App.Instance.CultureSettings.GetAllContacts ? new ContactsList((int)ContactTypeEnum.All, true, false) : new ContactsList((int)ContactTypeEnum.Customer, true, false);
+#endif
 
                 contactsListPage.ContactSelected += (senders, args) => SetContactForInvoice(args);
 
