@@ -24,7 +24,6 @@ namespace Android.App
 	{
 		Canceled = 0,
 		Ok = -1,
-		FirstUser = 1,
 	}
 
 	[AttributeUsage (AttributeTargets.Class)]
@@ -39,8 +38,6 @@ namespace Android.App
 		public string Icon { get; set; }
 
 		public string Name { get; set; }
-
-		public bool NoHistory { get; set; }
 
 		public ScreenOrientation ScreenOrientation { get; set; }
 
@@ -316,17 +313,6 @@ namespace Android.App
 			return app;
 		}
 
-		/// <summary>Device hook: the device's configuration changed (e.g. its locale): the resources take it, then the app and its activities are told.</summary>
-		public static void PerformConfigurationChanged (Configuration newConfig)
-		{
-			Resources.App.UpdateConfiguration (newConfig, null);
-			var configuration = new Configuration (Resources.App.Configuration);
-			if (current != null)
-				current.OnConfigurationChanged (configuration);
-			foreach (var activity in Activity.Stack)
-				activity.OnConfigurationChanged (configuration);
-		}
-
 		public virtual void OnCreate ()
 		{
 		}
@@ -416,11 +402,6 @@ namespace Android.App
 		/// <summary>An activity of the app changed state (sender: the activity; see State).</summary>
 		public static event EventHandler StateChanged;
 
-		/// <summary>The intents started so far, oldest first.</summary>
-		public static IReadOnlyList<StartRequest> StartedLog {
-			get { lock (started) return started.ToList (); }
-		}
-
 		/// <summary>The app's activities, bottom first.</summary>
 		public static IReadOnlyList<Activity> Stack {
 			get { return stack.ToList (); }
@@ -474,14 +455,7 @@ namespace Android.App
 
 		internal void SetFocus (View view)
 		{
-			if (focused == view)
-				return;
-			var old = focused;
 			focused = view;
-			if (old != null)
-				old.OnFocusChanged (false);
-			if (view != null)
-				view.OnFocusChanged (true);
 		}
 
 		/// <summary>The root of the content set with SetContentView.</summary>
@@ -673,15 +647,6 @@ namespace Android.App
 			return activity;
 		}
 
-		/// <summary>Device hook: launches the assembly's [Activity (MainLauncher = true)] activity.</summary>
-		public static Activity LaunchMain (Assembly appAssembly)
-		{
-			var type = FindMainLauncher (appAssembly);
-			if (type == null)
-				throw new InvalidOperationException ("No activity with MainLauncher = true in " + appAssembly.GetName ().Name);
-			return Launch (type);
-		}
-
 		public static Type FindMainLauncher (Assembly appAssembly)
 		{
 			return AppInfo.FindTypes (appAssembly).FirstOrDefault (t => typeof (Activity).IsAssignableFrom (t) && !t.IsAbstract
@@ -803,8 +768,6 @@ namespace Android.App
 
 		public bool IsShowing { get; private set; } = true;
 
-		public bool DisplayHomeAsUpEnabled { get; private set; }
-
 		public void SetIcon (Drawable icon)
 		{
 			Icon = icon;
@@ -813,11 +776,6 @@ namespace Android.App
 		public void SetIcon (int resId)
 		{
 			Icon = resId == 0 ? null : Resources.App.GetDrawable (resId);
-		}
-
-		public void SetDisplayHomeAsUpEnabled (bool showHomeAsUp)
-		{
-			DisplayHomeAsUpEnabled = showHomeAsUp;
 		}
 
 		public void Show ()
@@ -839,9 +797,6 @@ namespace Android.App
 		/// <summary>Device hook: a dialog was shown (sender: the dialog).</summary>
 		public static event EventHandler DialogShown;
 
-		/// <summary>Device hook: a dialog went away (sender: the dialog).</summary>
-		public static event EventHandler DialogDismissed;
-
 		/// <summary>Device hook: the dialogs up, oldest first.</summary>
 		public static IReadOnlyList<Dialog> ShowingDialogs {
 			get { lock (showing) return showing.ToList (); }
@@ -859,14 +814,6 @@ namespace Android.App
 		/// <summary>Whether Back cancels it.</summary>
 		public bool IsCancelable { get; private set; } = true;
 
-		public bool CanceledOnTouchOutside { get; private set; } = true;
-
-		public event EventHandler ShowEvent;
-
-		public event EventHandler DismissEvent;
-
-		public event EventHandler CancelEvent;
-
 		public void SetCancelable (bool flag)
 		{
 			IsCancelable = flag;
@@ -874,7 +821,6 @@ namespace Android.App
 
 		public void SetCanceledOnTouchOutside (bool cancel)
 		{
-			CanceledOnTouchOutside = cancel;
 			if (cancel)
 				IsCancelable = true;
 		}
@@ -886,7 +832,6 @@ namespace Android.App
 			IsShowing = true;
 			lock (showing)
 				showing.Add (this);
-			Raise (ShowEvent);
 			Raise (DialogShown);
 		}
 
@@ -897,15 +842,10 @@ namespace Android.App
 			IsShowing = false;
 			lock (showing)
 				showing.Remove (this);
-			Raise (DismissEvent);
-			Raise (DialogDismissed);
 		}
 
 		public virtual void Cancel ()
 		{
-			if (!IsShowing)
-				return;
-			Raise (CancelEvent);
 			Dismiss ();
 		}
 

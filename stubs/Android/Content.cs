@@ -22,7 +22,6 @@ namespace Android.Content
 	public abstract class Context : Java.Lang.Object
 	{
 		public const string InputMethodService = "input_method";
-		public const string ConnectivityService = "connectivity";
 
 		protected Context ()
 		{
@@ -66,14 +65,6 @@ namespace Android.Content
 			get { return new Java.IO.File (DataFolder); }
 		}
 
-		public virtual Java.IO.File CacheDir {
-			get {
-				var path = Path.Combine (DataFolder, "cache");
-				Directory.CreateDirectory (path);
-				return new Java.IO.File (path);
-			}
-		}
-
 		static string FilePath (string name)
 		{
 			if (string.IsNullOrEmpty (name) || name.IndexOf ('/') >= 0 || name.IndexOf ('\\') >= 0)
@@ -92,20 +83,6 @@ namespace Android.Content
 		public virtual Stream OpenFileInput (string name)
 		{
 			return new FileStream (FilePath (name), FileMode.Open, FileAccess.Read);
-		}
-
-		public virtual bool DeleteFile (string name)
-		{
-			var path = FilePath (name);
-			if (!File.Exists (path))
-				return false;
-			File.Delete (path);
-			return true;
-		}
-
-		public virtual string[] FileList ()
-		{
-			return Directory.GetFiles (DataFolder).Select (Path.GetFileName).ToArray ();
 		}
 
 		/// <summary>The preferences NAME, kept in shared_prefs/NAME.xml in the data folder.</summary>
@@ -162,24 +139,17 @@ namespace Android.Content
 
 		public ContextWrapper (Context @base)
 		{
-			BaseContext = @base;
 		}
 
 		protected ContextWrapper (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
 		{
 		}
-
-		public Context BaseContext { get; }
 	}
 
 	[Flags]
 	public enum FileCreationMode
 	{
 		Private = 0,
-		WorldReadable = 1,
-		WorldWriteable = 2,
-		MultiProcess = 4,
-		EnableWriteAheadLogging = 8,
 		Append = 32768,
 	}
 
@@ -195,10 +165,8 @@ namespace Android.Content
 		public const string ActionChooser = "android.intent.action.CHOOSER";
 		public const string CategoryHome = "android.intent.category.HOME";
 		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-		public const string CategoryDefault = "android.intent.category.DEFAULT";
 		public const string ExtraEmail = "android.intent.extra.EMAIL";
 		public const string ExtraCc = "android.intent.extra.CC";
-		public const string ExtraBcc = "android.intent.extra.BCC";
 		public const string ExtraSubject = "android.intent.extra.SUBJECT";
 		public const string ExtraText = "android.intent.extra.TEXT";
 		public const string ExtraStream = "android.intent.extra.STREAM";
@@ -253,21 +221,9 @@ namespace Android.Content
 			get { return categories.Count == 0 ? null : categories.ToList (); }
 		}
 
-		/// <summary>A copy of the extras, or null when there are none.</summary>
-		public Bundle Extras {
-			get { return extras == null ? null : new Bundle (extras); }
-		}
-
 		public Intent SetAction (string action)
 		{
 			Action = action;
-			return this;
-		}
-
-		public Intent SetData (Android.Net.Uri data)
-		{
-			Data = data;
-			Type = null;
 			return this;
 		}
 
@@ -275,13 +231,6 @@ namespace Android.Content
 		{
 			Type = type;
 			Data = null;
-			return this;
-		}
-
-		public Intent SetDataAndType (Android.Net.Uri data, string type)
-		{
-			Data = data;
-			Type = type;
 			return this;
 		}
 
@@ -351,14 +300,6 @@ namespace Android.Content
 			return Put (name, value);
 		}
 
-		public Intent PutExtras (Bundle values)
-		{
-			if (values != null)
-				foreach (var key in values.KeySet ())
-					Put (key, values.Get (key));
-			return this;
-		}
-
 		public bool HasExtra (string name)
 		{
 			return extras != null && extras.ContainsKey (name);
@@ -375,43 +316,15 @@ namespace Android.Content
 			return value is string ? (string) value : value is Java.Lang.ICharSequence ? value.ToString () : null;
 		}
 
-		public string[] GetStringArrayExtra (string name)
-		{
-			return Get (name) as string[];
-		}
-
 		public bool GetBooleanExtra (string name, bool defaultValue)
 		{
 			var value = Get (name);
 			return value is bool ? (bool) value : defaultValue;
 		}
 
-		public int GetIntExtra (string name, int defaultValue)
-		{
-			var value = Get (name);
-			return value is int ? (int) value : defaultValue;
-		}
-
-		public long GetLongExtra (string name, long defaultValue)
-		{
-			var value = Get (name);
-			return value is long ? (long) value : value is int ? (int) value : defaultValue;
-		}
-
-		public Java.Lang.ICharSequence GetCharSequenceExtra (string name)
-		{
-			var value = Get (name);
-			return value is string ? new Java.Lang.CharSequence ((string) value) : value as Java.Lang.ICharSequence;
-		}
-
 		public Java.Lang.Object GetParcelableExtra (string name)
 		{
 			return Get (name) as Java.Lang.Object;
-		}
-
-		public Bundle GetBundleExtra (string name)
-		{
-			return Get (name) as Bundle;
 		}
 
 		/// <summary>An intent that asks the user to pick the activity for target (the target is the extra ExtraIntent).</summary>
@@ -475,21 +388,6 @@ namespace Android.Content
 				categories.Add (category);
 		}
 
-		public bool HasAction (string action)
-		{
-			return actions.Contains (action);
-		}
-
-		public int CountActions ()
-		{
-			return actions.Count;
-		}
-
-		public string GetAction (int index)
-		{
-			return actions [index];
-		}
-
 		public bool MatchAction (string action)
 		{
 			return action != null && actions.Contains (action);
@@ -514,8 +412,6 @@ namespace Android.Content
 	{
 		public bool Enabled { get; set; } = true;
 
-		public bool Exported { get; set; }
-
 		public string Label { get; set; }
 
 		public string Name { get; set; }
@@ -526,14 +422,9 @@ namespace Android.Content
 	{
 		public IntentFilterAttribute (string[] actions)
 		{
-			Actions = actions;
 		}
 
-		public string[] Actions { get; }
-
 		public string[] Categories { get; set; }
-
-		public string DataScheme { get; set; }
 
 		public int Priority { get; set; }
 	}
@@ -594,15 +485,11 @@ namespace Android.Content
 
 		bool GetBoolean (string key, bool defValue);
 
-		float GetFloat (string key, float defValue);
-
 		int GetInt (string key, int defValue);
 
 		long GetLong (string key, long defValue);
 
 		string GetString (string key, string defValue);
-
-		ICollection<string> GetStringSet (string key, ICollection<string> defValues);
 	}
 
 	public interface ISharedPreferencesEditor : Android.Runtime.IJavaObject
@@ -615,15 +502,11 @@ namespace Android.Content
 
 		ISharedPreferencesEditor PutBoolean (string key, bool value);
 
-		ISharedPreferencesEditor PutFloat (string key, float value);
-
 		ISharedPreferencesEditor PutInt (string key, int value);
 
 		ISharedPreferencesEditor PutLong (string key, long value);
 
 		ISharedPreferencesEditor PutString (string key, string value);
-
-		ISharedPreferencesEditor PutStringSet (string key, ICollection<string> values);
 
 		ISharedPreferencesEditor Remove (string key);
 	}
@@ -750,11 +633,6 @@ namespace Android.Content
 			return Get (key, defValue);
 		}
 
-		public float GetFloat (string key, float defValue)
-		{
-			return Get (key, defValue);
-		}
-
 		public int GetInt (string key, int defValue)
 		{
 			return Get (key, defValue);
@@ -773,12 +651,6 @@ namespace Android.Content
 			if (value is string)
 				return (string) value;
 			throw new InvalidCastException ("The preference " + key + " is a " + value.GetType ().Name + ", not a String");
-		}
-
-		public ICollection<string> GetStringSet (string key, ICollection<string> defValues)
-		{
-			object value;
-			return Load ().TryGetValue (key, out value) && value is List<string> ? (ICollection<string>) value : defValues;
 		}
 
 		sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
@@ -835,11 +707,6 @@ namespace Android.Content
 				return Put (key, value);
 			}
 
-			public ISharedPreferencesEditor PutFloat (string key, float value)
-			{
-				return Put (key, value);
-			}
-
 			public ISharedPreferencesEditor PutInt (string key, int value)
 			{
 				return Put (key, value);
@@ -853,11 +720,6 @@ namespace Android.Content
 			public ISharedPreferencesEditor PutString (string key, string value)
 			{
 				return Put (key, value);
-			}
-
-			public ISharedPreferencesEditor PutStringSet (string key, ICollection<string> values)
-			{
-				return Put (key, values == null ? null : values.ToList ());
 			}
 
 			public ISharedPreferencesEditor Remove (string key)
@@ -893,12 +755,6 @@ namespace Android.Content
 		public static Android.Net.Uri WithAppendedId (Android.Net.Uri contentUri, long id)
 		{
 			return Android.Net.Uri.Parse (contentUri.ToString ().TrimEnd ('/') + "/" + id.ToString (System.Globalization.CultureInfo.InvariantCulture));
-		}
-
-		public static long ParseId (Android.Net.Uri contentUri)
-		{
-			long id;
-			return long.TryParse (contentUri.LastPathSegment, out id) ? id : -1;
 		}
 	}
 
@@ -936,11 +792,10 @@ namespace Android.Content.PM
 	public abstract class PackageManager : Java.Lang.Object
 	{
 		public const string FeatureTelephony = "android.hardware.telephony";
-		public const string FeatureCamera = "android.hardware.camera";
 
 		public virtual ApplicationInfo GetApplicationInfo (string packageName, PackageInfoFlags flags)
 		{
-			return new ApplicationInfo { PackageName = packageName, DataDir = Context.DataFolder };
+			return new ApplicationInfo { PackageName = packageName };
 		}
 
 		public virtual PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
@@ -968,8 +823,6 @@ namespace Android.Content.PM
 	{
 		public string PackageName { get; set; }
 
-		public string DataDir { get; set; }
-
 		/// <summary>The app's label: the launcher activity's (or the application's) Label.</summary>
 		public string LoadLabel (PackageManager pm)
 		{
@@ -989,38 +842,21 @@ namespace Android.Content.PM
 	[Flags]
 	public enum PackageInfoFlags
 	{
-		Activities = 1,
-		MetaData = 128,
+		// no flag named: the app passes 0
 	}
 
 	[Flags]
 	public enum ConfigChanges
 	{
-		Mcc = 1,
-		Mnc = 2,
 		Locale = 4,
-		Touchscreen = 8,
-		Keyboard = 16,
-		KeyboardHidden = 32,
-		Navigation = 64,
 		Orientation = 128,
-		ScreenLayout = 256,
-		UiMode = 512,
 		ScreenSize = 1024,
-		SmallestScreenSize = 2048,
-		Density = 4096,
 		LayoutDirection = 8192,
-		FontScale = 1073741824,
 	}
 
 	public enum ScreenOrientation
 	{
-		Unspecified = -1,
 		Landscape = 0,
 		Portrait = 1,
-		User = 2,
-		Behind = 3,
-		Sensor = 4,
-		Nosensor = 5,
 	}
 }

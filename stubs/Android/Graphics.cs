@@ -50,38 +50,9 @@ namespace Android.Graphics
 			get { return (byte) (argb & 0xff); }
 		}
 
-		public int ToArgb ()
-		{
-			return argb;
-		}
-
 		public static Color Argb (int alpha, int red, int green, int blue)
 		{
 			return new Color (red, green, blue, alpha);
-		}
-
-		public static Color Rgb (int red, int green, int blue)
-		{
-			return new Color (red, green, blue);
-		}
-
-		/// <summary>#RRGGBB or #AARRGGBB (or #RGB / #ARGB as in resource XML).</summary>
-		public static Color ParseColor (string colorString)
-		{
-			var text = (colorString ?? string.Empty).Trim ();
-			if (!text.StartsWith ("#", StringComparison.Ordinal))
-				throw new ArgumentException ("Unknown color " + colorString);
-			text = text.Substring (1);
-			if (text.Length == 3 || text.Length == 4) {
-				var expanded = string.Empty;
-				foreach (var c in text)
-					expanded += new string (c, 2);
-				text = expanded;
-			}
-			var value = uint.Parse (text, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-			if (text.Length == 6)
-				value |= 0xff000000;
-			return new Color (unchecked ((int) value));
 		}
 
 		public static Color Transparent {
@@ -100,24 +71,12 @@ namespace Android.Graphics
 			get { return new Color (unchecked ((int) 0xff888888)); }
 		}
 
-		public static Color DarkGray {
-			get { return new Color (unchecked ((int) 0xff444444)); }
-		}
-
-		public static Color LightGray {
-			get { return new Color (unchecked ((int) 0xffcccccc)); }
-		}
-
 		public static Color Red {
 			get { return new Color (unchecked ((int) 0xffff0000)); }
 		}
 
 		public static Color Green {
 			get { return new Color (unchecked ((int) 0xff00ff00)); }
-		}
-
-		public static Color Blue {
-			get { return new Color (unchecked ((int) 0xff0000ff)); }
 		}
 
 		public static implicit operator int (Color color)
@@ -161,8 +120,6 @@ namespace Android.Graphics
 	{
 		Normal = 0,
 		Bold = 1,
-		Italic = 2,
-		BoldItalic = 3,
 	}
 
 	public class Typeface : Java.Lang.Object
@@ -181,15 +138,8 @@ namespace Android.Graphics
 			get { return (Style & TypefaceStyle.Bold) != 0; }
 		}
 
-		public bool IsItalic {
-			get { return (Style & TypefaceStyle.Italic) != 0; }
-		}
-
 		public static readonly Typeface Default = new Typeface ("sans-serif", TypefaceStyle.Normal);
 		public static readonly Typeface DefaultBold = new Typeface ("sans-serif", TypefaceStyle.Bold);
-		public static readonly Typeface SansSerif = new Typeface ("sans-serif", TypefaceStyle.Normal);
-		public static readonly Typeface Serif = new Typeface ("serif", TypefaceStyle.Normal);
-		public static readonly Typeface Monospace = new Typeface ("monospace", TypefaceStyle.Normal);
 
 		public static Typeface Create (string familyName, TypefaceStyle style)
 		{
@@ -211,15 +161,9 @@ namespace Android.Graphics
 	{
 		public Color Color { get; set; } = Color.Black;
 
-		public bool AntiAlias { get; set; }
-
-		public float StrokeWidth { get; set; }
-
 		public void Set (Paint src)
 		{
 			Color = src.Color;
-			AntiAlias = src.AntiAlias;
-			StrokeWidth = src.StrokeWidth;
 		}
 	}
 
@@ -248,27 +192,6 @@ namespace Android.Graphics
 			get { return File == null; }
 		}
 
-		public bool IsRecycled { get; private set; }
-
-		public void Recycle ()
-		{
-			IsRecycled = true;
-		}
-
-		public static Bitmap CreateBitmap (int width, int height, Config config)
-		{
-			return new Bitmap (width, height, null, null);
-		}
-
-		public sealed class Config : Java.Lang.Object
-		{
-			Config ()
-			{
-			}
-
-			public static readonly Config Argb8888 = new Config ();
-		}
-
 		internal static Bitmap Load (string file, string name, BitmapFactory.Options options)
 		{
 			int width = 1, height = 1;
@@ -282,28 +205,10 @@ namespace Android.Graphics
 			if (options != null) {
 				options.OutWidth = width;
 				options.OutHeight = height;
-				options.OutMimeType = file == null ? null : MimeType (file);
 				if (options.InJustDecodeBounds)
 					return null;
 			}
 			return new Bitmap (width, height, name, file);
-		}
-
-		static string MimeType (string file)
-		{
-			switch (Path.GetExtension (file).ToLowerInvariant ()) {
-			case ".png":
-				return "image/png";
-			case ".jpg":
-			case ".jpeg":
-				return "image/jpeg";
-			case ".gif":
-				return "image/gif";
-			case ".webp":
-				return "image/webp";
-			default:
-				return null;
-			}
 		}
 
 		static bool ReadSize (string file, out int width, out int height)
@@ -364,8 +269,6 @@ namespace Android.Graphics
 			public int OutWidth { get; set; }
 
 			public int OutHeight { get; set; }
-
-			public string OutMimeType { get; set; }
 		}
 
 		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id)
@@ -378,11 +281,6 @@ namespace Android.Graphics
 		{
 			return res.LoadBitmap (id, opts);
 		}
-
-		public static Bitmap DecodeFile (string pathName)
-		{
-			return System.IO.File.Exists (pathName) ? Bitmap.Load (pathName, Path.GetFileNameWithoutExtension (pathName), null) : null;
-		}
 	}
 }
 
@@ -390,13 +288,6 @@ namespace Android.Graphics.Drawables
 {
 	public abstract class Drawable : Java.Lang.Object
 	{
-		public virtual int IntrinsicWidth {
-			get { return -1; }
-		}
-
-		public virtual int IntrinsicHeight {
-			get { return -1; }
-		}
 	}
 
 	public class ColorDrawable : Drawable
@@ -420,26 +311,11 @@ namespace Android.Graphics.Drawables
 
 	public class ShapeDrawable : Drawable
 	{
-		int width = -1, height = -1;
-
 		public Paint Paint { get; } = new Paint ();
 
+		// Nothing here reads a drawable's size.
 		public void SetIntrinsicHeight (int height)
 		{
-			this.height = height;
-		}
-
-		public void SetIntrinsicWidth (int width)
-		{
-			this.width = width;
-		}
-
-		public override int IntrinsicHeight {
-			get { return height; }
-		}
-
-		public override int IntrinsicWidth {
-			get { return width; }
 		}
 	}
 
@@ -454,14 +330,6 @@ namespace Android.Graphics.Drawables
 
 		/// <summary>The drawable resource it was made from, if any.</summary>
 		public string ResourceName { get; internal set; }
-
-		public override int IntrinsicWidth {
-			get { return Bitmap == null ? -1 : Bitmap.Width; }
-		}
-
-		public override int IntrinsicHeight {
-			get { return Bitmap == null ? -1 : Bitmap.Height; }
-		}
 
 		public override string ToString ()
 		{

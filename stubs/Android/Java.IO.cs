@@ -22,10 +22,6 @@ namespace Java.IO
 
 		public string Path { get; }
 
-		public string AbsolutePath {
-			get { return System.IO.Path.GetFullPath (Path); }
-		}
-
 		public string Name {
 			get { return System.IO.Path.GetFileName (Path.TrimEnd ('/')); }
 		}
@@ -34,21 +30,9 @@ namespace Java.IO
 			get { return System.IO.Path.GetDirectoryName (Path.TrimEnd ('/')); }
 		}
 
-		public bool IsDirectory {
-			get { return Directory.Exists (Path); }
-		}
-
 		public bool Exists ()
 		{
 			return System.IO.File.Exists (Path) || Directory.Exists (Path);
-		}
-
-		public bool Mkdirs ()
-		{
-			if (Directory.Exists (Path))
-				return false;
-			Directory.CreateDirectory (Path);
-			return true;
 		}
 
 		public bool Delete ()

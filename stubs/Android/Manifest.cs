@@ -8,8 +8,6 @@ namespace Android
 		{
 			public const string ReadContacts = "android.permission.READ_CONTACTS";
 			public const string Internet = "android.permission.INTERNET";
-			public const string AccessNetworkState = "android.permission.ACCESS_NETWORK_STATE";
-			public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
 		}
 	}
 }

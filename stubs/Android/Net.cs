@@ -25,27 +25,19 @@ namespace Android.Net
 			var rest = SchemeSpecificPart;
 			var hash = rest.IndexOf ('#');
 			if (hash >= 0) {
-				Fragment = Decode (rest.Substring (hash + 1));
 				rest = rest.Substring (0, hash);
 				SchemeSpecificPart = rest;
 			}
 			var question = rest.IndexOf ('?');
-			if (question >= 0) {
-				Query = Decode (rest.Substring (question + 1));
-				EncodedQuery = rest.Substring (question + 1);
+			if (question >= 0)
 				rest = rest.Substring (0, question);
-			}
-			IsHierarchical = Scheme == null || rest.StartsWith ("/", StringComparison.Ordinal);
+			var hierarchical = Scheme == null || rest.StartsWith ("/", StringComparison.Ordinal);
 			if (rest.StartsWith ("//", StringComparison.Ordinal)) {
 				var end = rest.IndexOf ('/', 2);
 				Authority = end < 0 ? rest.Substring (2) : rest.Substring (2, end - 2);
 				rest = end < 0 ? string.Empty : rest.Substring (end);
-				var at = Authority.LastIndexOf ('@');
-				var hostPort = at >= 0 ? Authority.Substring (at + 1) : Authority;
-				var portColon = hostPort.LastIndexOf (':');
-				Host = portColon >= 0 ? hostPort.Substring (0, portColon) : hostPort;
 			}
-			if (IsHierarchical)
+			if (hierarchical)
 				Path = Decode (rest);
 		}
 
@@ -56,53 +48,16 @@ namespace Android.Net
 			return new Uri (uriString);
 		}
 
-		public static Uri WithAppendedPath (Uri baseUri, string pathSegment)
-		{
-			var text = baseUri.ToString ();
-			return Parse (text.TrimEnd ('/') + "/" + System.Uri.EscapeDataString (pathSegment));
-		}
-
 		public string Scheme { get; }
 
 		public string SchemeSpecificPart { get; }
 
 		public string Authority { get; }
 
-		public string Host { get; }
-
 		public string Path { get; }
-
-		public string Query { get; }
-
-		public string EncodedQuery { get; }
-
-		public string Fragment { get; }
-
-		public bool IsHierarchical { get; }
-
-		public bool IsOpaque {
-			get { return !IsHierarchical; }
-		}
 
 		public IList<string> PathSegments {
 			get { return (Path ?? string.Empty).Split (new [] { '/' }, StringSplitOptions.RemoveEmptyEntries).ToList (); }
-		}
-
-		public string LastPathSegment {
-			get { return PathSegments.LastOrDefault (); }
-		}
-
-		public string GetQueryParameter (string key)
-		{
-			if (EncodedQuery == null)
-				return null;
-			foreach (var part in EncodedQuery.Split ('&')) {
-				var equals = part.IndexOf ('=');
-				var name = Decode (equals < 0 ? part : part.Substring (0, equals));
-				if (name == key)
-					return equals < 0 ? string.Empty : Decode (part.Substring (equals + 1).Replace ('+', ' '));
-			}
-			return null;
 		}
 
 		static string Decode (string value)

@@ -49,10 +49,6 @@ namespace Android.OS
 			return values.Count;
 		}
 
-		public bool IsEmpty {
-			get { return values.Count == 0; }
-		}
-
 		public void Remove (string key)
 		{
 			values.Remove (key);
@@ -79,11 +75,6 @@ namespace Android.OS
 		}
 
 		public void PutLong (string key, long value)
-		{
-			Put (key, value);
-		}
-
-		public void PutStringArray (string key, string[] value)
 		{
 			Put (key, value);
 		}
@@ -160,29 +151,18 @@ namespace Android.OS
 
 	public enum BuildVersionCodes
 	{
-		IceCreamSandwich = 14,
-		JellyBean = 16,
-		Kitkat = 19,
-		Lollipop = 21,
 		M = 23,
-		N = 24,
 	}
 
 	/// <summary>The external storage: the folder "sdcard" in the device's data folder (made when asked for).</summary>
 	public static class Environment
 	{
-		public const string MediaMounted = "mounted";
-
 		public static Java.IO.File ExternalStorageDirectory {
 			get {
 				var path = System.IO.Path.Combine (Android.Content.Context.DataFolder, "sdcard");
 				System.IO.Directory.CreateDirectory (path);
 				return new Java.IO.File (path);
 			}
-		}
-
-		public static string ExternalStorageState {
-			get { return MediaMounted; }
 		}
 	}
 

@@ -25,25 +25,17 @@ namespace Android.Provider
 	{
 		public const string Authority = "com.android.contacts";
 
-		public static Android.Net.Uri AuthorityUri {
-			get { return Android.Net.Uri.Parse ("content://" + Authority); }
-		}
-
 		public static class Contacts
 		{
 			public static Android.Net.Uri ContentUri {
 				get { return Android.Net.Uri.Parse ("content://com.android.contacts/contacts"); }
 			}
 
-			public const string ContentType = "vnd.android.cursor.dir/contact";
-			public const string ContentItemType = "vnd.android.cursor.item/contact";
-
 			public static class InterfaceConsts
 			{
 				public const string Id = "_id";
 				public const string DisplayName = "display_name";
 				public const string HasPhoneNumber = "has_phone_number";
-				public const string LookupKey = "lookup";
 			}
 		}
 
@@ -55,26 +47,14 @@ namespace Android.Provider
 
 			public static class InterfaceConsts
 			{
-				public const string Id = "_id";
 				public const string ContactId = "contact_id";
-				public const string RawContactId = "raw_contact_id";
 				public const string Mimetype = "mimetype";
-				public const string DisplayName = "display_name";
 				public const string Data1 = "data1";
-				public const string Data2 = "data2";
-				public const string Data3 = "data3";
 				public const string Data4 = "data4";
 				public const string Data5 = "data5";
-				public const string Data6 = "data6";
 				public const string Data7 = "data7";
 				public const string Data8 = "data8";
 				public const string Data9 = "data9";
-				public const string Data10 = "data10";
-				public const string Data11 = "data11";
-				public const string Data12 = "data12";
-				public const string Data13 = "data13";
-				public const string Data14 = "data14";
-				public const string Data15 = "data15";
 			}
 		}
 
@@ -83,9 +63,6 @@ namespace Android.Provider
 			public static class StructuredName
 			{
 				public const string ContentItemType = "vnd.android.cursor.item/name";
-				public const string DisplayName = "data1";
-				public const string GivenName = "data2";
-				public const string FamilyName = "data3";
 			}
 
 			public static class Phone
@@ -96,17 +73,10 @@ namespace Android.Provider
 
 				public const string ContentItemType = "vnd.android.cursor.item/phone_v2";
 				public const string Number = "data1";
-				public const string NormalizedNumber = "data4";
 
 				public static class InterfaceConsts
 				{
-					public const string Id = "_id";
 					public const string ContactId = "contact_id";
-					public const string DisplayName = "display_name";
-					public const string Data = "data1";
-					public const string Type = "data2";
-					public const string Label = "data3";
-					public const string Mimetype = "mimetype";
 				}
 			}
 
@@ -117,58 +87,22 @@ namespace Android.Provider
 				}
 
 				public const string ContentItemType = "vnd.android.cursor.item/email_v2";
-				public const string Address = "data1";
 
 				public static class InterfaceConsts
 				{
-					public const string Id = "_id";
 					public const string ContactId = "contact_id";
-					public const string DisplayName = "display_name";
 					public const string Data = "data1";
-					public const string Type = "data2";
-					public const string Label = "data3";
-					public const string Mimetype = "mimetype";
 				}
 			}
 
 			public static class Organization
 			{
 				public const string ContentItemType = "vnd.android.cursor.item/organization";
-				public const string Company = "data1";
-				public const string Title = "data4";
-
-				public static class InterfaceConsts
-				{
-					public const string ContactId = "contact_id";
-					public const string Data = "data1";
-					public const string Type = "data2";
-					public const string Mimetype = "mimetype";
-				}
 			}
 
 			public static class StructuredPostal
 			{
-				public static Android.Net.Uri ContentUri {
-					get { return Android.Net.Uri.Parse ("content://com.android.contacts/data/postals"); }
-				}
-
 				public const string ContentItemType = "vnd.android.cursor.item/postal-address_v2";
-				public const string FormattedAddress = "data1";
-				public const string Street = "data4";
-				public const string Pobox = "data5";
-				public const string Neighborhood = "data6";
-				public const string City = "data7";
-				public const string Region = "data8";
-				public const string Postcode = "data9";
-				public const string Country = "data10";
-
-				public static class InterfaceConsts
-				{
-					public const string ContactId = "contact_id";
-					public const string Data = "data1";
-					public const string Type = "data2";
-					public const string Mimetype = "mimetype";
-				}
 			}
 		}
 	}

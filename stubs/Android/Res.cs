@@ -39,11 +39,6 @@ namespace Android.Content.Res
 
 		public Orientation Orientation { get; set; }
 
-		public void SetLocale (Java.Util.Locale locale)
-		{
-			Locale = locale;
-		}
-
 		public void SetTo (Configuration other)
 		{
 			Locale = other.Locale;
@@ -64,7 +59,6 @@ namespace Android.Content.Res
 	{
 		Undefined = 0,
 		Portrait = 1,
-		Landscape = 2,
 	}
 
 	/// <summary>
@@ -190,21 +184,6 @@ namespace Android.Content.Res
 			return ((string[]) Value (id, "array")).ToArray ();
 		}
 
-		public Java.Lang.ICharSequence[] GetTextArray (int id)
-		{
-			return GetStringArray (id).Select (s => (Java.Lang.ICharSequence) new Java.Lang.CharSequence (s)).ToArray ();
-		}
-
-		public Color GetColor (int id)
-		{
-			return Color.ParseColor ((string) Value (id, "color"));
-		}
-
-		public int GetInteger (int id)
-		{
-			return int.Parse ((string) Value (id, "integer"), System.Globalization.CultureInfo.InvariantCulture);
-		}
-
 		/// <summary>The drawable's image; a blank placeholder when its file is not in the resource folder.</summary>
 		public Drawable GetDrawable (int id)
 		{
@@ -238,22 +217,6 @@ namespace Android.Content.Res
 				name = name.Substring (slash + 1);
 			}
 			return Table.Id (type, name);
-		}
-
-		public string GetResourceEntryName (int id)
-		{
-			return Entry (id, null).Name;
-		}
-
-		public string GetResourceTypeName (int id)
-		{
-			return Entry (id, null).Kind;
-		}
-
-		public string GetResourceName (int id)
-		{
-			var entry = Entry (id, null);
-			return Android.App.AppInfo.PackageName + ":" + entry.Kind + "/" + entry.Name;
 		}
 	}
 

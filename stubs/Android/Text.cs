@@ -13,20 +13,11 @@ namespace Android.Text
 		Null = 0,
 		ClassText = 1,
 		ClassNumber = 2,
-		ClassPhone = 3,
-		ClassDatetime = 4,
-		NumberVariationPassword = 16,
-		TextVariationUri = 16,
-		TextVariationEmailAddress = 32,
 		TextVariationPassword = 128,
 		NumberFlagSigned = 4096,
 		TextFlagCapCharacters = 4096,
 		NumberFlagDecimal = 8192,
 		TextFlagCapWords = 8192,
-		TextFlagCapSentences = 16384,
-		TextFlagAutoCorrect = 32768,
-		TextFlagMultiLine = 131072,
-		TextFlagNoSuggestions = 524288,
 	}
 
 	/// <summary>Text with markup; here the plain text the markup shows, and the source it was made from.</summary>
@@ -90,16 +81,10 @@ namespace Android.Text
 		{
 			Text = text;
 			Start = start;
-			BeforeCount = beforeCount;
-			AfterCount = afterCount;
 		}
 
 		public IEnumerable<char> Text { get; }
 
 		public int Start { get; }
-
-		public int BeforeCount { get; }
-
-		public int AfterCount { get; }
 	}
 }

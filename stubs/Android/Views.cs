@@ -15,47 +15,23 @@ namespace Android.Views
 	public enum GravityFlags
 	{
 		NoGravity = 0,
-		CenterHorizontal = 1,
-		Left = 3,
 		Right = 5,
 		CenterVertical = 16,
-		FillVertical = 112,
 		Center = 17,
 		Top = 48,
-		Bottom = 80,
-		FillHorizontal = 7,
-		Fill = 119,
 		Start = 8388611,
-		End = 8388613,
 	}
 
 	public enum ViewStates
 	{
 		Visible = 0,
-		Invisible = 4,
 		Gone = 8,
 	}
 
 	public enum Keycode
 	{
 		Unknown = 0,
-		Home = 3,
 		Back = 4,
-		Num0 = 7,
-		Num1 = 8,
-		Num2 = 9,
-		Num3 = 10,
-		Num4 = 11,
-		Num5 = 12,
-		Num6 = 13,
-		Num7 = 14,
-		Num8 = 15,
-		Num9 = 16,
-		Tab = 61,
-		Space = 62,
-		Enter = 66,
-		Del = 67,
-		Menu = 82,
 	}
 
 	public enum KeyEventActions
@@ -86,14 +62,9 @@ namespace Android.Views
 	public enum SoftInput
 	{
 		StateUnspecified = 0,
-		StateUnchanged = 1,
 		StateHidden = 2,
 		StateAlwaysHidden = 3,
 		StateVisible = 4,
-		StateAlwaysVisible = 5,
-		AdjustResize = 16,
-		AdjustPan = 32,
-		AdjustNothing = 48,
 	}
 
 	/// <summary>An activity's window: its token (for the keyboard) and its soft input mode.</summary>
@@ -108,19 +79,15 @@ namespace Android.Views
 
 		public Context Context { get; }
 
-		/// <summary>The mode last set with SetSoftInputMode.</summary>
-		public SoftInput SoftInputMode { get; private set; }
-
 		public void SetSoftInputMode (SoftInput mode)
 		{
-			SoftInputMode = mode;
 			if ((mode & SoftInput.StateAlwaysHidden) == SoftInput.StateAlwaysHidden || (mode & SoftInput.StateHidden) == SoftInput.StateHidden && (mode & SoftInput.StateVisible) == 0)
 				InputMethods.InputMethodManager.Instance.Hide ();
 		}
 	}
 
 	/// <summary>
-	/// A view: its context, padding, background, visibility, focus, click listeners and layout parameters.
+	/// A view: its context, background, visibility, focus, click listeners and layout parameters.
 	/// It is attached to a window when it (or a parent) is set as an activity's content view.
 	/// </summary>
 	public class View : Java.Lang.Object
@@ -149,26 +116,13 @@ namespace Android.Views
 
 		public int Id { get; set; } = -1;
 
-		public object Tag { get; set; }
-
 		public ViewGroup Parent { get; internal set; }
 
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
-		public int PaddingLeft { get; private set; }
-
-		public int PaddingTop { get; private set; }
-
-		public int PaddingRight { get; private set; }
-
-		public int PaddingBottom { get; private set; }
-
+		// The device's screen is text: nothing here reads a view's padding.
 		public void SetPadding (int left, int top, int right, int bottom)
 		{
-			PaddingLeft = left;
-			PaddingTop = top;
-			PaddingRight = right;
-			PaddingBottom = bottom;
 		}
 
 		public Drawable Background { get; set; }
@@ -176,11 +130,6 @@ namespace Android.Views
 		public void SetBackgroundDrawable (Drawable background)
 		{
 			Background = background;
-		}
-
-		public void SetBackgroundColor (Color color)
-		{
-			Background = new ColorDrawable (color);
 		}
 
 		/// <summary>The drawable resource as background (0 takes the background away).</summary>
@@ -209,8 +158,6 @@ namespace Android.Views
 			get { var activity = Window == null ? null : Window.Context as Android.App.Activity; return activity != null && activity.CurrentFocus == this; }
 		}
 
-		public event EventHandler<FocusChangeEventArgs> FocusChange;
-
 		/// <summary>Gives the view the focus of its activity's window (a focusable, visible, enabled view only).</summary>
 		public bool RequestFocus ()
 		{
@@ -226,13 +173,6 @@ namespace Android.Views
 			var activity = (Window == null ? null : Window.Context) as Android.App.Activity ?? Context as Android.App.Activity;
 			if (activity != null && activity.CurrentFocus == this)
 				activity.SetFocus (null);
-		}
-
-		internal void OnFocusChanged (bool hasFocus)
-		{
-			var handler = FocusChange;
-			if (handler != null)
-				handler (this, new FocusChangeEventArgs (hasFocus));
 		}
 
 		public event EventHandler Click;
@@ -320,10 +260,6 @@ namespace Android.Views
 		{
 		}
 
-		public void RequestLayout ()
-		{
-		}
-
 		public virtual bool OnKeyDown (Keycode keyCode, KeyEvent e)
 		{
 			return false;
@@ -339,16 +275,6 @@ namespace Android.Views
 		{
 			return e.Action == KeyEventActions.Down ? OnKeyDown (e.KeyCode, e) : OnKeyUp (e.KeyCode, e);
 		}
-
-		public class FocusChangeEventArgs : EventArgs
-		{
-			public FocusChangeEventArgs (bool hasFocus)
-			{
-				HasFocus = hasFocus;
-			}
-
-			public bool HasFocus { get; }
-		}
 	}
 
 	/// <summary>A view holding child views.</summary>
@@ -362,10 +288,6 @@ namespace Android.Views
 
 		public ViewGroup (Context context) : base (context)
 		{
-		}
-
-		public int ChildCount {
-			get { return children.Count; }
 		}
 
 		public View GetChildAt (int index)
@@ -427,17 +349,6 @@ namespace Android.Views
 			child.DispatchDetachedFromWindow ();
 		}
 
-		public void RemoveViewAt (int index)
-		{
-			RemoveView (children [index]);
-		}
-
-		public void RemoveAllViews ()
-		{
-			foreach (var child in children.ToList ())
-				RemoveView (child);
-		}
-
 		public virtual void ChildDrawableStateChanged (View child)
 		{
 		}
@@ -463,7 +374,6 @@ namespace Android.Views
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int FillParent = -1;
 			public const int WrapContent = -2;
 
 			public LayoutParams (int width, int height)
@@ -484,7 +394,6 @@ namespace Android.Views.InputMethods
 	[Flags]
 	public enum ShowFlags
 	{
-		Implicit = 1,
 		Forced = 2,
 	}
 
@@ -493,7 +402,6 @@ namespace Android.Views.InputMethods
 	{
 		None = 0,
 		ImplicitOnly = 1,
-		NotAlways = 2,
 	}
 
 	/// <summary>The soft keyboard: whether it is shown (the device may print it).</summary>
@@ -516,12 +424,6 @@ namespace Android.Views.InputMethods
 		public void ToggleSoftInput (ShowFlags showFlags, HideSoftInputFlags hideFlags)
 		{
 			IsActive = !IsActive;
-		}
-
-		public bool ShowSoftInput (View view, ShowFlags flags)
-		{
-			IsActive = true;
-			return true;
 		}
 
 		/// <summary>Hides the keyboard if it is up for the window the token names.</summary>

@@ -45,18 +45,13 @@ namespace Android.Widget
 
 		public InputTypes InputType { get; set; } = InputTypes.ClassText;
 
-		public Color CurrentTextColor { get; private set; } = Color.Black;
-
-		public Color CurrentHintTextColor { get; private set; } = Color.Gray;
-
+		// The device's screen is text: nothing here reads colours or line counts.
 		public void SetTextColor (Color color)
 		{
-			CurrentTextColor = color;
 		}
 
 		public void SetHintTextColor (Color color)
 		{
-			CurrentHintTextColor = color;
 		}
 
 		DisplayMetrics Metrics {
@@ -81,16 +76,8 @@ namespace Android.Widget
 			Typeface = Typeface.Create (tf, style);
 		}
 
-		public int MaxLines { get; private set; } = int.MaxValue;
-
 		public void SetMaxLines (int maxlines)
 		{
-			MaxLines = maxlines;
-		}
-
-		public void SetSingleLine (bool singleLine)
-		{
-			MaxLines = singleLine ? 1 : int.MaxValue;
 		}
 	}
 
@@ -103,13 +90,6 @@ namespace Android.Widget
 		public EditText (Context context) : base (context)
 		{
 		}
-
-		public void SetSelection (int index)
-		{
-			SelectionStart = index;
-		}
-
-		public int SelectionStart { get; private set; }
 	}
 
 	public class Button : TextView
@@ -205,38 +185,18 @@ namespace Android.Widget
 
 		public Drawable Drawable { get; private set; }
 
-		ScaleType scaleType = ScaleType.FitCenter;
-
 		public void SetImageResource (int resId)
 		{
 			Drawable = resId == 0 ? null : Resources.GetDrawable (resId);
 		}
 
-		public void SetImageDrawable (Drawable drawable)
-		{
-			Drawable = drawable;
-		}
-
-		public void SetImageBitmap (Bitmap bm)
-		{
-			Drawable = bm == null ? null : new BitmapDrawable (Resources, bm) { ResourceName = bm.Name };
-		}
-
+		// The device shows an image by its name: how it is scaled and bounded changes nothing on its screen.
 		public void SetScaleType (ScaleType scaleType)
 		{
-			this.scaleType = scaleType;
 		}
-
-		public ScaleType GetScaleType ()
-		{
-			return scaleType;
-		}
-
-		public bool AdjustViewBounds { get; private set; }
 
 		public void SetAdjustViewBounds (bool adjustViewBounds)
 		{
-			AdjustViewBounds = adjustViewBounds;
 		}
 
 		public sealed class ScaleType : Java.Lang.Object
@@ -248,14 +208,7 @@ namespace Android.Widget
 				this.name = name;
 			}
 
-			public static readonly ScaleType Matrix = new ScaleType ("MATRIX");
-			public static readonly ScaleType FitXy = new ScaleType ("FIT_XY");
-			public static readonly ScaleType FitStart = new ScaleType ("FIT_START");
 			public static readonly ScaleType FitCenter = new ScaleType ("FIT_CENTER");
-			public static readonly ScaleType FitEnd = new ScaleType ("FIT_END");
-			public static readonly ScaleType Center = new ScaleType ("CENTER");
-			public static readonly ScaleType CenterCrop = new ScaleType ("CENTER_CROP");
-			public static readonly ScaleType CenterInside = new ScaleType ("CENTER_INSIDE");
 
 			public override string ToString ()
 			{

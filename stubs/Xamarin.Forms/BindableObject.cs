@@ -218,13 +218,6 @@ namespace Xamarin.Forms
 			}
 		}
 
-		// The binding on a property, if any (for a device or renderer that wants to know where a value comes from).
-		public BindingBase GetBinding (BindableProperty property)
-		{
-			BindingExpression expression;
-			return bindings.TryGetValue (property, out expression) ? expression.Binding : null;
-		}
-
 		// The parent hands its context on to a child whose own BindingContext was not set explicitly.
 		public static void SetInheritedBindingContext (BindableObject bindable, object value)
 		{

@@ -409,7 +409,7 @@ namespace Xamarin.Forms
 				throw new ArgumentNullException (nameof (canExecute));
 		}
 
-		public event EventHandler CanExecuteChanged;
+		public event EventHandler CanExecuteChanged { add { } remove { } }   // ICommand's; nothing raises it
 
 		public bool CanExecute (object parameter)
 		{
@@ -419,11 +419,6 @@ namespace Xamarin.Forms
 		public void Execute (object parameter)
 		{
 			execute (parameter);
-		}
-
-		public void ChangeCanExecute ()
-		{
-			CanExecuteChanged?.Invoke (this, EventArgs.Empty);
 		}
 	}
 }

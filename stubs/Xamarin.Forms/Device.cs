@@ -16,8 +16,6 @@ namespace Xamarin.Forms
 		Other,
 		iOS,
 		Android,
-		WinPhone,
-		Windows,
 	}
 
 	public static class Device

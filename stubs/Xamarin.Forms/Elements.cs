@@ -24,8 +24,6 @@ namespace Xamarin.Forms
 			}
 		}
 
-		public string StyleId { get; set; }
-
 		// The elements this one holds (a layout's children, a page's content, a navigation stack's pages, a list's cells):
 		// the tree a device walks to show the screen.
 		public virtual IReadOnlyList<Element> LogicalChildren => NoChildren;
@@ -123,7 +121,6 @@ namespace Xamarin.Forms
 	{
 		public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create ("IsVisible", typeof (bool), typeof (VisualElement), true);
 		public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create ("IsEnabled", typeof (bool), typeof (VisualElement), true);
-		public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create ("InputTransparent", typeof (bool), typeof (VisualElement), false);
 		public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create ("BackgroundColor", typeof (Color), typeof (VisualElement), Color.Default);
 		public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create ("WidthRequest", typeof (double), typeof (VisualElement), -1d);
 		public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create ("HeightRequest", typeof (double), typeof (VisualElement), -1d);
@@ -145,11 +142,6 @@ namespace Xamarin.Forms
 		public bool IsEnabled {
 			get { return (bool)GetValue (IsEnabledProperty); }
 			set { SetValue (IsEnabledProperty, value); }
-		}
-
-		public bool InputTransparent {
-			get { return (bool)GetValue (InputTransparentProperty); }
-			set { SetValue (InputTransparentProperty, value); }
 		}
 
 		public Color BackgroundColor {

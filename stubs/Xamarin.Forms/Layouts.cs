@@ -73,10 +73,6 @@ namespace Xamarin.Forms
 			set { SetValue (ColumnSpacingProperty, value); }
 		}
 
-		// Where a child sits (set by Children.Add (view, left, top)).
-		public static int GetRow (BindableObject bindable) => (int)bindable.GetValue (RowProperty);
-		public static int GetColumn (BindableObject bindable) => (int)bindable.GetValue (ColumnProperty);
-
 		public interface IGridList<T> : IList<T> where T : View
 		{
 			void Add (View view, int left, int top);
@@ -103,7 +99,6 @@ namespace Xamarin.Forms
 	{
 		public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.Create ("LayoutBounds", typeof (Rectangle), typeof (AbsoluteLayout), new Rectangle (0, 0, -1, -1));
 
-		public static Rectangle GetLayoutBounds (BindableObject bindable) => (Rectangle)bindable.GetValue (LayoutBoundsProperty);
 		public static void SetLayoutBounds (BindableObject bindable, Rectangle bounds) => bindable.SetValue (LayoutBoundsProperty, bounds);
 	}
 

@@ -9,14 +9,10 @@ namespace Xamarin.Forms
 	public interface INavigation
 	{
 		IReadOnlyList<Page> ModalStack { get; }
-		IReadOnlyList<Page> NavigationStack { get; }
-		void InsertPageBefore (Page page, Page before);
 		Task<Page> PopAsync ();
 		Task<Page> PopAsync (bool animated);
 		Task<Page> PopModalAsync ();
 		Task<Page> PopModalAsync (bool animated);
-		Task PopToRootAsync ();
-		Task PopToRootAsync (bool animated);
 		Task PushAsync (Page page);
 		Task PushAsync (Page page, bool animated);
 		Task PushModalAsync (Page page);
@@ -76,10 +72,6 @@ namespace Xamarin.Forms
 
 		public IReadOnlyList<Page> ModalStack => Application == null ? Empty : Application.ModalStack;
 
-		public IReadOnlyList<Page> NavigationStack => NavigationPage == null ? Empty : NavigationPage.Stack;
-
-		public void InsertPageBefore (Page page, Page before) => RequireNavigationPage ("InsertPageBefore").InsertPageBefore (page, before);
-
 		public Task<Page> PopAsync () => PopAsync (true);
 
 		public Task<Page> PopAsync (bool animated) => Task.FromResult (RequireNavigationPage ("PopAsync").Pop ());
@@ -93,14 +85,6 @@ namespace Xamarin.Forms
 			} catch (InvalidOperationException e) {
 				return Task.FromException<Page> (e);
 			}
-		}
-
-		public Task PopToRootAsync () => PopToRootAsync (true);
-
-		public Task PopToRootAsync (bool animated)
-		{
-			RequireNavigationPage ("PopToRootAsync").PopToRoot ();
-			return Task.CompletedTask;
 		}
 
 		public Task PushAsync (Page page) => PushAsync (page, true);

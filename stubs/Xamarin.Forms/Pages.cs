@@ -290,7 +290,6 @@ namespace Xamarin.Forms
 
 		public override IReadOnlyList<Element> LogicalChildren => stack.Cast<Element> ().ToList ();
 		internal override IEnumerable<Page> ShownChildren => stack.Count == 0 ? Enumerable.Empty<Page> () : new [] { CurrentPage };
-		internal IReadOnlyList<Page> Stack => stack.ToList ();
 
 		public static void SetBackButtonTitle (BindableObject page, string value) => page.SetValue (BackButtonTitleProperty, value);
 		public static void SetHasBackButton (Page page, bool value) => page.SetValue (HasBackButtonProperty, value);
@@ -335,36 +334,6 @@ namespace Xamarin.Forms
 			}
 			ReleaseChild (popped);
 			return popped;
-		}
-
-		internal void PopToRoot ()
-		{
-			if (stack.Count <= 1)
-				return;
-			Page current = CurrentPage;
-			List<Page> removed = stack.Skip (1).ToList ();
-			stack.RemoveRange (1, stack.Count - 1);
-			if (HasAppeared) {
-				Hidden (current);
-				Shown (CurrentPage);
-			}
-			foreach (Page page in removed)
-				ReleaseChild (page);
-		}
-
-		internal void InsertPageBefore (Page page, Page before)
-		{
-			if (page == null)
-				throw new ArgumentNullException (nameof (page));
-			if (before == null)
-				throw new ArgumentNullException (nameof (before));
-			int index = stack.IndexOf (before);
-			if (index < 0)
-				throw new ArgumentException ("before must be a child of the NavigationPage", nameof (before));
-			if (stack.Contains (page))
-				throw new ArgumentException ("Cannot insert page which is already in the navigation stack", nameof (page));
-			stack.Insert (index, page);
-			AdoptChild (page);
 		}
 
 		internal void RemovePage (Page page)
@@ -513,8 +482,6 @@ namespace Xamarin.Forms
 			platformAttached = false;
 			Page.Hidden (TopPage);
 		}
-
-		public bool IsPlatformAttached => platformAttached;
 
 		// The platform calls these as the application starts, goes to the background and comes back.
 		public void SendStart ()

@@ -82,8 +82,6 @@ namespace Xamarin.Forms
 	{
 		MakeVisible,
 		Start,
-		Center,
-		End,
 	}
 
 	public enum TextAlignment
@@ -100,7 +98,6 @@ namespace Xamarin.Forms
 		CharacterWrap,
 		HeadTruncation,
 		TailTruncation,
-		MiddleTruncation,
 	}
 
 	public enum Aspect
@@ -115,7 +112,6 @@ namespace Xamarin.Forms
 	{
 		None = 0,
 		Bold = 1 << 0,
-		Italic = 1 << 1,
 	}
 
 	public enum NamedSize

@@ -33,11 +33,9 @@ namespace Xamarin.Forms
 	{
 		public DateChangedEventArgs (DateTime oldDate, DateTime newDate)
 		{
-			OldDate = oldDate;
 			NewDate = newDate;
 		}
 
-		public DateTime OldDate { get; private set; }
 		public DateTime NewDate { get; private set; }
 	}
 
