@@ -35,10 +35,6 @@ namespace Android.App
 
 		public string Theme { get; set; }
 
-		public string Icon { get; set; }
-
-		public string Name { get; set; }
-
 		public ScreenOrientation ScreenOrientation { get; set; }
 
 		public ConfigChanges ConfigurationChanges { get; set; }
@@ -48,12 +44,6 @@ namespace Android.App
 	public sealed class ApplicationAttribute : Attribute
 	{
 		public string Label { get; set; }
-
-		public string Icon { get; set; }
-
-		public string Theme { get; set; }
-
-		public string Name { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Assembly, AllowMultiple = true)]
@@ -268,11 +258,6 @@ namespace Android.App
 			}
 		}
 
-		/// <summary>Posts to the main thread's queue (see RunPending).</summary>
-		public static SynchronizationContext SynchronizationContext {
-			get { return MainThread.Context; }
-		}
-
 		/// <summary>
 		/// Device hook: runs on the calling thread (which becomes the main thread) the work queued for the main
 		/// thread: RunOnUiThread from other threads, async continuations, deferred Finish. It returns when the
@@ -416,16 +401,9 @@ namespace Android.App
 		readonly Window window;
 		Context caller;
 		int callerRequestCode = -1;
-		Result resultCode = Result.Canceled;
-		Intent resultData;
 		View focused;
 
 		public Activity ()
-		{
-			window = new Window (this);
-		}
-
-		protected Activity (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
 		{
 			window = new Window (this);
 		}
@@ -511,10 +489,6 @@ namespace Android.App
 		}
 
 		protected virtual void OnActivityResult (int requestCode, Result resultCode, Intent data)
-		{
-		}
-
-		public virtual void OnConfigurationChanged (Configuration newConfig)
 		{
 		}
 
@@ -696,17 +670,6 @@ namespace Android.App
 			return next;
 		}
 
-		public void SetResult (Result resultCode)
-		{
-			SetResult (resultCode, null);
-		}
-
-		public void SetResult (Result resultCode, Intent data)
-		{
-			this.resultCode = resultCode;
-			resultData = data;
-		}
-
 		/// <summary>Finishes the activity: it is paused, stopped and destroyed (after the current main-thread work), the one below it resumed.</summary>
 		public virtual void Finish ()
 		{
@@ -732,7 +695,7 @@ namespace Android.App
 				var below = stack.LastOrDefault ();
 				if (below != null) {
 					if (callerRequestCode >= 0 && caller == below)
-						below.OnActivityResult (callerRequestCode, resultCode, resultData);
+						below.OnActivityResult (callerRequestCode, Result.Canceled, null);
 					below.ReturnToForeground ();
 				}
 			}
@@ -766,26 +729,9 @@ namespace Android.App
 
 		public Drawable Icon { get; private set; }
 
-		public bool IsShowing { get; private set; } = true;
-
 		public void SetIcon (Drawable icon)
 		{
 			Icon = icon;
-		}
-
-		public void SetIcon (int resId)
-		{
-			Icon = resId == 0 ? null : Resources.App.GetDrawable (resId);
-		}
-
-		public void Show ()
-		{
-			IsShowing = true;
-		}
-
-		public void Hide ()
-		{
-			IsShowing = false;
 		}
 	}
 
@@ -910,15 +856,10 @@ namespace Android.App
 		{
 			readonly Context context;
 			readonly List<Action<AlertDialog>> steps = new List<Action<AlertDialog>> ();
-			bool cancelable = true;
 
 			public Builder (Context context)
 			{
 				this.context = context;
-			}
-
-			public Context Context {
-				get { return context; }
 			}
 
 			string Text (int resId)
@@ -979,30 +920,11 @@ namespace Android.App
 				return Step (d => d.SetButton ((int) DialogButtonType.Neutral, text, handler));
 			}
 
-			public Builder SetNeutralButton (int textId, EventHandler<DialogClickEventArgs> handler)
-			{
-				return SetNeutralButton (Text (textId), handler);
-			}
-
-			public Builder SetCancelable (bool cancelable)
-			{
-				this.cancelable = cancelable;
-				return this;
-			}
-
 			public AlertDialog Create ()
 			{
 				var dialog = new AlertDialog (context);
 				foreach (var step in steps)
 					step (dialog);
-				dialog.SetCancelable (cancelable);
-				return dialog;
-			}
-
-			public AlertDialog Show ()
-			{
-				var dialog = Create ();
-				dialog.Show ();
 				return dialog;
 			}
 		}

@@ -61,10 +61,6 @@ namespace Android.Content
 			get { return new ContentResolver (this); }
 		}
 
-		public virtual Java.IO.File FilesDir {
-			get { return new Java.IO.File (DataFolder); }
-		}
-
 		static string FilePath (string name)
 		{
 			if (string.IsNullOrEmpty (name) || name.IndexOf ('/') >= 0 || name.IndexOf ('\\') >= 0)
@@ -102,11 +98,6 @@ namespace Android.Content
 			}
 		}
 
-		public string GetString (int resId)
-		{
-			return Resources.GetString (resId);
-		}
-
 		/// <summary>Starts the activity the intent asks for (see Activity.ActivityStarted).</summary>
 		public virtual void StartActivity (Intent intent)
 		{
@@ -134,10 +125,6 @@ namespace Android.Content
 	public class ContextWrapper : Context
 	{
 		protected ContextWrapper ()
-		{
-		}
-
-		public ContextWrapper (Context @base)
 		{
 		}
 
@@ -197,17 +184,6 @@ namespace Android.Content
 			ComponentType = type;
 		}
 
-		public Intent (Intent other)
-		{
-			Action = other.Action;
-			Data = other.Data;
-			Type = other.Type;
-			ComponentType = other.ComponentType;
-			categories.AddRange (other.categories);
-			if (other.extras != null)
-				extras = new Bundle (other.extras);
-		}
-
 		public string Action { get; set; }
 
 		public Android.Net.Uri Data { get; set; }
@@ -216,10 +192,6 @@ namespace Android.Content
 
 		/// <summary>The activity class an explicit intent names (null for an implicit intent).</summary>
 		public System.Type ComponentType { get; set; }
-
-		public ICollection<string> Categories {
-			get { return categories.Count == 0 ? null : categories.ToList (); }
-		}
 
 		public Intent SetAction (string action)
 		{
@@ -275,27 +247,12 @@ namespace Android.Content
 			return Put (name, value);
 		}
 
-		public Intent PutExtra (string name, int value)
-		{
-			return Put (name, value);
-		}
-
-		public Intent PutExtra (string name, long value)
-		{
-			return Put (name, value);
-		}
-
 		public Intent PutExtra (string name, IParcelable value)
 		{
 			return Put (name, value);
 		}
 
 		public Intent PutExtra (string name, Java.Lang.ICharSequence value)
-		{
-			return Put (name, value);
-		}
-
-		public Intent PutExtra (string name, Bundle value)
 		{
 			return Put (name, value);
 		}
@@ -337,11 +294,6 @@ namespace Android.Content
 			return chooser;
 		}
 
-		public static Intent CreateChooser (Intent target, Java.Lang.ICharSequence title)
-		{
-			return CreateChooser (target, title == null ? null : title.ToString ());
-		}
-
 		public override string ToString ()
 		{
 			var text = new StringBuilder ("Intent {");
@@ -361,31 +313,19 @@ namespace Android.Content
 		}
 	}
 
-	/// <summary>The actions (and categories) a receiver wants.</summary>
+	/// <summary>The actions a receiver wants.</summary>
 	public class IntentFilter : Java.Lang.Object
 	{
 		readonly List<string> actions = new List<string> ();
-		readonly List<string> categories = new List<string> ();
 
 		public IntentFilter ()
 		{
-		}
-
-		public IntentFilter (string action)
-		{
-			AddAction (action);
 		}
 
 		public void AddAction (string action)
 		{
 			if (!actions.Contains (action))
 				actions.Add (action);
-		}
-
-		public void AddCategory (string category)
-		{
-			if (!categories.Contains (category))
-				categories.Add (category);
 		}
 
 		public bool MatchAction (string action)
@@ -400,21 +340,12 @@ namespace Android.Content
 		{
 		}
 
-		protected BroadcastReceiver (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
-		{
-		}
-
 		public abstract void OnReceive (Context context, Intent intent);
 	}
 
 	[AttributeUsage (AttributeTargets.Class)]
 	public sealed class BroadcastReceiverAttribute : Attribute
 	{
-		public bool Enabled { get; set; } = true;
-
-		public string Label { get; set; }
-
-		public string Name { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = true)]
@@ -423,10 +354,6 @@ namespace Android.Content
 		public IntentFilterAttribute (string[] actions)
 		{
 		}
-
-		public string[] Categories { get; set; }
-
-		public int Priority { get; set; }
 	}
 
 	/// <summary>The receivers registered with RegisterReceiver, and the delivery of broadcasts to them.</summary>

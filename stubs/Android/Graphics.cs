@@ -17,37 +17,9 @@ namespace Android.Graphics
 			this.argb = argb;
 		}
 
-		public Color (int r, int g, int b) : this (r, g, b, 255)
-		{
-		}
-
 		public Color (int r, int g, int b, int a)
 		{
 			argb = ((a & 0xff) << 24) | ((r & 0xff) << 16) | ((g & 0xff) << 8) | (b & 0xff);
-		}
-
-		public Color (byte r, byte g, byte b) : this ((int) r, g, b, 255)
-		{
-		}
-
-		public Color (byte r, byte g, byte b, byte a) : this ((int) r, g, b, a)
-		{
-		}
-
-		public byte A {
-			get { return (byte) ((argb >> 24) & 0xff); }
-		}
-
-		public byte R {
-			get { return (byte) ((argb >> 16) & 0xff); }
-		}
-
-		public byte G {
-			get { return (byte) ((argb >> 8) & 0xff); }
-		}
-
-		public byte B {
-			get { return (byte) (argb & 0xff); }
 		}
 
 		public static Color Argb (int alpha, int red, int green, int blue)
@@ -63,20 +35,8 @@ namespace Android.Graphics
 			get { return new Color (unchecked ((int) 0xff000000)); }
 		}
 
-		public static Color White {
-			get { return new Color (unchecked ((int) 0xffffffff)); }
-		}
-
 		public static Color Gray {
 			get { return new Color (unchecked ((int) 0xff888888)); }
-		}
-
-		public static Color Red {
-			get { return new Color (unchecked ((int) 0xffff0000)); }
-		}
-
-		public static Color Green {
-			get { return new Color (unchecked ((int) 0xff00ff00)); }
 		}
 
 		public static implicit operator int (Color color)
@@ -134,17 +94,8 @@ namespace Android.Graphics
 
 		public TypefaceStyle Style { get; }
 
-		public bool IsBold {
-			get { return (Style & TypefaceStyle.Bold) != 0; }
-		}
-
 		public static readonly Typeface Default = new Typeface ("sans-serif", TypefaceStyle.Normal);
 		public static readonly Typeface DefaultBold = new Typeface ("sans-serif", TypefaceStyle.Bold);
-
-		public static Typeface Create (string familyName, TypefaceStyle style)
-		{
-			return new Typeface (familyName ?? "sans-serif", style);
-		}
 
 		public static Typeface Create (Typeface family, TypefaceStyle style)
 		{
@@ -271,11 +222,6 @@ namespace Android.Graphics
 			public int OutHeight { get; set; }
 		}
 
-		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id)
-		{
-			return DecodeResource (res, id, null);
-		}
-
 		/// <summary>The drawable's image (null with InJustDecodeBounds, which only fills OutWidth/OutHeight).</summary>
 		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id, Options opts)
 		{
@@ -292,10 +238,6 @@ namespace Android.Graphics.Drawables
 
 	public class ColorDrawable : Drawable
 	{
-		public ColorDrawable ()
-		{
-		}
-
 		public ColorDrawable (Color color)
 		{
 			Color = color;

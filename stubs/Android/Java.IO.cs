@@ -12,41 +12,7 @@ namespace Java.IO
 			Path = path;
 		}
 
-		public File (File parent, string child) : this (System.IO.Path.Combine (parent.Path, child))
-		{
-		}
-
-		public File (string parent, string child) : this (System.IO.Path.Combine (parent, child))
-		{
-		}
-
 		public string Path { get; }
-
-		public string Name {
-			get { return System.IO.Path.GetFileName (Path.TrimEnd ('/')); }
-		}
-
-		public string Parent {
-			get { return System.IO.Path.GetDirectoryName (Path.TrimEnd ('/')); }
-		}
-
-		public bool Exists ()
-		{
-			return System.IO.File.Exists (Path) || Directory.Exists (Path);
-		}
-
-		public bool Delete ()
-		{
-			if (System.IO.File.Exists (Path)) {
-				System.IO.File.Delete (Path);
-				return true;
-			}
-			if (Directory.Exists (Path) && Directory.GetFileSystemEntries (Path).Length == 0) {
-				Directory.Delete (Path);
-				return true;
-			}
-			return false;
-		}
 
 		public override string ToString ()
 		{

@@ -51,32 +51,6 @@ namespace Java.Lang
 
 		string ToString ();
 	}
-
-	/// <summary>A plain character sequence over a .NET string (what GetText and Html hand out).</summary>
-	internal class CharSequence : Object, ICharSequence
-	{
-		readonly string text;
-
-		public CharSequence (string text)
-		{
-			this.text = text ?? string.Empty;
-		}
-
-		public int Length ()
-		{
-			return text.Length;
-		}
-
-		public char CharAt (int index)
-		{
-			return text [index];
-		}
-
-		public override string ToString ()
-		{
-			return text;
-		}
-	}
 }
 
 namespace Java.Lang.Reflect

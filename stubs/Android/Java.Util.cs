@@ -9,10 +9,6 @@ namespace Java.Util
 	{
 		static Locale defaultLocale;
 
-		public Locale (string language) : this (language, string.Empty)
-		{
-		}
-
 		public Locale (string language, string country)
 		{
 			Language = (language ?? string.Empty).ToLowerInvariant ();

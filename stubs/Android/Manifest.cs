@@ -7,7 +7,6 @@ namespace Android
 		public static class Permission
 		{
 			public const string ReadContacts = "android.permission.READ_CONTACTS";
-			public const string Internet = "android.permission.INTERNET";
 		}
 	}
 }

@@ -15,13 +15,6 @@ namespace Android.OS
 		{
 		}
 
-		public Bundle (Bundle other)
-		{
-			if (other != null)
-				foreach (var pair in other.values)
-					values [pair.Key] = pair.Value;
-		}
-
 		internal void Put (string key, object value)
 		{
 			values [key] = value;
@@ -49,67 +42,9 @@ namespace Android.OS
 			return values.Count;
 		}
 
-		public void Remove (string key)
-		{
-			values.Remove (key);
-		}
-
-		public void Clear ()
-		{
-			values.Clear ();
-		}
-
 		public void PutString (string key, string value)
 		{
 			Put (key, value);
-		}
-
-		public void PutBoolean (string key, bool value)
-		{
-			Put (key, value);
-		}
-
-		public void PutInt (string key, int value)
-		{
-			Put (key, value);
-		}
-
-		public void PutLong (string key, long value)
-		{
-			Put (key, value);
-		}
-
-		public string GetString (string key)
-		{
-			return Get (key) as string;
-		}
-
-		public string GetString (string key, string defaultValue)
-		{
-			return Get (key) as string ?? defaultValue;
-		}
-
-		public bool GetBoolean (string key, bool defaultValue = false)
-		{
-			var value = Get (key);
-			return value is bool ? (bool) value : defaultValue;
-		}
-
-		public int GetInt (string key, int defaultValue = 0)
-		{
-			var value = Get (key);
-			return value is int ? (int) value : defaultValue;
-		}
-
-		public long GetLong (string key, long defaultValue = 0)
-		{
-			var value = Get (key);
-			return value is long ? (long) value : value is int ? (int) value : defaultValue;
-		}
-
-		public string[] GetStringArray (string key)
-		{
-			return Get (key) as string[];
 		}
 
 		public override string ToString ()

@@ -22,11 +22,6 @@ namespace Android.Content.Res
 		{
 		}
 
-		public Configuration (Configuration other)
-		{
-			SetTo (other);
-		}
-
 		public Java.Util.Locale Locale { get; set; }
 
 		public int ScreenWidthDp { get; set; }
@@ -38,16 +33,6 @@ namespace Android.Content.Res
 		public float FontScale { get; set; }
 
 		public Orientation Orientation { get; set; }
-
-		public void SetTo (Configuration other)
-		{
-			Locale = other.Locale;
-			ScreenWidthDp = other.ScreenWidthDp;
-			ScreenHeightDp = other.ScreenHeightDp;
-			DensityDpi = other.DensityDpi;
-			FontScale = other.FontScale;
-			Orientation = other.Orientation;
-		}
 
 		public override string ToString ()
 		{
@@ -169,16 +154,6 @@ namespace Android.Content.Res
 			return (string) Value (id, "string");
 		}
 
-		public string GetString (int id, params object[] formatArgs)
-		{
-			return JavaFormat.Format (GetString (id), formatArgs);
-		}
-
-		public Java.Lang.ICharSequence GetText (int id)
-		{
-			return new Java.Lang.CharSequence (GetString (id));
-		}
-
 		public string[] GetStringArray (int id)
 		{
 			return ((string[]) Value (id, "array")).ToArray ();
@@ -217,57 +192,6 @@ namespace Android.Content.Res
 				name = name.Substring (slash + 1);
 			}
 			return Table.Id (type, name);
-		}
-	}
-
-	/// <summary>Formats the way Java's String.format does for the forms resources use (%s, %d, %1$s ...).</summary>
-	static class JavaFormat
-	{
-		public static string Format (string format, object[] args)
-		{
-			if (args == null || args.Length == 0)
-				return format;
-			var text = new StringBuilder ();
-			var next = 0;
-			for (var i = 0; i < format.Length; i++) {
-				var c = format [i];
-				if (c != '%' || i + 1 >= format.Length) {
-					text.Append (c);
-					continue;
-				}
-				var j = i + 1;
-				if (format [j] == '%') {
-					text.Append ('%');
-					i = j;
-					continue;
-				}
-				if (format [j] == 'n') {
-					text.Append ('\n');
-					i = j;
-					continue;
-				}
-				var start = j;
-				while (j < format.Length && char.IsDigit (format [j]))
-					j++;
-				int index;
-				if (j < format.Length && format [j] == '$' && j > start) {
-					index = int.Parse (format.Substring (start, j - start)) - 1;
-					j++;
-				} else {
-					j = start;
-					index = next++;
-				}
-				while (j < format.Length && !char.IsLetter (format [j]))
-					j++;
-				if (j >= format.Length || index >= args.Length) {
-					text.Append (format, i, j - i);
-					i = j - 1;
-					continue;
-				}
-				text.Append (Convert.ToString (args [index], System.Globalization.CultureInfo.CurrentCulture));
-				i = j;
-			}
-			return text.ToString ();
 		}
 	}
 

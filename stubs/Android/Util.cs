@@ -20,11 +20,6 @@ namespace Android.Util
 		public float Xdpi { get; set; } = 320f;
 
 		public float Ydpi { get; set; } = 320f;
-
-		internal DisplayMetrics Copy ()
-		{
-			return (DisplayMetrics) MemberwiseClone ();
-		}
 	}
 
 	public enum ComplexUnitType

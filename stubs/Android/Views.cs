@@ -114,8 +114,6 @@ namespace Android.Views
 			get { return Context == null ? Resources.App : Context.Resources; }
 		}
 
-		public int Id { get; set; } = -1;
-
 		public ViewGroup Parent { get; internal set; }
 
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
@@ -225,38 +223,7 @@ namespace Android.Views
 		{
 		}
 
-		public int Left { get; private set; }
-
-		public int Top { get; private set; }
-
-		public int Right { get; private set; }
-
-		public int Bottom { get; private set; }
-
-		public int Width {
-			get { return Right - Left; }
-		}
-
-		public int Height {
-			get { return Bottom - Top; }
-		}
-
-		/// <summary>Places the view and lets it lay out its content (OnLayout).</summary>
-		public void Layout (int l, int t, int r, int b)
-		{
-			var changed = l != Left || t != Top || r != Right || b != Bottom;
-			Left = l;
-			Top = t;
-			Right = r;
-			Bottom = b;
-			OnLayout (changed, l, t, r, b);
-		}
-
 		protected virtual void OnLayout (bool changed, int left, int top, int right, int bottom)
-		{
-		}
-
-		public void Invalidate ()
 		{
 		}
 
@@ -307,21 +274,6 @@ namespace Android.Views
 		public void AddView (View child)
 		{
 			AddView (child, -1, null);
-		}
-
-		public void AddView (View child, int index)
-		{
-			AddView (child, index, null);
-		}
-
-		public void AddView (View child, LayoutParams @params)
-		{
-			AddView (child, -1, @params);
-		}
-
-		public void AddView (View child, int width, int height)
-		{
-			AddView (child, -1, new LayoutParams (width, height));
 		}
 
 		public void AddView (View child, int index, LayoutParams @params)

@@ -1,6 +1,6 @@
 // Stand-in for the Android (Mono.Android) bindings, written from the app's callers.
 // Android.Widget: the native controls the renderers touch (text views, edit fields, buttons,
-// radio buttons, image views, linear layouts, list views), holding what is set on them.
+// radio buttons, image views, linear layouts, list views), holding what is set on them that is read back.
 using System;
 using Android.Content;
 using Android.Graphics;

@@ -401,14 +401,6 @@ namespace Xamarin.Forms
 			this.canExecute = canExecute;
 		}
 
-		public Command (Action execute, Func<bool> canExecute) : this (o => execute (), o => canExecute ())
-		{
-			if (execute == null)
-				throw new ArgumentNullException (nameof (execute));
-			if (canExecute == null)
-				throw new ArgumentNullException (nameof (canExecute));
-		}
-
 		public event EventHandler CanExecuteChanged { add { } remove { } }   // ICommand's; nothing raises it
 
 		public bool CanExecute (object parameter)

@@ -62,13 +62,6 @@ namespace Xamarin.Forms
 			loadTemplate = () => Activator.CreateInstance (type);
 		}
 
-		public DataTemplate (Func<object> loadTemplate)
-		{
-			if (loadTemplate == null)
-				throw new ArgumentNullException (nameof (loadTemplate));
-			this.loadTemplate = loadTemplate;
-		}
-
 		public void SetBinding (BindableProperty property, BindingBase binding)
 		{
 			if (property == null)
@@ -77,14 +70,6 @@ namespace Xamarin.Forms
 				throw new ArgumentNullException (nameof (binding));
 			values.Remove (property);
 			bindings [property] = binding;
-		}
-
-		public void SetValue (BindableProperty property, object value)
-		{
-			if (property == null)
-				throw new ArgumentNullException (nameof (property));
-			bindings.Remove (property);
-			values [property] = value;
 		}
 
 		public object CreateContent ()

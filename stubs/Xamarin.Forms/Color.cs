@@ -33,7 +33,6 @@ namespace Xamarin.Forms
 
 		// The "no colour set" value: the platform keeps its own colour.
 		public static Color Default => new Color (true);
-		public bool IsDefault => isDefault;
 
 		public static readonly Color Transparent = new Color (1, 1, 1, 0);
 		public static readonly Color White = new Color (1, 1, 1);

@@ -21,7 +21,6 @@ namespace Xamarin.Forms
 	public enum DependencyFetchTarget
 	{
 		GlobalInstance,
-		NewInstancePerDependency,
 	}
 
 	public static class DependencyService

@@ -170,7 +170,6 @@ namespace Xamarin.Forms
 		}
 
 		public double Width => (double)GetValue (WidthProperty);
-		public double Height => (double)GetValue (HeightProperty);
 
 		public bool IsFocused => (bool)GetValue (IsFocusedProperty);
 

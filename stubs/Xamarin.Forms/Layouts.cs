@@ -112,16 +112,6 @@ namespace Xamarin.Forms
 			set { SetValue (ContentProperty, value); }
 		}
 
-		public Size ContentSize { get; private set; }
-
-		// Scrolls so that the element shows; nothing to move in this stand-in.
-		public Task ScrollToAsync (Element element, ScrollToPosition position, bool animated)
-		{
-			if (element == null)
-				throw new ArgumentNullException (nameof (element));
-			return Task.CompletedTask;
-		}
-
 		public override IReadOnlyList<Element> LogicalChildren => Content == null ? NoChildren : new Element [] { Content };
 
 		void ReplaceChild (View oldValue, View newValue)

@@ -454,8 +454,6 @@ namespace Xamarin.Forms
 			}
 		}
 
-		public IDictionary<string, object> Properties { get; } = new Dictionary<string, object> ();
-
 		// The modal pages over the main page, bottom first.
 		public IReadOnlyList<Page> ModalStack => modalStack.ToList ();
 

@@ -78,12 +78,6 @@ namespace Xamarin.Forms
 		Horizontal,
 	}
 
-	public enum ScrollToPosition
-	{
-		MakeVisible,
-		Start,
-	}
-
 	public enum TextAlignment
 	{
 		Start,

@@ -282,7 +282,6 @@ namespace Xamarin.Forms
 	public class Picker : View
 	{
 		public static readonly BindableProperty TitleProperty = BindableProperty.Create ("Title", typeof (string), typeof (Picker), null);
-		public static readonly BindableProperty TextColorProperty = BindableProperty.Create ("TextColor", typeof (Color), typeof (Picker), Color.Default);
 		public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create ("SelectedIndex", typeof (int), typeof (Picker), -1, BindingMode.TwoWay,
 			propertyChanged: (bindable, oldValue, newValue) => ((Picker)bindable).SelectedIndexChanged?.Invoke (bindable, EventArgs.Empty),
 			coerceValue: (bindable, value) => ((Picker)bindable).Clamp ((int)value));
@@ -301,11 +300,6 @@ namespace Xamarin.Forms
 		public string Title {
 			get { return (string)GetValue (TitleProperty); }
 			set { SetValue (TitleProperty, value); }
-		}
-
-		public Color TextColor {
-			get { return (Color)GetValue (TextColorProperty); }
-			set { SetValue (TextColorProperty, value); }
 		}
 
 		public IList<string> Items => items;
