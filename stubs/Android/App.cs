@@ -24,7 +24,6 @@ namespace Android.App
 	{
 		Canceled = 0,
 		Ok = -1,
-		FirstUser = 1,
 	}
 
 	[AttributeUsage (AttributeTargets.Class)]
@@ -36,12 +35,6 @@ namespace Android.App
 
 		public string Theme { get; set; }
 
-		public string Icon { get; set; }
-
-		public string Name { get; set; }
-
-		public bool NoHistory { get; set; }
-
 		public ScreenOrientation ScreenOrientation { get; set; }
 
 		public ConfigChanges ConfigurationChanges { get; set; }
@@ -51,12 +44,6 @@ namespace Android.App
 	public sealed class ApplicationAttribute : Attribute
 	{
 		public string Label { get; set; }
-
-		public string Icon { get; set; }
-
-		public string Theme { get; set; }
-
-		public string Name { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Assembly, AllowMultiple = true)]
@@ -271,11 +258,6 @@ namespace Android.App
 			}
 		}
 
-		/// <summary>Posts to the main thread's queue (see RunPending).</summary>
-		public static SynchronizationContext SynchronizationContext {
-			get { return MainThread.Context; }
-		}
-
 		/// <summary>
 		/// Device hook: runs on the calling thread (which becomes the main thread) the work queued for the main
 		/// thread: RunOnUiThread from other threads, async continuations, deferred Finish. It returns when the
@@ -314,17 +296,6 @@ namespace Android.App
 			Android.Runtime.ResourceIdManager.UpdateIdValues ();
 			app.OnCreate ();
 			return app;
-		}
-
-		/// <summary>Device hook: the device's configuration changed (e.g. its locale): the resources take it, then the app and its activities are told.</summary>
-		public static void PerformConfigurationChanged (Configuration newConfig)
-		{
-			Resources.App.UpdateConfiguration (newConfig, null);
-			var configuration = new Configuration (Resources.App.Configuration);
-			if (current != null)
-				current.OnConfigurationChanged (configuration);
-			foreach (var activity in Activity.Stack)
-				activity.OnConfigurationChanged (configuration);
 		}
 
 		public virtual void OnCreate ()
@@ -416,11 +387,6 @@ namespace Android.App
 		/// <summary>An activity of the app changed state (sender: the activity; see State).</summary>
 		public static event EventHandler StateChanged;
 
-		/// <summary>The intents started so far, oldest first.</summary>
-		public static IReadOnlyList<StartRequest> StartedLog {
-			get { lock (started) return started.ToList (); }
-		}
-
 		/// <summary>The app's activities, bottom first.</summary>
 		public static IReadOnlyList<Activity> Stack {
 			get { return stack.ToList (); }
@@ -435,16 +401,9 @@ namespace Android.App
 		readonly Window window;
 		Context caller;
 		int callerRequestCode = -1;
-		Result resultCode = Result.Canceled;
-		Intent resultData;
 		View focused;
 
 		public Activity ()
-		{
-			window = new Window (this);
-		}
-
-		protected Activity (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
 		{
 			window = new Window (this);
 		}
@@ -474,14 +433,7 @@ namespace Android.App
 
 		internal void SetFocus (View view)
 		{
-			if (focused == view)
-				return;
-			var old = focused;
 			focused = view;
-			if (old != null)
-				old.OnFocusChanged (false);
-			if (view != null)
-				view.OnFocusChanged (true);
 		}
 
 		/// <summary>The root of the content set with SetContentView.</summary>
@@ -537,10 +489,6 @@ namespace Android.App
 		}
 
 		protected virtual void OnActivityResult (int requestCode, Result resultCode, Intent data)
-		{
-		}
-
-		public virtual void OnConfigurationChanged (Configuration newConfig)
 		{
 		}
 
@@ -673,15 +621,6 @@ namespace Android.App
 			return activity;
 		}
 
-		/// <summary>Device hook: launches the assembly's [Activity (MainLauncher = true)] activity.</summary>
-		public static Activity LaunchMain (Assembly appAssembly)
-		{
-			var type = FindMainLauncher (appAssembly);
-			if (type == null)
-				throw new InvalidOperationException ("No activity with MainLauncher = true in " + appAssembly.GetName ().Name);
-			return Launch (type);
-		}
-
 		public static Type FindMainLauncher (Assembly appAssembly)
 		{
 			return AppInfo.FindTypes (appAssembly).FirstOrDefault (t => typeof (Activity).IsAssignableFrom (t) && !t.IsAbstract
@@ -731,17 +670,6 @@ namespace Android.App
 			return next;
 		}
 
-		public void SetResult (Result resultCode)
-		{
-			SetResult (resultCode, null);
-		}
-
-		public void SetResult (Result resultCode, Intent data)
-		{
-			this.resultCode = resultCode;
-			resultData = data;
-		}
-
 		/// <summary>Finishes the activity: it is paused, stopped and destroyed (after the current main-thread work), the one below it resumed.</summary>
 		public virtual void Finish ()
 		{
@@ -767,7 +695,7 @@ namespace Android.App
 				var below = stack.LastOrDefault ();
 				if (below != null) {
 					if (callerRequestCode >= 0 && caller == below)
-						below.OnActivityResult (callerRequestCode, resultCode, resultData);
+						below.OnActivityResult (callerRequestCode, Result.Canceled, null);
 					below.ReturnToForeground ();
 				}
 			}
@@ -801,33 +729,9 @@ namespace Android.App
 
 		public Drawable Icon { get; private set; }
 
-		public bool IsShowing { get; private set; } = true;
-
-		public bool DisplayHomeAsUpEnabled { get; private set; }
-
 		public void SetIcon (Drawable icon)
 		{
 			Icon = icon;
-		}
-
-		public void SetIcon (int resId)
-		{
-			Icon = resId == 0 ? null : Resources.App.GetDrawable (resId);
-		}
-
-		public void SetDisplayHomeAsUpEnabled (bool showHomeAsUp)
-		{
-			DisplayHomeAsUpEnabled = showHomeAsUp;
-		}
-
-		public void Show ()
-		{
-			IsShowing = true;
-		}
-
-		public void Hide ()
-		{
-			IsShowing = false;
 		}
 	}
 
@@ -838,9 +742,6 @@ namespace Android.App
 
 		/// <summary>Device hook: a dialog was shown (sender: the dialog).</summary>
 		public static event EventHandler DialogShown;
-
-		/// <summary>Device hook: a dialog went away (sender: the dialog).</summary>
-		public static event EventHandler DialogDismissed;
 
 		/// <summary>Device hook: the dialogs up, oldest first.</summary>
 		public static IReadOnlyList<Dialog> ShowingDialogs {
@@ -859,14 +760,6 @@ namespace Android.App
 		/// <summary>Whether Back cancels it.</summary>
 		public bool IsCancelable { get; private set; } = true;
 
-		public bool CanceledOnTouchOutside { get; private set; } = true;
-
-		public event EventHandler ShowEvent;
-
-		public event EventHandler DismissEvent;
-
-		public event EventHandler CancelEvent;
-
 		public void SetCancelable (bool flag)
 		{
 			IsCancelable = flag;
@@ -874,7 +767,6 @@ namespace Android.App
 
 		public void SetCanceledOnTouchOutside (bool cancel)
 		{
-			CanceledOnTouchOutside = cancel;
 			if (cancel)
 				IsCancelable = true;
 		}
@@ -886,7 +778,6 @@ namespace Android.App
 			IsShowing = true;
 			lock (showing)
 				showing.Add (this);
-			Raise (ShowEvent);
 			Raise (DialogShown);
 		}
 
@@ -897,15 +788,10 @@ namespace Android.App
 			IsShowing = false;
 			lock (showing)
 				showing.Remove (this);
-			Raise (DismissEvent);
-			Raise (DialogDismissed);
 		}
 
 		public virtual void Cancel ()
 		{
-			if (!IsShowing)
-				return;
-			Raise (CancelEvent);
 			Dismiss ();
 		}
 
@@ -970,15 +856,10 @@ namespace Android.App
 		{
 			readonly Context context;
 			readonly List<Action<AlertDialog>> steps = new List<Action<AlertDialog>> ();
-			bool cancelable = true;
 
 			public Builder (Context context)
 			{
 				this.context = context;
-			}
-
-			public Context Context {
-				get { return context; }
 			}
 
 			string Text (int resId)
@@ -1039,30 +920,11 @@ namespace Android.App
 				return Step (d => d.SetButton ((int) DialogButtonType.Neutral, text, handler));
 			}
 
-			public Builder SetNeutralButton (int textId, EventHandler<DialogClickEventArgs> handler)
-			{
-				return SetNeutralButton (Text (textId), handler);
-			}
-
-			public Builder SetCancelable (bool cancelable)
-			{
-				this.cancelable = cancelable;
-				return this;
-			}
-
 			public AlertDialog Create ()
 			{
 				var dialog = new AlertDialog (context);
 				foreach (var step in steps)
 					step (dialog);
-				dialog.SetCancelable (cancelable);
-				return dialog;
-			}
-
-			public AlertDialog Show ()
-			{
-				var dialog = Create ();
-				dialog.Show ();
 				return dialog;
 			}
 		}

@@ -17,71 +17,14 @@ namespace Android.Graphics
 			this.argb = argb;
 		}
 
-		public Color (int r, int g, int b) : this (r, g, b, 255)
-		{
-		}
-
 		public Color (int r, int g, int b, int a)
 		{
 			argb = ((a & 0xff) << 24) | ((r & 0xff) << 16) | ((g & 0xff) << 8) | (b & 0xff);
 		}
 
-		public Color (byte r, byte g, byte b) : this ((int) r, g, b, 255)
-		{
-		}
-
-		public Color (byte r, byte g, byte b, byte a) : this ((int) r, g, b, a)
-		{
-		}
-
-		public byte A {
-			get { return (byte) ((argb >> 24) & 0xff); }
-		}
-
-		public byte R {
-			get { return (byte) ((argb >> 16) & 0xff); }
-		}
-
-		public byte G {
-			get { return (byte) ((argb >> 8) & 0xff); }
-		}
-
-		public byte B {
-			get { return (byte) (argb & 0xff); }
-		}
-
-		public int ToArgb ()
-		{
-			return argb;
-		}
-
 		public static Color Argb (int alpha, int red, int green, int blue)
 		{
 			return new Color (red, green, blue, alpha);
-		}
-
-		public static Color Rgb (int red, int green, int blue)
-		{
-			return new Color (red, green, blue);
-		}
-
-		/// <summary>#RRGGBB or #AARRGGBB (or #RGB / #ARGB as in resource XML).</summary>
-		public static Color ParseColor (string colorString)
-		{
-			var text = (colorString ?? string.Empty).Trim ();
-			if (!text.StartsWith ("#", StringComparison.Ordinal))
-				throw new ArgumentException ("Unknown color " + colorString);
-			text = text.Substring (1);
-			if (text.Length == 3 || text.Length == 4) {
-				var expanded = string.Empty;
-				foreach (var c in text)
-					expanded += new string (c, 2);
-				text = expanded;
-			}
-			var value = uint.Parse (text, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-			if (text.Length == 6)
-				value |= 0xff000000;
-			return new Color (unchecked ((int) value));
 		}
 
 		public static Color Transparent {
@@ -92,32 +35,8 @@ namespace Android.Graphics
 			get { return new Color (unchecked ((int) 0xff000000)); }
 		}
 
-		public static Color White {
-			get { return new Color (unchecked ((int) 0xffffffff)); }
-		}
-
 		public static Color Gray {
 			get { return new Color (unchecked ((int) 0xff888888)); }
-		}
-
-		public static Color DarkGray {
-			get { return new Color (unchecked ((int) 0xff444444)); }
-		}
-
-		public static Color LightGray {
-			get { return new Color (unchecked ((int) 0xffcccccc)); }
-		}
-
-		public static Color Red {
-			get { return new Color (unchecked ((int) 0xffff0000)); }
-		}
-
-		public static Color Green {
-			get { return new Color (unchecked ((int) 0xff00ff00)); }
-		}
-
-		public static Color Blue {
-			get { return new Color (unchecked ((int) 0xff0000ff)); }
 		}
 
 		public static implicit operator int (Color color)
@@ -161,8 +80,6 @@ namespace Android.Graphics
 	{
 		Normal = 0,
 		Bold = 1,
-		Italic = 2,
-		BoldItalic = 3,
 	}
 
 	public class Typeface : Java.Lang.Object
@@ -177,24 +94,8 @@ namespace Android.Graphics
 
 		public TypefaceStyle Style { get; }
 
-		public bool IsBold {
-			get { return (Style & TypefaceStyle.Bold) != 0; }
-		}
-
-		public bool IsItalic {
-			get { return (Style & TypefaceStyle.Italic) != 0; }
-		}
-
 		public static readonly Typeface Default = new Typeface ("sans-serif", TypefaceStyle.Normal);
 		public static readonly Typeface DefaultBold = new Typeface ("sans-serif", TypefaceStyle.Bold);
-		public static readonly Typeface SansSerif = new Typeface ("sans-serif", TypefaceStyle.Normal);
-		public static readonly Typeface Serif = new Typeface ("serif", TypefaceStyle.Normal);
-		public static readonly Typeface Monospace = new Typeface ("monospace", TypefaceStyle.Normal);
-
-		public static Typeface Create (string familyName, TypefaceStyle style)
-		{
-			return new Typeface (familyName ?? "sans-serif", style);
-		}
 
 		public static Typeface Create (Typeface family, TypefaceStyle style)
 		{
@@ -211,15 +112,9 @@ namespace Android.Graphics
 	{
 		public Color Color { get; set; } = Color.Black;
 
-		public bool AntiAlias { get; set; }
-
-		public float StrokeWidth { get; set; }
-
 		public void Set (Paint src)
 		{
 			Color = src.Color;
-			AntiAlias = src.AntiAlias;
-			StrokeWidth = src.StrokeWidth;
 		}
 	}
 
@@ -248,27 +143,6 @@ namespace Android.Graphics
 			get { return File == null; }
 		}
 
-		public bool IsRecycled { get; private set; }
-
-		public void Recycle ()
-		{
-			IsRecycled = true;
-		}
-
-		public static Bitmap CreateBitmap (int width, int height, Config config)
-		{
-			return new Bitmap (width, height, null, null);
-		}
-
-		public sealed class Config : Java.Lang.Object
-		{
-			Config ()
-			{
-			}
-
-			public static readonly Config Argb8888 = new Config ();
-		}
-
 		internal static Bitmap Load (string file, string name, BitmapFactory.Options options)
 		{
 			int width = 1, height = 1;
@@ -282,28 +156,10 @@ namespace Android.Graphics
 			if (options != null) {
 				options.OutWidth = width;
 				options.OutHeight = height;
-				options.OutMimeType = file == null ? null : MimeType (file);
 				if (options.InJustDecodeBounds)
 					return null;
 			}
 			return new Bitmap (width, height, name, file);
-		}
-
-		static string MimeType (string file)
-		{
-			switch (Path.GetExtension (file).ToLowerInvariant ()) {
-			case ".png":
-				return "image/png";
-			case ".jpg":
-			case ".jpeg":
-				return "image/jpeg";
-			case ".gif":
-				return "image/gif";
-			case ".webp":
-				return "image/webp";
-			default:
-				return null;
-			}
 		}
 
 		static bool ReadSize (string file, out int width, out int height)
@@ -364,24 +220,12 @@ namespace Android.Graphics
 			public int OutWidth { get; set; }
 
 			public int OutHeight { get; set; }
-
-			public string OutMimeType { get; set; }
-		}
-
-		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id)
-		{
-			return DecodeResource (res, id, null);
 		}
 
 		/// <summary>The drawable's image (null with InJustDecodeBounds, which only fills OutWidth/OutHeight).</summary>
 		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id, Options opts)
 		{
 			return res.LoadBitmap (id, opts);
-		}
-
-		public static Bitmap DecodeFile (string pathName)
-		{
-			return System.IO.File.Exists (pathName) ? Bitmap.Load (pathName, Path.GetFileNameWithoutExtension (pathName), null) : null;
 		}
 	}
 }
@@ -390,21 +234,10 @@ namespace Android.Graphics.Drawables
 {
 	public abstract class Drawable : Java.Lang.Object
 	{
-		public virtual int IntrinsicWidth {
-			get { return -1; }
-		}
-
-		public virtual int IntrinsicHeight {
-			get { return -1; }
-		}
 	}
 
 	public class ColorDrawable : Drawable
 	{
-		public ColorDrawable ()
-		{
-		}
-
 		public ColorDrawable (Color color)
 		{
 			Color = color;
@@ -420,26 +253,11 @@ namespace Android.Graphics.Drawables
 
 	public class ShapeDrawable : Drawable
 	{
-		int width = -1, height = -1;
-
 		public Paint Paint { get; } = new Paint ();
 
+		// Nothing here reads a drawable's size.
 		public void SetIntrinsicHeight (int height)
 		{
-			this.height = height;
-		}
-
-		public void SetIntrinsicWidth (int width)
-		{
-			this.width = width;
-		}
-
-		public override int IntrinsicHeight {
-			get { return height; }
-		}
-
-		public override int IntrinsicWidth {
-			get { return width; }
 		}
 	}
 
@@ -454,14 +272,6 @@ namespace Android.Graphics.Drawables
 
 		/// <summary>The drawable resource it was made from, if any.</summary>
 		public string ResourceName { get; internal set; }
-
-		public override int IntrinsicWidth {
-			get { return Bitmap == null ? -1 : Bitmap.Width; }
-		}
-
-		public override int IntrinsicHeight {
-			get { return Bitmap == null ? -1 : Bitmap.Height; }
-		}
 
 		public override string ToString ()
 		{

@@ -15,13 +15,6 @@ namespace Android.OS
 		{
 		}
 
-		public Bundle (Bundle other)
-		{
-			if (other != null)
-				foreach (var pair in other.values)
-					values [pair.Key] = pair.Value;
-		}
-
 		internal void Put (string key, object value)
 		{
 			values [key] = value;
@@ -49,76 +42,9 @@ namespace Android.OS
 			return values.Count;
 		}
 
-		public bool IsEmpty {
-			get { return values.Count == 0; }
-		}
-
-		public void Remove (string key)
-		{
-			values.Remove (key);
-		}
-
-		public void Clear ()
-		{
-			values.Clear ();
-		}
-
 		public void PutString (string key, string value)
 		{
 			Put (key, value);
-		}
-
-		public void PutBoolean (string key, bool value)
-		{
-			Put (key, value);
-		}
-
-		public void PutInt (string key, int value)
-		{
-			Put (key, value);
-		}
-
-		public void PutLong (string key, long value)
-		{
-			Put (key, value);
-		}
-
-		public void PutStringArray (string key, string[] value)
-		{
-			Put (key, value);
-		}
-
-		public string GetString (string key)
-		{
-			return Get (key) as string;
-		}
-
-		public string GetString (string key, string defaultValue)
-		{
-			return Get (key) as string ?? defaultValue;
-		}
-
-		public bool GetBoolean (string key, bool defaultValue = false)
-		{
-			var value = Get (key);
-			return value is bool ? (bool) value : defaultValue;
-		}
-
-		public int GetInt (string key, int defaultValue = 0)
-		{
-			var value = Get (key);
-			return value is int ? (int) value : defaultValue;
-		}
-
-		public long GetLong (string key, long defaultValue = 0)
-		{
-			var value = Get (key);
-			return value is long ? (long) value : value is int ? (int) value : defaultValue;
-		}
-
-		public string[] GetStringArray (string key)
-		{
-			return Get (key) as string[];
 		}
 
 		public override string ToString ()
@@ -160,29 +86,18 @@ namespace Android.OS
 
 	public enum BuildVersionCodes
 	{
-		IceCreamSandwich = 14,
-		JellyBean = 16,
-		Kitkat = 19,
-		Lollipop = 21,
 		M = 23,
-		N = 24,
 	}
 
 	/// <summary>The external storage: the folder "sdcard" in the device's data folder (made when asked for).</summary>
 	public static class Environment
 	{
-		public const string MediaMounted = "mounted";
-
 		public static Java.IO.File ExternalStorageDirectory {
 			get {
 				var path = System.IO.Path.Combine (Android.Content.Context.DataFolder, "sdcard");
 				System.IO.Directory.CreateDirectory (path);
 				return new Java.IO.File (path);
 			}
-		}
-
-		public static string ExternalStorageState {
-			get { return MediaMounted; }
 		}
 	}
 

@@ -401,15 +401,7 @@ namespace Xamarin.Forms
 			this.canExecute = canExecute;
 		}
 
-		public Command (Action execute, Func<bool> canExecute) : this (o => execute (), o => canExecute ())
-		{
-			if (execute == null)
-				throw new ArgumentNullException (nameof (execute));
-			if (canExecute == null)
-				throw new ArgumentNullException (nameof (canExecute));
-		}
-
-		public event EventHandler CanExecuteChanged;
+		public event EventHandler CanExecuteChanged { add { } remove { } }   // ICommand's; nothing raises it
 
 		public bool CanExecute (object parameter)
 		{
@@ -419,11 +411,6 @@ namespace Xamarin.Forms
 		public void Execute (object parameter)
 		{
 			execute (parameter);
-		}
-
-		public void ChangeCanExecute ()
-		{
-			CanExecuteChanged?.Invoke (this, EventArgs.Empty);
 		}
 	}
 }

@@ -78,14 +78,6 @@ namespace Xamarin.Forms
 		Horizontal,
 	}
 
-	public enum ScrollToPosition
-	{
-		MakeVisible,
-		Start,
-		Center,
-		End,
-	}
-
 	public enum TextAlignment
 	{
 		Start,
@@ -100,7 +92,6 @@ namespace Xamarin.Forms
 		CharacterWrap,
 		HeadTruncation,
 		TailTruncation,
-		MiddleTruncation,
 	}
 
 	public enum Aspect
@@ -115,7 +106,6 @@ namespace Xamarin.Forms
 	{
 		None = 0,
 		Bold = 1 << 0,
-		Italic = 1 << 1,
 	}
 
 	public enum NamedSize
