@@ -65,28 +65,6 @@ namespace Android.OS
 	public static class Build
 	{
 		public static string Fingerprint { get; set; } = "generic/sdk_phone/generic:6.0/MRA58K/1:userdebug/test-keys";
-
-		public static string Model { get; set; } = "Console Device";
-
-		public static string Manufacturer { get; set; } = "unknown";
-
-		public static string Brand { get; set; } = "generic";
-
-		public static string Device { get; set; } = "generic";
-
-		public static string Product { get; set; } = "sdk_phone";
-
-		public static class VERSION
-		{
-			public static string Release { get; set; } = "6.0";
-
-			public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.M;
-		}
-	}
-
-	public enum BuildVersionCodes
-	{
-		M = 23,
 	}
 
 	/// <summary>The external storage: the folder "sdcard" in the device's data folder (made when asked for).</summary>
