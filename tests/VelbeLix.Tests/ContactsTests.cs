@@ -26,7 +26,7 @@ namespace VelbeLix.Tests
         /// <summary>A new phone signed in as the user, PIN 1111, on the home page.</summary>
         static string[] NewPhone(string user)
         {
-            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).Concat(new[] { "screen" }).ToArray();
+            return TestPhone.SignInSteps(user).Concat(new[] { "screen" }).ToArray();
         }
 
         /// <summary>A later start: the update alert and the PIN, then a moment for the home page (its sync runs off the main thread).</summary>

@@ -25,9 +25,7 @@ namespace VelbeLix.Tests
         // From the start to the expenses list of a new phone: update alert, sign-in, PIN 1111 three times, menu, Expenses.
         static string[] ToExpensesList(string user)
         {
-            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }
-                .Concat(Enumerable.Repeat("tap 7", 12))
-                .Concat(new[] { "tap 1", "tap 6" }).ToArray();
+            return TestPhone.SignInSteps(user).Concat(new[] { "tap 1", "tap 6" }).ToArray();
         }
 
         static string[] Then(params string[] commands)

@@ -27,9 +27,7 @@ namespace VelbeLix.Tests
         /// <summary>Sign-in and a new PIN 1111 on a new phone (ends on the home page), then the commands.</summary>
         static string[] SignedIn(string user, params string[] commands)
         {
-            var start = new List<string> { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" };
-            start.AddRange(Enumerable.Repeat("tap 7", 12));
-            return start.Concat(commands).ToArray();
+            return TestPhone.SignInSteps(user).Concat(commands).ToArray();
         }
 
         /// <summary>What the device printed after the last run of a command.</summary>

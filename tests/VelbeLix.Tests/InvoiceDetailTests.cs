@@ -135,7 +135,7 @@ namespace VelbeLix.Tests
 
         static IEnumerable<string> SignIn(string user)
         {
-            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).Concat(new[] { "screen" });
+            return TestPhone.SignInSteps(user).Concat(new[] { "screen" });
         }
 
         static IEnumerable<string> Unlock()

@@ -22,8 +22,7 @@ namespace VelbeLix.Tests
             _server.GrantInvoicing("user");     // the invoice jobs need a plan with invoicing
         }
 
-        static readonly string[] NewPhone = new[] { "tap 1", "screen", "type 1 user", "type 2 secret", "tap 4" }
-            .Concat(Enumerable.Repeat("tap 7", 12)).Concat(new[] { "screen" }).ToArray();
+        static readonly string[] NewPhone = TestPhone.SignInSteps("user").Concat(new[] { "screen" }).ToArray();
 
         static readonly string[] KnownPhone = new[] { "tap 1" }.Concat(Enumerable.Repeat("tap 7", 4)).Concat(new[] { "screen" }).ToArray();
 
@@ -221,7 +220,7 @@ namespace VelbeLix.Tests
         public void AGbInvoiceEditedInItsNotesKeepsItsLineAndCarriageVat()
         {
             _server.GrantInvoicing("gbedit");
-            var screens = new TestPhone(_server, "en-GB").Run(Steps(SignIn("gbedit"),
+            var screens = new TestPhone(_server, "en-GB").Run(Steps(TestPhone.SignInSteps("gbedit"),
                 "tap 14", "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme Ltd", "tap 1",
                 "tap 9", "type 3 Widget", "type 6 2", "type 8 150", "pick 12 Standard (20)%", "tap 1",
                 "tap 14", "type 3 Book", "type 8 25", "pick 12 Zero", "tap 1",
@@ -239,7 +238,7 @@ namespace VelbeLix.Tests
         public void AnEsCorrectiveInvoiceIsEditedWithItsReason()
         {
             _server.GrantInvoicing("esedit");
-            var screens = new TestPhone(_server, "es-ES").Run(Steps(SignIn("esedit"),
+            var screens = new TestPhone(_server, "es-ES").Run(Steps(TestPhone.SignInSteps("esedit"),
                 "tap 14", "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme SL", "type 11 B99999999",
                 "tap 4", "pick 7 Calle", "type 8 Mayor", "type 9 2", "type 13 Madrid", "type 14 Madrid", "type 15 28013", "pick 17 Spain", "tap 1",
                 "tap 9", "type 3 Widget", "type 8 100", "pick 12 General (21)%", "tap 1",
@@ -249,11 +248,6 @@ namespace VelbeLix.Tests
             var detail = After(screens, "type 33 Gracias");
             Assert.Contains("+-- SalesInvoiceDetail", detail);
             Assert.Contains("label \"Discount after invoicing\"\n| [30] label \"Notes\"\n| [31] label \"Gracias\"", detail);
-        }
-
-        static string[] SignIn(string user)
-        {
-            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).ToArray();
         }
     }
 }

@@ -29,9 +29,7 @@ namespace VelbeLix.Tests
         /// <summary>A new phone signed in as the user (PIN 1111 set), on the Products &amp; services page.</summary>
         static IEnumerable<string> ToProducts(string user)
         {
-            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }
-                .Concat(Enumerable.Repeat("tap 7", 12))
-                .Concat(new[] { "screen", "tap 1", "tap 8" });
+            return TestPhone.SignInSteps(user).Concat(new[] { "screen", "tap 1", "tap 8" });
         }
 
         /// <summary>The server's own records of one kind for a user and country (GET with the user's token).</summary>

@@ -25,9 +25,7 @@ namespace VelbeLix.Tests
         /// <summary>A new phone signed in as the user, on the Settings page.</summary>
         static IEnumerable<string> ToSettings(string user)
         {
-            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }
-                .Concat(Enumerable.Repeat("tap 7", 12))
-                .Concat(new[] { "screen", "tap 1", "screen", "tap 9", "screen" });
+            return TestPhone.SignInSteps(user).Concat(new[] { "screen", "tap 1", "screen", "tap 9", "screen" });
         }
 
         static string[] Commands(string user, params string[] more)

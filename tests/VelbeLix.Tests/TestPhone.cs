@@ -20,6 +20,14 @@ namespace VelbeLix.Tests
             DataFolder = Directory.CreateTempSubdirectory("velbelix-phone").FullName;
         }
 
+        /// <summary>
+        /// A new phone's start: Cancel on the update alert, sign in as the user, PIN 1111 created, confirmed and entered (ends on the home page).
+        /// </summary>
+        public static string[] SignInSteps(string user)
+        {
+            return new[] { "tap 1", "screen", "type 1 " + user, "type 2 secret", "tap 4" }.Concat(Enumerable.Repeat("tap 7", 12)).ToArray();
+        }
+
         /// <summary>The phone's data folder, kept between runs as the phone keeps it.</summary>
         public string DataFolder { get; private set; }
 
