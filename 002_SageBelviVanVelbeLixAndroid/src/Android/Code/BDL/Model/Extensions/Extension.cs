@@ -41,7 +41,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.LineItems.Extensions
 			var taxRate = 0.00m;
 
 			if (Model.TaxCode?.Id != null && Model.TaxCode.Id != 0)
-				taxRate = taxRates.SingleOrDefault(x => x.Id == Model.TaxCode.Id).Percentage;
+				taxRate = taxRates.SingleOrDefault(x => x.Id == Model.TaxCode.Id)?.Percentage ?? 0.00m;
 
 			Model.TaxAmount = Math.Round((total - Model.Discount) * taxRate / 100, 2, MidpointRounding.AwayFromZero);
 			Model.NetAmount = total - Model.Discount + Model.TaxAmount;
