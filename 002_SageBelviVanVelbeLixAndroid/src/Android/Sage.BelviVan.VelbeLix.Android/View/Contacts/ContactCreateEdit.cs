@@ -167,14 +167,14 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                 else
                 {
                     deliveryPickerCountry.SelectedIndex = deliveryPickerCountry.Items.IndexOf(App.Instance.CultureSettings.CountryName);
-                    if (countries.FirstOrDefault(s => s.Name == deliveryPickerCountry.Items[deliveryPickerCountry.SelectedIndex]) != null)
+                    if (deliveryPickerCountry.SelectedIndex >= 0 && countries.FirstOrDefault(s => s.Name == deliveryPickerCountry.Items[deliveryPickerCountry.SelectedIndex]) != null)
                         _contactViewModel.Contact.DeliveryAddress.Country.Id = countries.FirstOrDefault(s => s.Name == deliveryPickerCountry.Items[deliveryPickerCountry.SelectedIndex]).Id;
                 }
             }
             else
             {
                 deliveryPickerCountry.SelectedIndex = deliveryPickerCountry.Items.IndexOf(App.Instance.CultureSettings.CountryName);
-                if (countries.FirstOrDefault(s => s.Name == deliveryPickerCountry.Items[deliveryPickerCountry.SelectedIndex]) != null)
+                if (deliveryPickerCountry.SelectedIndex >= 0 && countries.FirstOrDefault(s => s.Name == deliveryPickerCountry.Items[deliveryPickerCountry.SelectedIndex]) != null)
                     _contactViewModel.Contact.DeliveryAddress.Country.Id = countries.FirstOrDefault(s => s.Name == deliveryPickerCountry.Items[deliveryPickerCountry.SelectedIndex]).Id;
             }
             deliveryPickerCountry.SelectedIndexChanged += (sender, e) =>
