@@ -116,7 +116,7 @@ namespace Sage.BelviVan.VelbeLix.TableCells
                 },
                 Padding = new Thickness(2, Device.OnPlatform(5, 10, 0), 10, 0),
                 Spacing = 3,
-                WidthRequest = 0.6 * screenWidth - 10
+                WidthRequest = 0.4 * screenWidth - 10
             };
 
 
