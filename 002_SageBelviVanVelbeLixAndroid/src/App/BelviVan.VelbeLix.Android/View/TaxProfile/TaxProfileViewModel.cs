@@ -104,13 +104,22 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
         {
             Device.BeginInvokeOnMainThread(() => DependencyService.Get<IDeviceDetails>().showDialog());
 
-            APIObject[] commObjects = { new TaxProfiles(), new TaxCodes() };
+            try
+            {
+                APIObject[] commObjects = { new TaxProfiles(), new TaxCodes() };
 
-            await Task.WhenAll((from o in commObjects let sycn = EntitiesSyncHelper.DataSync(o, true, true) select sycn).ToArray());
+                await Task.WhenAll((from o in commObjects let sycn = EntitiesSyncHelper.DataSync(o, true, true) select sycn).ToArray());
 
-            GetTaxProfiles();
-
-            Device.BeginInvokeOnMainThread(() => DependencyService.Get<IDeviceDetails>().HideDialog());
+                GetTaxProfiles();
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                Device.BeginInvokeOnMainThread(() => DependencyService.Get<IDeviceDetails>().HideDialog());
+            }
 
         }
 
