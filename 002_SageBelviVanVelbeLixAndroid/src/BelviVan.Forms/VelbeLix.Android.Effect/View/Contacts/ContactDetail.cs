@@ -264,7 +264,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
             if (!this._viewModel.Compare(this._viewModel.Contact.MainAddress, this._viewModel.Contact.DeliveryAddress)
                 && !string.IsNullOrEmpty(this._viewModel.Contact.DeliveryStreetAddress)
                 && !string.IsNullOrEmpty(this._viewModel.Contact.DeliveryCountyAddress) &&
-                this._viewModel.Contact.DeliveryAddress.County != null
+                this._viewModel.Contact.DeliveryAddress.Country != null
                 && !string.IsNullOrEmpty(this._viewModel.Contact.DeliveryAddress.Country.Name))
             {
                 layout.Children.Add(this.BuildSectionHeader(Device.OnPlatform<string>(Catalog.GetString("deliveryaddrs_IOS"), Catalog.GetString("deliveryaddrs_Andr"), Catalog.GetString("deliveryaddrs_Win"))));
@@ -649,6 +649,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                     this._isDeleting = true;
                     ContactDataAccess.DeleteContact(contact.Id);
                     await this.Navigation.PopAsync();
+                    return;
                 }
 
                 var result =
