@@ -274,7 +274,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
                 case CountryEnum.US: //Tax Rates and Services for US
                    _ledgerAccounts =  LedgerAccountDataAccess.GetAllLedgerAccounts().OrderBy(s => s.NominalCode).ToList();
-                    _taxRates = _taxRates ?? TaxRateApiUtilies.GetTaxRates(_invoiceCreationDate);
+                    _taxRates = (_taxRates?.Count > 0 ? _taxRates : null) ?? TaxRateApiUtilies.GetTaxRates(_invoiceCreationDate) ?? new List<TaxRate>();
                     if (_taxRates == null || _taxRates.Count == 0)
                     {
                         await DisplayAlert(Catalog.GetString("DataError"), Catalog.GetString("MissingTaxRate"), Catalog.GetString("OKButton"));
@@ -1298,7 +1298,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             _categoryPicker = InitializePicker(Catalog.GetString("RequiredPlaceholder"), _ledgerAccounts.Select(s => s.Name));
             if (_lineItem != null && _lineItem.LedgerAccountId != 0)
             {
-                _categoryPicker.SelectedIndex = _categoryPicker.Items.IndexOf(_ledgerAccounts.First(s => s.Id == _lineItem.LedgerAccountId).Name);
+                _categoryPicker.SelectedIndex = _categoryPicker.Items.IndexOf(_ledgerAccounts.FirstOrDefault(s => s.Id == _lineItem.LedgerAccountId)?.Name);
             }
 
             _categoryPicker.SelectedIndexChanged += _categoryPicker_SelectedIndexChanged;
@@ -1344,7 +1344,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             if ((App.Country == CountryEnum.DE) && _vatPicker != null)
             {
-                var taxRate = _taxRates.FirstOrDefault(x => ledgerAccount != null && x.Id == ledgerAccount.TaxCode.Id); 
+                var taxRate = _taxRates.FirstOrDefault(x => ledgerAccount?.TaxCode != null && x.Id == ledgerAccount.TaxCode.Id); 
 
                 _vatPicker.IsEnabled = ledgerAccount == null || ledgerAccount.IsVatChangeable;
 
