@@ -83,7 +83,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                 return;
             }
 
-            expendituresList.ToList().ForEach(SaveExpendituresToDb);
+            expendituresList.ToList().ForEach(e => { if (IsExpenditureDeleted(e)) { DeleteExpenditures(e.Id); } else { SaveExpendituresToDb(e); } });
 
             if (ExpenseEvent == null)
             {
