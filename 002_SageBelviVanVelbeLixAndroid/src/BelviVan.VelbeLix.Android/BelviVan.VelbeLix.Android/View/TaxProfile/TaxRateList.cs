@@ -258,7 +258,7 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
                 // If there is internet connection
                 if (HasInternet)
                 {
-                    _taxRateViewModel.TaxRate = _taxRateViewModel.TaxRate ?? new TaxRate();
+                    _taxRateViewModel.TaxRate = new TaxRate();
                     _taxRateViewModel.TaxRate.Id = taxRateId;
 
                     var confirmationRes = await DisplayAlert(Catalog.GetString("TaxRate_Delete_Label"), $"{Catalog.GetString("TaxRate_DeleteConfirmation_Alert_Message")}", Catalog.GetString("DeleteItemButton"), Catalog.GetString("Cancel"));
