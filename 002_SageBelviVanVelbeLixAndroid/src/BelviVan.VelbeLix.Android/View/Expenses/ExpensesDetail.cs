@@ -188,13 +188,15 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 					_expensesDeleteDelegate();
 				}
 				await Navigation.PopAsync();
+				return;
 			}  catch (Exception) {
 				_ideviceDetails.HideDialog ();
 				await Navigation.PopAsync();
+				return;
 			}
 
 			var expenses = (Expenditures)_apiObject;
-			if (expenses.Voided)
+			if (expenses != null && expenses.Voided)
 			{
 				ExpenditureDataAccess.DeleteExpenditures(_viewModel.Expenses.Id);
 				_ideviceDetails.HideDialog ();
@@ -556,7 +558,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 				Source = contactButtonText
 			};
 
-			if(_viewModel.Expenses.Contact.Id != 0){
+			if(_viewModel.Expenses.Contact != null && _viewModel.Expenses.Contact.Id != 0){
 				
 				var tap = new TapGestureRecognizer();
 
@@ -628,7 +630,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 				Children =
 								{
 									BuildPaymentStackRow(Vernacular.Catalog.GetString("paymentdateLabel"), _viewModel.Expenses.FormattedExpensesDate),
-									BuildPaymentStackRow(Vernacular.Catalog.GetString("paymentmethodLabel"), _viewModel.Expenses.PaymentMethod.Name),
+									BuildPaymentStackRow(Vernacular.Catalog.GetString("paymentmethodLabel"), _viewModel.Expenses.PaymentMethod?.Name),
 									App.Instance.CultureSettings.UseUSLayout ?
 									BuildPaymentStackRow(Vernacular.Catalog.GetString("bankaccountLabel"), _viewModel.Expenses.BankAccount.AccountName):
 									BuildPaymentStackRow(Vernacular.Catalog.GetString("bankaccountLabel"), _viewModel.Expenses.Source.Name),
