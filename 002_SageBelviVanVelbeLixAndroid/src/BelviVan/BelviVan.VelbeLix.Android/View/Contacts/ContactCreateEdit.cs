@@ -99,7 +99,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                         if (o is Button && (string)((Button)o).CommandParameter != "Clear")
                         {
                             _contactViewModel.Contact.TaxRate = _contactViewModel.TaxRates.FirstOrDefault(p => p.Name == (string)pickerView.Value);
-                            labelTaxRateAmount.Text = _contactViewModel.Contact.TaxRate.Name;
+                            labelTaxRateAmount.Text = _contactViewModel.Contact.TaxRate != null ? _contactViewModel.Contact.TaxRate.Name : Catalog.GetString("PleaseSelectPlaceholder");
                             _contactViewModel.Contact.TaxRateId = _contactViewModel.Contact.TaxRate != null ? _contactViewModel.Contact.TaxRate.Id : null;
                             DisplaySelectedTaxRateAmount();
                             UpdateTaxRateVisibility();
@@ -107,7 +107,8 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
                         else
                         {
                             labelTaxRateAmount.Text = Catalog.GetString("PleaseSelectPlaceholder");
-                            _contactViewModel.Contact.TaxRate.Name = labelTaxRateAmount.Text;
+                            _contactViewModel.Contact.TaxRate = new TaxRate();
+                            _contactViewModel.Contact.TaxRateId = null;
                             DisplaySelectedTaxRateAmount();
                             UpdateTaxRateVisibility();
                         }
