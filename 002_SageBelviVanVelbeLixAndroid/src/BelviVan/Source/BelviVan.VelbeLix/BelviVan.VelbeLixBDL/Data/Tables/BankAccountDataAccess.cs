@@ -84,6 +84,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                        AccountType = new AccountTypes { Id = DataAccessHelper.CheckDbNullInt(reader[AccountTypeId]), Name = DataAccessHelper.CheckDbNullString(reader["AccountTypeName"]) },
                        LedgerAccount =
                            new LedgerAccount { Id = DataAccessHelper.CheckDbNullInt(reader[LedgerAccountsId]), Name = DataAccessHelper.CheckDbNullString(reader[LedgerAccountName]) },
+                       Balance = DataAccessHelper.CheckDbNullDecimal(reader[Balance]),
                    };
             return bankAccount;
         }
@@ -248,7 +249,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
             if (new BankAccounts().IsMasterData())
             {
                 IEnumerable<string> idListWithSeperator = bankAccountsList.Select(t => t.Id.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                string deleteIdList = idListWithSeperator.Aggregate((a, b) => a + "," + b);
+                string deleteIdList = string.Join(",", idListWithSeperator);
                 string deleteQuery = string.Format("DELETE FROM {0} WHERE {1} NOT IN({2})", BankAccounts, Id, deleteIdList);
                 PerformNonQuery(deleteQuery);
             }
