@@ -362,7 +362,10 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 _salesInvoiceListLayout.IsVisible = true;
             }
 
-            ToolbarItems.Add(_refreshIcons);
+            if (_refreshIcons != null)
+            {
+                ToolbarItems.Add(_refreshIcons);
+            }
             ToolbarItems.Add(_searchIcon);
         }
 
