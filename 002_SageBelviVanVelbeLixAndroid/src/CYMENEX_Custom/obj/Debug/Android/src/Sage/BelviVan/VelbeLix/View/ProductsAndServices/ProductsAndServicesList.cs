@@ -313,7 +313,8 @@ namespace Sage.BelviVan.VelbeLix.View.ProductsAndServices
                 }
 
                 ToolbarItems.Add (_searchIcon);
-                ToolbarItems.Add (_refreshIcons);
+                if (_refreshIcons != null)
+                    ToolbarItems.Add (_refreshIcons);
             }
         }
 
@@ -444,7 +445,8 @@ namespace Sage.BelviVan.VelbeLix.View.ProductsAndServices
             ShowOrHideList (_viewModel.LstProductandService.Count > 0);
             SetFilterTitle ();
             App.Instance.DeviceDetails.HideDialog();
-            ToolbarItems.Add (_refreshIcons);
+            if (_refreshIcons != null)
+                ToolbarItems.Add (_refreshIcons);
             ToolbarItems.Add (_searchIcon);
         }
        
