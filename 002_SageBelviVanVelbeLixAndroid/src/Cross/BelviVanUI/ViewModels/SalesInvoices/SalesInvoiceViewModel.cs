@@ -308,11 +308,11 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
         /// <summary>
         /// Loads the contacts an invoice can be made out to: all of them where the culture allows, else the customers.
         /// </summary>
-        public async void GetContacts()
+        public void GetContacts()
         {
-            TotalContacts = await Task.Run(() => (App.Instance.CultureSettings.GetAllContacts
+            TotalContacts = (App.Instance.CultureSettings.GetAllContacts
                 ? ContactDataAccess.GetContactForList((int)ContactTypeEnum.All)
-                : ContactDataAccess.GetContactForListBycontactTypeId((int)ContactTypeEnum.Customer)).ToList());
+                : ContactDataAccess.GetContactForListBycontactTypeId((int)ContactTypeEnum.Customer)).ToList();
         }
 
         public Contact GetContact(int contactId)
