@@ -76,8 +76,11 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             {
                 if (App.Instance.CultureSettings.UseUSLayout)
                 {
-                    _expensesViewModel.Expenses.LedgerAccountUs.LedgerAccountTypes = new BDL.Model.LedgerAccountTypes();
-                    _expensesViewModel.Expenses.LedgerAccountUs.TaxCode = new BDL.Model.TaxRate();
+                    if (_expensesViewModel.Expenses.LedgerAccountUs != null)
+                    {
+                        _expensesViewModel.Expenses.LedgerAccountUs.LedgerAccountTypes = _expensesViewModel.Expenses.LedgerAccountUs.LedgerAccountTypes ?? new BDL.Model.LedgerAccountTypes();
+                        _expensesViewModel.Expenses.LedgerAccountUs.TaxCode = _expensesViewModel.Expenses.LedgerAccountUs.TaxCode ?? new BDL.Model.TaxRate();
+                    }
                     if (_expensesViewModel.Expenses.LedgerAccountUs != null &&
                         _expensesViewModel.Expenses.LedgerAccountUs.Id > 0)
                         _expenseTypePicker.SelectedIndex =
@@ -227,10 +230,10 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             {
                 _bankAccountPicker.Items.Add(bankAccount.AccountName);
             }
-            if (_bankAccounts.Count > 0)
+            if (bankAccounts.Count > 0)
             {
                 _bankAccountPicker.SelectedIndex = 0;
-                _expensesViewModel.Expenses.BankAccount = _bankAccounts[0];
+                _expensesViewModel.Expenses.BankAccount = bankAccounts[0];
             } 
         }
 
@@ -267,12 +270,15 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                     if (foundMethod != null)
                         _paymentMethodPicker.SelectedIndex =
                             _paymentMethodPicker.Items.IndexOf(foundMethod.Name);
+                    if (_paymentMethodPicker.SelectedIndex >= 0)
+                    {
                     _paymethod = _paymentMethods.FirstOrDefault(
                                 s =>
                                     s.Name ==
                                     _paymentMethodPicker.Items[
                                         _paymentMethodPicker.SelectedIndex]);
                     _expensesViewModel.Expenses.PaymentMethodUs = _paymethod;
+                    }
                 }
             }else // This will set default value of the payment method in picker if one is set in settings
             if (_expensesViewModel.Expenses.PaymentMethod != null &&
@@ -283,12 +289,15 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                 if (foundMethod != null)
                     _paymentMethodPicker.SelectedIndex =
                         _paymentMethodPicker.Items.IndexOf(foundMethod.Name);
+                if (_paymentMethodPicker.SelectedIndex >= 0)
+                {
                 foundMethod = _expensemethods.FirstOrDefault(
                             s =>
                                 s.Name ==
                                 _paymentMethodPicker.Items[
                                     _paymentMethodPicker.SelectedIndex]);
                 _expensesViewModel.Expenses.PaymentMethod = foundMethod;
+                }
             }
 
             _paymentMethodPicker.SelectedIndexChanged += PaymentMethodSelectedIndexChangedEvent;
@@ -354,6 +363,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                                     _paymentMethodPicker.Items[
                                         _paymentMethodPicker.SelectedIndex]);
                 _expensesViewModel.Expenses.PaymentMethodUs = selectedMethod;
+                _paymethod = selectedMethod;
             }else
             {
                 var foundMethod =
@@ -446,8 +456,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                 }
                 if (_paymentMethodPicker.SelectedIndex != 2 && _paymentMethodPicker.SelectedIndex!=7)
                 {
-                    _deviceWidth = _deviceWidth - _deviceWidth * 0.14;
-					_bankAccountPicker.WidthRequest = _deviceWidth;
+					_bankAccountPicker.WidthRequest = _deviceWidth - _deviceWidth * 0.14;
                 }
                 else
                 {
