@@ -590,7 +590,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         {
             if (!string.IsNullOrEmpty(searchText))
             {
-                _viewModel.LstSearchContact = _viewModel.LstContact.Where(x => x.Name.ToLower().Contains(searchText.ToLower()) || x.CompanyName.ToLower().Contains(searchText.ToLower())).OrderBy(x => x.Name).ToList();
+                _viewModel.LstSearchContact = _viewModel.LstContact.Where(x => x.Name.ToLower().Contains(searchText.ToLower()) || (x.CompanyName ?? string.Empty).ToLower().Contains(searchText.ToLower())).OrderBy(x => x.Name).ToList();
                 _viewModel.IsSearchContactVisible = true;
                 _viewModel.IsGroupContactVisible = false;
                 if (_viewModel.LstSearchContact.Count > 0)
