@@ -396,6 +396,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         /// <param name="layout">Layout.</param>
         void AddLineItems(StackLayout layout, Label requiredLabel)
         {
+            if (_viewModel.SalesInvoice.LineItems == null) return;
             _viewModel.SalesInvoice.LineItems.RemoveAll(x => string.IsNullOrEmpty(x.Description));
             _viewModel.SalesInvoice.LineItems.RemoveAll(x => x.IsNew && x.IsDeleted);
 
