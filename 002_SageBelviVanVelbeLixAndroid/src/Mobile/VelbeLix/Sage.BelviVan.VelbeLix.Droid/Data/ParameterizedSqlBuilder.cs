@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Mono.Data.Sqlcipher;
 
 namespace Sage.BelviVan.VelbeLix.BDL.Data
@@ -54,7 +55,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data
 			if (value is bool)
 				return (bool)value ? 1 : 0;
 			if (value is DateTime)
-				return ((DateTime)value).ToString(FormatDateTime);
+				return ((DateTime)value).ToString(FormatDateTime, CultureInfo.InvariantCulture);
 			if (value is Enum)
 				return value.ToString();
 			return value;
