@@ -43,6 +43,8 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data
 				}
 				catch (Exception)
 				{
+					_sqliteConnection = null;
+					throw;
 				}
 
 				return _sqliteConnection;
