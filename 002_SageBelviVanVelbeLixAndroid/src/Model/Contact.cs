@@ -246,7 +246,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Contacts
 
         public string GetContactName(int id)
 	    {
-	        return ContactDataAccess.GetContact(id).Name;
+	        return ContactDataAccess.GetContact(id)?.Name;
 	    }
 
         public int GetContactTypeId(int ContactId)
@@ -258,7 +258,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Contacts
 		{
 			get
 			{
-				return Name[0].ToString();
+				return string.IsNullOrEmpty(Name) ? string.Empty : Name[0].ToString();
 			}
 		}
 
