@@ -45,7 +45,7 @@ namespace Sage.BelviVan.VelbeLix.Android.View
             if (Control != null)
             {
                 var theEntry = Control;
-                theEntry.InputType = InputTypes.TextFlagCapCharacters;
+                theEntry.InputType = InputTypes.ClassText | InputTypes.TextFlagCapCharacters;
             }
         }
     }
