@@ -30,7 +30,7 @@ namespace Sage.BelviVan.VelbeLix.Android.View
             if (Control != null)
             {
                 var theEntry = Control;
-                theEntry.InputType = InputTypes.TextFlagCapWords;
+                theEntry.InputType = InputTypes.ClassText | InputTypes.TextFlagCapWords;
             }
         }
     }
