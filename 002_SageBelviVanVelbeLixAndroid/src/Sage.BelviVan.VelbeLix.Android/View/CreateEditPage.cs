@@ -48,9 +48,14 @@ namespace Sage.BelviVan.VelbeLix.View
 				TextColor = Color.Red,
 			};
 			deleteButton.Clicked += async (sender, e) => {
-				DisplayLoading ();
-				await objectToDelete.Delete ();
-				await NavManager.Pop2Pages ();
+				try {
+					DisplayLoading ();
+					await objectToDelete.Delete ();
+					await NavManager.Pop2Pages ();
+				} catch (DataSyncException) {
+					HandleDataLoadException (Catalog.GetString ("DataSaveError"));
+					HideLoading ();
+				}
 			};
 			layout.Children.Add (deleteButton);
 		}
