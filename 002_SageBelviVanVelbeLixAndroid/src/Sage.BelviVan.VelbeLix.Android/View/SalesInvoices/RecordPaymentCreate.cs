@@ -606,7 +606,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
             if (_paymentMethods != null && _paymentMethods.Count > 0 && (!_isCreate))
             {
-                _viewModel.SalesInvoice.SalesInvoicePayment.PaymentMethod = _paymentMethods.FirstOrDefault(s => s.Id == _viewModel.SalesInvoice.SalesInvoicePayment.PaymentMethod.Id);
+                _viewModel.SalesInvoice.SalesInvoicePayment.PaymentMethod = _paymentMethods.FirstOrDefault(s => s.Id == _viewModel.SalesInvoice.SalesInvoicePayment.PaymentMethod.Id) ?? _viewModel.SalesInvoice.SalesInvoicePayment.PaymentMethod;
                 var pickerSelectedItem = _paymentMethods.FirstOrDefault(s => s.Name == _viewModel.SalesInvoice.SalesInvoicePayment.PaymentMethod.Name);
                 if (pickerSelectedItem != null)
                 {
