@@ -64,7 +64,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             else if (_countryCode == CountryEnum.US)
             {
                 //When com name is empty it uses then contact name else it used com name
-                customerTemplate = _viewModel.SalesInvoice?.Contact.CompanyName != null && !string.IsNullOrEmpty(_viewModel.SalesInvoice.Contact.CompanyName) ? _viewModel.SalesInvoice.Contact.CompanyName :
+                customerTemplate = _viewModel.SalesInvoice?.Contact?.CompanyName != null && !string.IsNullOrEmpty(_viewModel.SalesInvoice.Contact.CompanyName) ? _viewModel.SalesInvoice.Contact.CompanyName :
                                    !string.IsNullOrEmpty(_viewModel.SalesInvoice.FormattedCompanyName) ? _viewModel.SalesInvoice.FormattedCompanyName : _viewModel.SalesInvoice.FormattedContactName;
             }
             else
@@ -280,15 +280,15 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             {
                 case CountryEnum.CA:
                 case CountryEnum.US:
-                    _viewModel.SalesInvoice.DeliveryAddress = _viewModel.SalesInvoice.DeliveryAddressSameAsMain ? GetAddress(AddressType.USMain) : GetAddress(AddressType.USDelivery);
+                    _viewModel.SalesInvoice.DeliveryAddress = _viewModel.SalesInvoice.DeliveryAddressSameAsMain ? _viewModel.SalesInvoice.MainAddress : GetAddress(AddressType.USDelivery);
                     break;
                 case CountryEnum.GB:
                 case CountryEnum.DE:
                 case CountryEnum.FR:
-                    _viewModel.SalesInvoice.DeliveryAddress = _viewModel.SalesInvoice.DeliveryAddressSameAsMain ? GetAddress(AddressType.UKMain) : GetAddress(AddressType.UKDelivery);
+                    _viewModel.SalesInvoice.DeliveryAddress = _viewModel.SalesInvoice.DeliveryAddressSameAsMain ? _viewModel.SalesInvoice.MainAddress : GetAddress(AddressType.UKDelivery);
                     break;
                 case CountryEnum.ES:
-                    _viewModel.SalesInvoice.DeliveryAddress = _viewModel.SalesInvoice.DeliveryAddressSameAsMain ? GetAddress(AddressType.ESMain) : GetAddress(AddressType.ESDelivery);
+                    _viewModel.SalesInvoice.DeliveryAddress = _viewModel.SalesInvoice.DeliveryAddressSameAsMain ? _viewModel.SalesInvoice.MainAddress : GetAddress(AddressType.ESDelivery);
                     break;
 
                 default:
