@@ -187,9 +187,9 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
             return GetData();
         }
 
-        public void GetRefreshData()
+        public async void GetRefreshData()
         {
-            GetContacts();
+            await GetContacts();
             GetContactGroup(LstContact);
         }
 
