@@ -44,7 +44,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 var carriage = args.Carriage;
                 _viewModel.Carriage = carriage;
                 _viewModel.SalesInvoice.TaxRate = carriage.TaxRate;
-                _viewModel.SalesInvoice.CarriageTaxId = carriage.TaxRate.Id;
+                _viewModel.SalesInvoice.CarriageTaxId = carriage.TaxRate?.Id;
                 _viewModel.SalesInvoice.Carriage = !string.IsNullOrEmpty(carriage.Amount)
                                                    ? decimal.Parse(carriage.Amount)
                                                    : 0;
