@@ -910,12 +910,15 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                     var selectedPaymentMethodId = _expensesViewModel.Expenses.PaymentMethodUs != null
                         ? _expensesViewModel.Expenses.PaymentMethodUs.Id
                         : _expensesViewModel.Expenses.PaymentMethod.Id;
-                    _paymentMethodPicker.SelectedIndex =
-                        _paymentMethodPicker.Items.IndexOf(_paymentMethods.First(s => s.Id == selectedPaymentMethodId)
-                            .Name);
-                    var selectedPaymentMethod = _paymentMethods
-                        .FirstOrDefault(s => s.Name == _paymentMethodPicker.Items[_paymentMethodPicker.SelectedIndex]);
-                    _expensesViewModel.Expenses.PaymentMethodUs = selectedPaymentMethod;
+                    var assignedPaymentMethod = _paymentMethods.FirstOrDefault(s => s.Id == selectedPaymentMethodId);
+                    if (assignedPaymentMethod != null)
+                    {
+                        _paymentMethodPicker.SelectedIndex =
+                            _paymentMethodPicker.Items.IndexOf(assignedPaymentMethod.Name);
+                        var selectedPaymentMethod = _paymentMethods
+                            .FirstOrDefault(s => s.Name == _paymentMethodPicker.Items[_paymentMethodPicker.SelectedIndex]);
+                        _expensesViewModel.Expenses.PaymentMethodUs = selectedPaymentMethod;
+                    }
                 }
             }
 
