@@ -10,6 +10,8 @@ namespace Sage.BelviVan.VelbeLix.Controls
         }
         
         public static readonly BindableProperty ImageProperty = BindableProperty.Create<PinImage, bool> (p => p.Selected, false);
+
+        public static readonly BindableProperty SelectedProperty = ImageProperty;
         
         public bool Selected {
             get {return (bool)GetValue(ImageProperty);}
