@@ -74,6 +74,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data
                 catch (Exception ex)
                 {
                     Logger.LogError(ex, string.Empty);
+                    throw;
                 }
             }
         }
