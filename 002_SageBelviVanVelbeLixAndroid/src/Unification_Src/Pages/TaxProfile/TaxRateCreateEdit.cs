@@ -504,7 +504,7 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
         /// </param>
         private void TaxRateEntry_Focused(object sender, FocusEventArgs e)
         {
-            ((Entry)sender).Text = this._taxrateValid ? RemovePercentage(((Entry)sender).Text).ToString(CultureInfo.InvariantCulture) : string.Empty;
+            ((Entry)sender).Text = this._taxrateValid ? RemovePercentage(((Entry)sender).Text).ToString(App.Culture) : string.Empty;
             this._deviceDetails.ShowKeyboard();
         }
 
