@@ -18,7 +18,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Contacts.Extensions
 		public override string GetPostString()
 		{
 			var str = new PostStringBuilder<Contact>("contact", Model)
-					  .AddNullable(x => x.IsCashCriteria, "cc_invoice", false, Model.ContactType.Id == (int)Support.Common.ContactTypeEnum.Supplier)
+					  .AddNullable(x => x.IsCashCriteria, "cc_invoice", false, Model.ContactType?.Id == (int)Support.Common.ContactTypeEnum.Supplier)
 					  .Add(x => x.CompanyName, "company")
 					  .AddPairs(new PostStringBuilder<ContactTypes>("contact", Model.ContactType ?? new ContactTypes())
 								.AddNullable(y => y.Id, "contact_type_id"))
@@ -34,7 +34,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Contacts.Extensions
 								.Add(y => y.ViaName)
 								.Add(y => y.ViaNumber)
 								.AddValue(y => y.ViaType.Id, "via_type_id"))
-						.AddNullable(x => x.IsEquivalenceBilledSurcharge, "e_s_invoice", false, Model.ContactType.Id == (int)Support.Common.ContactTypeEnum.Customer)
+						.AddNullable(x => x.IsEquivalenceBilledSurcharge, "e_s_invoice", false, Model.ContactType?.Id == (int)Support.Common.ContactTypeEnum.Customer)
 						.Add(x => x.Email)
 						.AddPairs(new PostStringBuilder<Address>($"{"contact"}[{"main_address"}]", Model.MainAddress)
 								.Add(y => y.City)
