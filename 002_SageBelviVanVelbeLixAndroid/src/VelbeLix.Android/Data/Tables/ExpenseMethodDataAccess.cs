@@ -131,7 +131,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                 if (expenseType.IsMasterData())
                 {
                     IEnumerable<string> expAccountIds = expenseTypesList.Select(t => t.Id.ToString(CultureInfo.InvariantCulture));
-                    string expAccountsIdString = expAccountIds.Aggregate((id1, id2) => id1 + "," + id2);
+                    string expAccountsIdString = string.Join(",", expAccountIds);
                     var delStatement = string.Format("DELETE FROM {0} WHERE {1} NOT IN ({2} )", ExpenseTypeTable.Table, ExpenseTypeTable.Id, expAccountsIdString);
 
                     PerformNonQuery(delStatement);
@@ -297,6 +297,8 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 							    Name = DataAccessHelper.CheckDbNullString(dataReader[FinancialSettingsTable.TaxSubmissionFrequencyTypeName])
 						    };
 						    finSettings.TaxRate = DataAccessHelper.CheckDbNullString(dataReader[FinancialSettingsTable.TaxRate]);
+						    if (Support.Helpers.CountryHelper.CurrentCountry != Support.Common.CountryEnum.ZA)
+						        finSettings.VatRegistered = DataAccessHelper.CheckDbNullString(dataReader[FinancialSettingsTable.VatRegistered]);
 						    finSettings.ChartOfAccount = DataAccessHelper.CheckDbNullString(dataReader[FinancialSettingsTable.ChartOfAccount]);
 						    finSettings.TaxAuthNumber = DataAccessHelper.CheckDbNullString(dataReader[FinancialSettingsTable.TaxAuthNumber]);
 						    finSettings.TaxType = DataAccessHelper.CheckDbNullString(dataReader[FinancialSettingsTable.TaxType]);
