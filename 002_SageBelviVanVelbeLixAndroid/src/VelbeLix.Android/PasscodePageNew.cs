@@ -256,6 +256,10 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                         }
                         else if (number == FORGOT)
                         {
+                            if (_isPasswordEnabled)
+                            {
+                                ForgotPasswordDialog();
+                            }
                             return;
                         }
 
