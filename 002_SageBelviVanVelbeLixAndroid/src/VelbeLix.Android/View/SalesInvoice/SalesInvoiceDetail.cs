@@ -947,7 +947,10 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                         return;
                     }
                     if (id == 0)
+                    {
+                        _ideviceDetails.HideDialog();
                         return;
+                    }
                     SalesInvoicePaymentDataAccess.DeleteSalesInvoicePayment(id);
                     await EntitiesSyncHelper.DataSync(new SalesInvoicePayment(id), true, true);
                     _viewModel.GetSalesInvoiceById(id);
@@ -965,9 +968,9 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
         private async Task SyncContactForSurchargeCheck()
         {
-            _ideviceDetails.showDialog();
             if (!_viewModel.SalesInvoice.ContactId.HasValue)
                 return;
+            _ideviceDetails.showDialog();
             _viewModel.SalesInvoice.Contact.Id = _viewModel.SalesInvoice.ContactId.Value;
             await EntitiesSyncHelper.Sync(_viewModel.SalesInvoice.Contact);
             _viewModel.SalesInvoice.Contact = ContactDataAccess.GetContact(_viewModel.SalesInvoice.Contact.Id);
