@@ -213,7 +213,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 if (isDelete)
                 {
                     _viewModel.SalesInvoice.TotalTax -= lineItem.TaxAmount;
-                    _viewModel.SalesInvoice.TotalNet -= lineItem.Total();
+                    _viewModel.SalesInvoice.TotalNet -= lineItem.Total() - lineItem.Discount;
                     _viewModel.SalesInvoice.TotalDiscount -= lineItem.Discount;
 
                     if (!_isEdit)
