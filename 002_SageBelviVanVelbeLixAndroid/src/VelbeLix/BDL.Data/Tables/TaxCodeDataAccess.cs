@@ -75,7 +75,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
             foreach (ProfileTaxCode profileTaxCodes in taxCodes.ProfileTaxCodes)
             {
                 ParameterizedSql profileTaxCodesInsertSQL = new ParameterizedSqlBuilder(Tables.ProfileTaxCodes)
-                    .Add(Columns.ID, Convert.ToInt32(taxCodes.ProfileId.ToString() + profileTaxCodes.TaxCodeId.ToString()))
+                    .Add(Columns.ID, ((long)taxCodes.ProfileId << 32) | (uint)profileTaxCodes.TaxCodeId)
                     .Add(Columns.TaxCodeId, profileTaxCodes.TaxCodeId)
                     .Add(Columns.TaxCodeName, profileTaxCodes.TaxCodeName)
                     .Add(Columns.ContainGST, DataAccessHelper.GetBoolean(profileTaxCodes.ContainGST))
