@@ -110,7 +110,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                 }
                 else
                 {
-                    if (_expensesViewModel.Expenses.BankAccount != null)
+                    if (_expensesViewModel.Expenses.BankAccount != null && _expensesViewModel.Expenses.Source != null)
                     {
                         BankAccounts currentAccount = _bankAccounts.FirstOrDefault(s => s.LedgerAccount.Id == _expensesViewModel.Expenses.Source.Id);
 
@@ -359,7 +359,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             _expenseDescription.SetBinding(Entry.TextProperty, "Expenses.Reference", BindingMode.TwoWay);
             _expenseDescription.TextChanged += (sender, e) =>
                                                {
-                                                   if (_expenseDescription.Text.Length > 25)
+                                                   if (_expenseDescription.Text?.Length > 25)
                                                        _expenseDescription.Text = e.OldTextValue;
                                                    IsFormValid();
                                                };
