@@ -37,6 +37,7 @@ namespace Sage.BelviVan.VelbeLix.Controls
 				radioButton.CheckedChanged += OnCheckedChanged;
 				Children.Add (radioButton);
 			}
+			UpdateCheckedButton (SelectedIndex);
 		}
 
 
@@ -49,6 +50,7 @@ namespace Sage.BelviVan.VelbeLix.Controls
 			if (CheckedChanged != null)
 				CheckedChanged (sender, btn.Id);
 
+			SelectedIndex = btn.Id;
 			UpdateCheckedButton (btn.Id);
 		}
 
