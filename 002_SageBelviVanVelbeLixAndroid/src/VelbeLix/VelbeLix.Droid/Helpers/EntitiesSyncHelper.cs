@@ -173,6 +173,7 @@ namespace Sage.BelviVan.VelbeLix.Helpers
             // Lets sync financial settings
             var financialSettingSyncTask = new List<Task>();
             financialSettingSyncTask.Add(Sync(new FinancialSettings()));
+            await Task.WhenAll(financialSettingSyncTask.ToArray());
 
             // After taking the new info to match the original info,
             // is we need to resync anything
