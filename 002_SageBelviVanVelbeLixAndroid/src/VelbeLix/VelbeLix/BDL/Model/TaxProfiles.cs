@@ -63,7 +63,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
         public TaxProfiles GetRestoreData()
         {
             TaxProfiles restoreData = ((TaxProfiles)ShallowCopy());
-            restoreData.LedgerAccount = ((LedgerAccount)LedgerAccount.ShallowCopy());
+            restoreData.LedgerAccount = LedgerAccount == null ? null : ((LedgerAccount)LedgerAccount.ShallowCopy());
             return restoreData;
         }
 
@@ -125,7 +125,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
                 default:
                     result = @"tax_profile[ledger_account_id]={0}&tax_profile[name]={1}&tax_profile[rate]={2}";
-                    result = string.Format(result, this.LedgerAccount == null ? 0 : this.LedgerAccount.Id
+                    result = string.Format(System.Globalization.CultureInfo.InvariantCulture, result, this.LedgerAccount == null ? 0 : this.LedgerAccount.Id
                                                  , Uri.EscapeDataString(this.Name ?? string.Empty)
                                                  , this.Rate);                               
                     break;
