@@ -51,8 +51,17 @@ namespace Sage.BelviVan.VelbeLix.View.Home
             if (HasInternet)
             {
                 DependencyService.Get<IDeviceDetails>().showDialog();
-                await homeViewModel.SyncSales();
-                DependencyService.Get<IDeviceDetails>().HideDialog();
+                try
+                {
+                    await homeViewModel.SyncSales();
+                }
+                catch (Exception)
+                {
+                }
+                finally
+                {
+                    DependencyService.Get<IDeviceDetails>().HideDialog();
+                }
             }
 
             homeViewModel.IsClicked = false;
@@ -287,8 +296,18 @@ namespace Sage.BelviVan.VelbeLix.View.Home
 					// Setup the invoice settings object. As we have NO invoice settings object yet, we need to now bring down our currently logged on users settings.
 					InvoiceSettings invoiceSettings = new InvoiceSettings();
 
-					Task<APIObject> task = invoiceSettings.SyncOneObject(false);
-					APIObject newObject = await task;
+					APIObject newObject;
+					try
+					{
+						Task<APIObject> task = invoiceSettings.SyncOneObject(false);
+						newObject = await task;
+					}
+					catch (Exception)
+					{
+						this.GenericDialog(Catalog.GetString("NoConnectionTitle"), Catalog.GetString("NoConnectionMessage"));
+						this.ReleaseTapLock();
+						return;
+					}
 					invoiceSettings = (InvoiceSettings)newObject;
 
                     if (invoiceSettings?.CanCreateInvoices == false)
