@@ -33,10 +33,15 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
             if (preAction != null)
                 preAction();
 
-            await Task.WhenAll(tasks);
-
-            if (postAction != null)
-                postAction();
+            try
+            {
+                await Task.WhenAll(tasks);
+            }
+            finally
+            {
+                if (postAction != null)
+                    postAction();
+            }
         }
 
         public Command RefreshCommand
