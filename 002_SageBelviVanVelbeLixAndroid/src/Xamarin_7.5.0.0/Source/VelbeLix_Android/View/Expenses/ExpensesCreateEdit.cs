@@ -43,11 +43,14 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
             if (IsExistingExpense && (_expensesViewModel.Expenses.TaxRate.Id.HasValue && (_expensesViewModel.Expenses.TaxRate.Id.Value > 0)))
             {
-                var vatRate = _taxrate.First(s => s.Id == _expensesViewModel.Expenses.TaxRate.Id).FormatVatScheme;
+                var existingRate = _taxrate.First(s => s.Id == _expensesViewModel.Expenses.TaxRate.Id);
+                var vatRate = App.Country != CountryEnum.DE ? existingRate.FormatVatScheme : existingRate.FormatPercentage;
 
                 _vatPicker.SelectedIndex = _vatPicker.Items.IndexOf(vatRate);
                 _expensesViewModel.Expenses.TaxRate =
-                    _taxrate.FirstOrDefault(s => s.FormatVatScheme == _vatPicker.Items[_vatPicker.SelectedIndex]);
+                    App.Country != CountryEnum.DE
+                        ? _taxrate.FirstOrDefault(s => s.FormatVatScheme == _vatPicker.Items[_vatPicker.SelectedIndex])
+                        : _taxrate.FirstOrDefault(s => s.FormatPercentage == _vatPicker.Items[_vatPicker.SelectedIndex]);
             }
             else if (App.Country != CountryEnum.DE)
             {
