@@ -319,7 +319,7 @@ namespace Sage.BelviVan.VelbeLix.View.ProductsAndServices
                 default:
                     if (AccountSettingsHelper.ShouldShowVatFields())
                     {
-                        if ((_isProduct && _viewModel.Product.SalesPriceIncludesTax.Value) || !_isProduct && _viewModel.Service.RateIncludesTax)
+                        if ((_isProduct && _viewModel.Product.SalesPriceIncludesTax == true) || !_isProduct && _viewModel.Service.RateIncludesTax)
                         {
                             taxLabel.SetBinding(Label.TextProperty, "ProductService.VatStatus");
                         }
