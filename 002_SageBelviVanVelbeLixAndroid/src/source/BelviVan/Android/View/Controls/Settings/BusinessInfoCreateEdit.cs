@@ -767,7 +767,7 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
 
         bool IsValidIdentifierType()
         {
-            return _viewModel.BusinessSettings.VatNumber.IdentifierType.Id > 0;
+            return _viewModel.BusinessSettings.VatNumber.IdentifierType?.Id > 0;
         }
 
         bool IsValidTaxID()
