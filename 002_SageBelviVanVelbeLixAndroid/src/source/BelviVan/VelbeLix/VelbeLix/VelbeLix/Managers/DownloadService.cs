@@ -36,6 +36,10 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
             string consumerSecret = config.SageClientSigningSecret;
             client.DefaultRequestHeaders.Add("Accept", "*/*");
             client.DefaultRequestHeaders.Add("User-Agent", "BelviVan Mobile 1.01 IOS 7.1");
+            if (TokenHelper.TokenDetails == null)
+            {
+                return;
+            }
             client.DefaultRequestHeaders.Add("Authorization", TokenHelper.TokenDetails.GetAcessToken());
             string nonce = SageAuthenticatorUtils.GenerateNonce();
             string message = string.Format("{0}&{1}&{2}&{3}", verb, Uri.EscapeDataString(url),
@@ -158,7 +162,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
                 using(WebResponse response = wEx.Response)
                 {
                     HttpWebResponse httpResponse = (HttpWebResponse)response;
-                    string t = httpResponse.GetResponseHeader("WWW-Authenticate");
+                    string t = httpResponse?.GetResponseHeader("WWW-Authenticate");
                 }
             }
             catch (Exception ex)
@@ -227,7 +231,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Services
                 using(WebResponse response = wex.Response)
                 {
                     HttpWebResponse httpResponse = (HttpWebResponse)response;
-                    string t = httpResponse.GetResponseHeader("WWW-Authenticate");
+                    string t = httpResponse?.GetResponseHeader("WWW-Authenticate");
                 }
             }
             catch (Exception ex)
