@@ -62,7 +62,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices.Extensions
             lineItemString += string.Format(
                 lineItemFormat,
                     (object)indices[i],
-                    Uri.EscapeDataString(itemDetail.Description),
+                    Uri.EscapeDataString(itemDetail.Description ?? string.Empty),
                     itemDetail.LedgerAccountId,
                     Uri.EscapeDataString(itemDetail.NetAmount.ToString(CultureInfo.InvariantCulture)),
                     Uri.EscapeDataString(itemDetail.ProductCode ?? string.Empty),
