@@ -86,7 +86,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices.Extensions
                 lineItemString += string.Format(
                     "&sales_invoice[line_items_attributes][{0}][description]={1}&sales_invoice[line_items_attributes][{0}][ledger_account_id]={2}&sales_invoice[line_items_attributes][{0}][net_amount]={3}&sales_invoice[line_items_attributes][{0}][quantity]={4}&sales_invoice[line_items_attributes][{0}][tax_amount]={5}&sales_invoice[line_items_attributes][{0}][tax_code_id]={6}&sales_invoice[line_items_attributes][{0}][tax_rate_percentage]={7}&sales_invoice[line_items_attributes][{0}][unit_price]={8}&sales_invoice[line_items_attributes][{0}][unit_price_includes_tax]={9}",
                     indices[i],
-                    Uri.EscapeDataString(itemDetail.Description),
+                    Uri.EscapeDataString(itemDetail.Description ?? string.Empty),
                     itemDetail.LedgerAccount != null ? (object)itemDetail.LedgerAccount.Id : string.Empty,
                     Convert.ToString(itemDetail.NetAmount, CultureInfo.InvariantCulture),
                     itemDetail.Quantity,
@@ -103,7 +103,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices.Extensions
                     "&sales_invoice[line_items_attributes][{0}][description]={2}&sales_invoice[line_items_attributes][{0}][id]={3}&sales_invoice[line_items_attributes][{0}][ledger_account_id]={4}&sales_invoice[line_items_attributes][{0}][net_amount]={5}&sales_invoice[line_items_attributes][{0}][quantity]={6}&sales_invoice[line_items_attributes][{0}][tax_amount]={7}&sales_invoice[line_items_attributes][{0}][tax_code_id]={8}&sales_invoice[line_items_attributes][{0}][tax_rate_percentage]={9}&sales_invoice[line_items_attributes][{0}][unit_price]={10}&sales_invoice[line_items_attributes][{0}][unit_price_includes_tax]={11}",
                     indices[i],
                     1,
-                    Uri.EscapeDataString(itemDetail.Description),
+                    Uri.EscapeDataString(itemDetail.Description ?? string.Empty),
                     itemDetail.Id,
                     itemDetail.LedgerAccount != null ? (object)itemDetail.LedgerAccount.Id : string.Empty,
                     Convert.ToString(itemDetail.NetAmount, CultureInfo.InvariantCulture),
@@ -119,7 +119,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices.Extensions
                 lineItemString += string.Format(
                     "&sales_invoice[line_items_attributes][{0}][description]={1}&sales_invoice[line_items_attributes][{0}][ledger_account_id]={2}&sales_invoice[line_items_attributes][{0}][net_amount]={3}&sales_invoice[line_items_attributes][{0}][quantity]={4}&sales_invoice[line_items_attributes][{0}][tax_amount]={5}&sales_invoice[line_items_attributes][{0}][tax_code_id]={6}&sales_invoice[line_items_attributes][{0}][tax_rate_percentage]={7}&sales_invoice[line_items_attributes][{0}][unit_price]={8}&sales_invoice[line_items_attributes][{0}][unit_price_includes_tax]={9}",
                     indices[i],
-                    Uri.EscapeDataString(itemDetail.Description),
+                    Uri.EscapeDataString(itemDetail.Description ?? string.Empty),
                     itemDetail.LedgerAccount != null ? (object)itemDetail.LedgerAccount.Id : string.Empty,
                     Convert.ToString(itemDetail.NetAmount, CultureInfo.InvariantCulture),
                     itemDetail.Quantity,
