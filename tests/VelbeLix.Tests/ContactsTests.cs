@@ -115,6 +115,33 @@ namespace VelbeLix.Tests
         }
 
         [Fact]
+        public void AContactDeletedOnTheWebAndKeptIsDeletedOnce()
+        {
+            var user = "gone-" + Guid.NewGuid().ToString("N");
+            var phone = new TestPhone(_server, "en-GB");
+            phone.Run(Run(NewPhone(user), "tap 20", "tap 4", "type 5 Zed Smith", "tap 1"));
+            using (var web = Web(user, "GB"))
+                web.DeleteAsync("contacts/" + (int)ServerContacts(user, "GB").Single()["id"]).Result.EnsureSuccessStatusCode();
+
+            var screens = phone.Run(Run(Unlock, "tap 20", "tap 7", "tap 1", "tap 2", "tap 3"));
+
+            Assert.Contains("ContactsList \"Contacts\"", Last(screens, "> tap 3"));
+            Assert.DoesNotContain("alert", Last(screens, "> tap 3"));
+        }
+
+        [Fact]
+        public void AUsContactsVatRateClearedOnTheEditIsSavedWithoutIt()
+        {
+            var user = "rate-" + Guid.NewGuid().ToString("N");
+
+            var screens = new TestPhone(_server, "en-US").Run(Run(NewPhone(user), "tap 20", "tap 4", "type 5 Acme Inc", "type 6 John Doe", "tap 11", "tap 1", "tap 1",
+                "tap 2", "tap 10", "tap 4", "tap 1"));
+
+            Assert.DoesNotContain("VAT RATE", Last(screens, "> tap 1"));
+            Assert.Null(Assert.Single(ServerContacts(user, "US"))["tax_rate_id"]);
+        }
+
+        [Fact]
         public void AContactImportedFromThePhonesAddressBookIsSaved()
         {
             var user = "import-" + Guid.NewGuid().ToString("N");
