@@ -107,6 +107,18 @@ namespace VelbeLix.Tests
         }
 
         [Fact]
+        public void AnExpenseThatASyncDeliversDeletedIsRemoved()
+        {
+            TestDevice.FreshDatabase(CountryEnum.US);
+            var expense = new Expenditures { Id = 9, Date = "2026-11-30", Total = 10m, LedgerAccountUs = new LedgerAccount { Id = 1 } };
+            ExpenditureDataAccess.SaveExpenditures(expense);
+            expense.DeletedAt = "2026-12-01T10:00:00Z";
+            ExpenditureDataAccess.SaveExpendituresDataSync(new List<Expenditures> { expense }, DateTime.UtcNow);
+
+            Assert.Empty(ExpenditureDataAccess.GetExpendituresByFilterForList(new DateTime(2026, 11, 1), new DateTime(2026, 12, 31), ExpenseFilterEnum.All));
+        }
+
+        [Fact]
         public void TheDatabaseFileIsEncryptedAndReadBackWithItsPassword()
         {
             ContactDataAccess.SaveContact(new Contact { Id = 8, Name = "Zebedee Quaintance", ContactType = new ContactTypes { Id = 1 }, MainAddress = new Address(), DeliveryAddress = new Address() });
