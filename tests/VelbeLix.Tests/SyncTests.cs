@@ -12,6 +12,7 @@ using Sage.BelviVan.VelbeLix.BDL.Model.Products;
 using Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices;
 using Sage.BelviVan.VelbeLix.BDL.Model.Services;
 using Sage.BelviVan.VelbeLix.Helpers;
+using Sage.BelviVan.VelbeLix.Support.Common;
 using Sage.BelviVan.VelbeLix.Support.Helpers;
 using Xunit;
 
@@ -107,6 +108,17 @@ namespace VelbeLix.Tests
 
             TokenHelper.TokenDetails.AccessToken = "revoked";
             await Assert.ThrowsAsync<SyncUnauthorizedException>(() => new Contact().DataSync(true, true));
+        }
+
+        [Fact]
+        public async Task ANewTaxSchemeFromTheServerResyncsTheLedgerAccounts()
+        {
+            _server.SignIn("de-DE");
+
+            await EntitiesSyncHelper.SyncFinancialInfo(ModelEntityEnum.FinancialSettings);
+
+            Assert.NotNull(FinancialSettingsDataAccess.GetFinancialSettings().TaxScheme);
+            Assert.NotEmpty(LedgerAccountDataAccess.GetAllLedgerAccounts());
         }
 
         static Contact NewContact(string name)
