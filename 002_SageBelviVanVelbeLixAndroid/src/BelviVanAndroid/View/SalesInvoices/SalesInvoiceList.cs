@@ -21,7 +21,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         readonly SalesInvoiceViewModel _viewModel;
         StackLayout _filterLayout;
         StackLayout _salesInvoiceListLayout;
-        PelvaTia _searchBar;
+        CustomSearchBar _searchBar;
         ToolbarItem _searchIcon;
         ToolbarItem _refreshIcons;
         private bool _isInitialLoad;
@@ -539,7 +539,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
         void AddSearchBar(StackLayout layout)
         {
-            _searchBar = new PelvaTia
+            _searchBar = new CustomSearchBar
             {
                 Placeholder = Catalog.GetString("Search"),
                 BackgroundColor = Color.White

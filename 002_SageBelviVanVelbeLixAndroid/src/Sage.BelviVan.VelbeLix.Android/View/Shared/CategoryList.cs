@@ -17,7 +17,7 @@ namespace Sage.BelviVan.VelbeLix.View.Shared
         private readonly CategoryViewModel _categoryViewModel;
         private bool _isInitialLoad;
 
-        private PelvaTia _searchBar;   
+        private CustomSearchBar _searchBar;   
         private StackLayout _categoryListLayout;
         private StackLayout _categorysearchListLayout;
         private LightGreenLabel _emptyMessageLabel;
@@ -318,7 +318,7 @@ namespace Sage.BelviVan.VelbeLix.View.Shared
 
         private void AddSearchBar(StackLayout layout)
         {
-            _searchBar = new PelvaTia
+            _searchBar = new CustomSearchBar
             {
                 Placeholder = Catalog.GetString("Search"),
                 BackgroundColor = Color.White

@@ -26,7 +26,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 
         private ContactSelectedHandler _contactSelected;
 
-        private PelvaTia _searchBar;
+        private CustomSearchBar _searchBar;
         private StackLayout _contactListLayout;
         private StackLayout _contactsearchListLayout;
 
@@ -573,7 +573,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         private void AddSearchBar(StackLayout layout)
         {
             layout.BackgroundColor = Color.FromHex("#ffffff");
-            _searchBar = new PelvaTia
+            _searchBar = new CustomSearchBar
                          {
                              Placeholder = Catalog.GetString("Search"),
                              BackgroundColor = Color.White

@@ -32,7 +32,7 @@ namespace Sage.BelviVan.VelbeLix.View.ProductsAndServices
         public event ProductServiceSelectedHandler ProductSelected;
 
         private ProductsServiceViewModel _viewModel;
-        private PelvaTia _searchBar;
+        private CustomSearchBar _searchBar;
         private ToolbarItem _searchIcon;
         private ToolbarItem _refreshIcons;
         private StackLayout _filterLayout;
@@ -360,7 +360,7 @@ namespace Sage.BelviVan.VelbeLix.View.ProductsAndServices
 
         private void AddSearchBar (StackLayout layout)
         {
-            _searchBar = new PelvaTia {
+            _searchBar = new CustomSearchBar {
                 Placeholder = Catalog.GetString ("Search"),
                 BackgroundColor = Color.White
             };

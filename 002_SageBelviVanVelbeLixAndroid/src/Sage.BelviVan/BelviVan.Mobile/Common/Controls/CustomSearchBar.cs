@@ -2,9 +2,9 @@ using Xamarin.Forms;
 
 namespace Sage.BelviVan.VelbeLix.Controls
 {
-    public class PelvaTia : SearchBar
+    public class CustomSearchBar : SearchBar
     {
-        public PelvaTia()
+        public CustomSearchBar()
         {
         }
     }
