@@ -283,7 +283,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 				}
 			}
 
-			var value1 = new Label
+			var valueLabel = new Label
 			{
 				WidthRequest = Device.OnPlatform(_screenWidth * .55, _screenWidth * .5, _screenWidth*.45),
 				HeightRequest = height,
@@ -311,7 +311,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 									LineBreakMode = LineBreakMode.TailTruncation,
 									
 								},
-								value1
+								valueLabel
 							},
 				Padding = new Thickness(0, 10, 0, 4)
 			};

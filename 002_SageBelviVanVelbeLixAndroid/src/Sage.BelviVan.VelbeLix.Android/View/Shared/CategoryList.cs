@@ -314,7 +314,7 @@ namespace Sage.BelviVan.VelbeLix.View.Shared
             this.ReleaseTapLock();
         }
 
-        #region Search Bar EVEnts
+        #region Search Bar Events
 
         private void AddSearchBar(StackLayout layout)
         {

@@ -60,12 +60,12 @@ namespace Sage.BelviVan.VelbeLix.Android.DependencyService
 		private string ConvertPasscodeHMAC(string key, string value)
 		{
 			var encoding = new System.Text.ASCIIEncoding();
-			var param1 = encoding.GetBytes(key);
-			var param2 = encoding.GetBytes(value);
+			var keyBytes = encoding.GetBytes(key);
+			var valueBytes = encoding.GetBytes(value);
 			byte[] hash;
-			using (var hmac = new HMACSHA1(param1))
+			using (var hmac = new HMACSHA1(keyBytes))
 			{
-				hash = hmac.ComputeHash(param2);
+				hash = hmac.ComputeHash(valueBytes);
 			}
 			var stringValue = Convert.ToBase64String(hash);
 			return stringValue;

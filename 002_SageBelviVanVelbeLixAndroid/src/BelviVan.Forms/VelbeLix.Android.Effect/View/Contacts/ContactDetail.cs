@@ -403,24 +403,24 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         private StackLayout BuildContactTaxInfoForES()
         {
             StackLayout layout;
-            var lbl1 = new Label { TextColor = Color.Gray, FontSize = Font.SystemFontOfSize(16).FontSize };
-            lbl1.SetBinding(Label.TextProperty, "Contact.VatNumber.IdentifierType.Name");
-            var lbl2 = new Label { TextColor = Color.Black, FontSize = Font.SystemFontOfSize(18).FontSize };
-            lbl2.SetBinding(Label.TextProperty, "Contact.VatNumber.Identifier");
-            var lbl3 = new Label { TextColor = Color.Gray, FontSize = Font.SystemFontOfSize(16).FontSize, IsVisible = this._viewModel.Contact.IsEquivalenceBilledSurcharge.HasValue && this._viewModel.Contact.IsEquivalenceBilledSurcharge.Value || this._viewModel.Contact.IsCashCriteria.HasValue && this._viewModel.Contact.IsCashCriteria.Value };
+            var identifierTypeLabel = new Label { TextColor = Color.Gray, FontSize = Font.SystemFontOfSize(16).FontSize };
+            identifierTypeLabel.SetBinding(Label.TextProperty, "Contact.VatNumber.IdentifierType.Name");
+            var identifierLabel = new Label { TextColor = Color.Black, FontSize = Font.SystemFontOfSize(18).FontSize };
+            identifierLabel.SetBinding(Label.TextProperty, "Contact.VatNumber.Identifier");
+            var surchargeOrCashCriteriaLabel = new Label { TextColor = Color.Gray, FontSize = Font.SystemFontOfSize(16).FontSize, IsVisible = this._viewModel.Contact.IsEquivalenceBilledSurcharge.HasValue && this._viewModel.Contact.IsEquivalenceBilledSurcharge.Value || this._viewModel.Contact.IsCashCriteria.HasValue && this._viewModel.Contact.IsCashCriteria.Value };
             if (this._viewModel.Contact.IsEquivalenceBilledSurcharge.HasValue && this._viewModel.Contact.IsEquivalenceBilledSurcharge.Value)
             {
-                lbl3.Text = Catalog.GetString("Contact_CreateEdit_EquivalenceSurcharge_Label", "Equivalence billed with Surcharge");
+                surchargeOrCashCriteriaLabel.Text = Catalog.GetString("Contact_CreateEdit_EquivalenceSurcharge_Label", "Equivalence billed with Surcharge");
             }
             else if (this._viewModel.Contact.IsCashCriteria.HasValue)
             {
                 if (this._viewModel.Contact.IsCashCriteria.Value)
                 {
-                    lbl3.Text = Catalog.GetString("Contact_CreateEdit_CashCriteria_Label", "Cash Criteria");
+                    surchargeOrCashCriteriaLabel.Text = Catalog.GetString("Contact_CreateEdit_CashCriteria_Label", "Cash Criteria");
                 }
             }
 
-            layout = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Start, Children = { lbl1, lbl2, lbl3 }, Padding = new Thickness(Device.OnPlatform<int>(20, 20, 20), 5, Device.OnPlatform<int>(20, 20, 20), 5), Spacing = 0 };
+            layout = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Start, Children = { identifierTypeLabel, identifierLabel, surchargeOrCashCriteriaLabel }, Padding = new Thickness(Device.OnPlatform<int>(20, 20, 20), 5, Device.OnPlatform<int>(20, 20, 20), 5), Spacing = 0 };
             return layout;
         }
 

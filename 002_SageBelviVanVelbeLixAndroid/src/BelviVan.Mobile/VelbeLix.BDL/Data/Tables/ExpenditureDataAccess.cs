@@ -225,9 +225,9 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         /// </summary>
         /// <param name="startDate"> List start date </param>
         /// <param name="endDate"> List End date </param>
-        /// <param name="belviVanEnum"> </param>
+        /// <param name="expenseFilter"> </param>
         /// <returns> list of expenditures </returns>
-        public static List<Sage.BelviVan.VelbeLix.BDL.Model.Expenditures.Expenditures> GetExpendituresByFilterForList(DateTime? startDate, DateTime? endDate, ExpenseFilterEnum belviVanEnum)
+        public static List<Sage.BelviVan.VelbeLix.BDL.Model.Expenditures.Expenditures> GetExpendituresByFilterForList(DateTime? startDate, DateTime? endDate, ExpenseFilterEnum expenseFilter)
         {
            DateTime start = DateTime.Now;
             List<Sage.BelviVan.VelbeLix.BDL.Model.Expenditures.Expenditures> expenditures = new List<Model.Expenditures.Expenditures>();
@@ -239,7 +239,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                 {
                     using (var command = VelbeLixDatabase.DbConnection.CreateCommand())
                     {
-                        string strlistnewww = string.Format(
+                        string otherCountriesListSql = string.Format(
                                                 "select  " +
                                                 "E.{0} as {25}, " +
                                                 "{1}, " +
@@ -287,7 +287,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                                                 Strings.TaxRates,Strings.Name, Strings.TaxRatesName, Strings.ExpenditureId, Strings.ExpenditureContactName,
                                                 Strings.VatAmount, Strings.IsMultilineExpense, Strings.IrpfPercent, Strings.DeductionPercent, Strings.IrpfAmount, Strings.DeductionAmount, Strings.Details,
                                                 Strings.CompanyName);
-                        string strlistnewxx = string.Format(
+                        string gbListSql = string.Format(
                             "select " +
                             "E.{0} as {1}, " +
                             "{2}, " +
@@ -314,7 +314,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                             Strings.ExpenseTypesId, Strings.ExpenseTypesName, 
                             Strings.Expenditures, Strings.Contact, Strings.LedgerAccounts, Strings.ExpenseTypes, Strings.Reference, 
                             Strings.VatAmount, Strings.IsMultilineExpense, Strings.CompanyName);
-                        sql = CountryHelper.CurrentCountry == CountryEnum.GB ? strlistnewxx : strlistnewww;
+                        sql = CountryHelper.CurrentCountry == CountryEnum.GB ? gbListSql : otherCountriesListSql;
 
                         sql += String.Format(" Where E.{0} = 0", Strings.Voided);
                         sql += String.Format(" AND  (E.{0} between '{1}' and '{2}')", Strings.CreationDate, Convert.ToDateTime(startDate).ToString("yyyy-MM-dd"), Convert.ToDateTime(endDate).ToString("yyyy-MM-dd"));
@@ -426,7 +426,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
 
                     using (var command = VelbeLixDatabase.DbConnection.CreateCommand())
                     {
-                        string strlistnewwww = string.Format(
+                        string otherCountriesSql = string.Format(
 
                                                   "select  " +
                                                   "E.{0} as {33}, " +  // ExpenditureId
@@ -496,7 +496,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                                                   Strings.TaxAmount2, Strings.TaxLocationName, Strings.TaxLocations, Strings.TaxLocationId, Strings.VatAmount,
                                                   Strings.Percentage, Strings.IsMultilineExpense, Strings.IrpfPercent, Strings.DeductionPercent, Strings.IrpfAmount, Strings.DeductionAmount, Strings.Details);
 
-                        string strnormalmu = string.Format("select " +
+                        string gbSql = string.Format("select " +
                                                  "E.{0} as {33}, " +
                                                  "{1}, " +
                                                  "{2}, " +
@@ -542,7 +542,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
                                                  Strings.Contact, Strings.BankAccounts, Strings.PaymentMethods, Strings.ExpenseTypes, Strings.ExpenseMethods, Strings.TaxRates,
                                                  Strings.Name, Strings.TaxRatesName, Strings.ExpenseTypesName, Strings.ExpenditureId, Strings.ExpenditureContactName, id, Strings.IsMultilineExpense
                             );
-                        sql = CountryHelper.CurrentCountry == CountryEnum.GB ? strnormalmu : strlistnewwww;
+                        sql = CountryHelper.CurrentCountry == CountryEnum.GB ? gbSql : otherCountriesSql;
                       
                         command.CommandText = sql;
                         var reader = command.ExecuteReader();

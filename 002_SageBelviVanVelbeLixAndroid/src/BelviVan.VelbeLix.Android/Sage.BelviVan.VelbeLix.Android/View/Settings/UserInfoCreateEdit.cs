@@ -168,7 +168,7 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
         /// <returns></returns>
         private StackLayout GetDefaultStackLayout(Xamarin.Forms.View item)
         {
-            var stack10 = new StackLayout
+            var itemLayout = new StackLayout
             {
                 Children = { item },
                 Padding = new Thickness(0, Device.OnPlatform(0, 10, 0), 5, Device.OnPlatform(0, 3, 0))
@@ -177,7 +177,7 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
             {
                 Children =
                 {
-                    stack10,
+                    itemLayout,
                     GreyLine(),
                 },
                 Padding = new Thickness(10, 0, Device.OnPlatform(0, 10, 0), 0),

@@ -20,9 +20,9 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
         public delegate void TaxRateDeleted();
         private TaxRateDeleted _taxRateDeleted;
 
-        public CombinedTaxRateDetail(TaxRateViewModel taxRateViewMidel)
+        public CombinedTaxRateDetail(TaxRateViewModel taxRateViewModel)
         {
-            _taxRateViewModel = taxRateViewMidel;
+            _taxRateViewModel = taxRateViewModel;
             _deviceWidth = App.Instance.DeviceDetails.ScreenWidth();
             BindingContext = _taxRateViewModel;
             Title = Catalog.GetString("Settings_CombinedTaxRate_Title", "Combined Tax Rate");
