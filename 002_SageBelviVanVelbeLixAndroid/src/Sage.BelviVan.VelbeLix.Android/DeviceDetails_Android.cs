@@ -249,8 +249,7 @@ namespace Sage.BelviVan.VelbeLix.Android
         /// <returns>returns the external storage path</returns>
         public string GetExternalStoragePath()
         {
-            var path = global::Android.OS.Environment.ExternalStorageDirectory.Path;
-            return path;
+            return global::Android.OS.Environment.ExternalStorageDirectory.Path;
         }
 
         /// <summary>

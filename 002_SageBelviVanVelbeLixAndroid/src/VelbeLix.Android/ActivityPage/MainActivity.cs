@@ -154,7 +154,7 @@ namespace Sage.BelviVan.VelbeLix.Android.ActivityPage
 		{
 			var contact = new BDL.Model.Contacts.Contact();
 
-			if (requestCode == 1 && (int) resultCode == (int) Result.Ok) {
+			if (requestCode == 1 && resultCode == Result.Ok) {
 				
 				try {
 					var ContactData = data.Data;
@@ -288,7 +288,7 @@ namespace Sage.BelviVan.VelbeLix.Android.ActivityPage
 					eventHandler (contact, null);
 				}
 					
-			} else if ((int) resultCode == (int) Result.Ok) {
+			} else if (resultCode == Result.Ok) {
 				Console.WriteLine ("MainActivity OnActivityResult");
 			}
 

@@ -22,8 +22,7 @@ namespace Sage.BelviVan.VelbeLix.Android.DependencyService
 		/// <returns>The preferences.</returns>
 		ISharedPreferences GetPreferences()
 		{
-			var pref = global::Android.App.Application.Context.GetSharedPreferences(PREF_NAME, FileCreationMode.Private);
-			return pref;
+			return global::Android.App.Application.Context.GetSharedPreferences(PREF_NAME, FileCreationMode.Private);
 		}
 		/// <summary>
 		/// Gets the string value.

@@ -484,15 +484,11 @@ namespace Sage.BelviVan.VelbeLix.View.Login
 
         private string LoginpinPinDoImage()
         {
-            string imageStr = string.Empty;
-            imageStr = Device.OnPlatform(Catalog.GetString("loginpin_pinDo_image_IOS"), Catalog.GetString("loginpin_pinDo_image_Andr"), Catalog.GetString("loginpin_pinDo_image_Win"));
-            return imageStr;
+            return Device.OnPlatform(Catalog.GetString("loginpin_pinDo_image_IOS"), Catalog.GetString("loginpin_pinDo_image_Andr"), Catalog.GetString("loginpin_pinDo_image_Win"));
         }
         private string LoginpinpinDoneimage()
         {
-            string imageStr = string.Empty;
-            imageStr = Device.OnPlatform(Catalog.GetString("loginpin_pinDone_image_IOS"), Catalog.GetString("loginpin_pinDone_image_Andr"), Catalog.GetString("loginpin_pinDone_image_Win")); 
-            return imageStr;
+            return Device.OnPlatform(Catalog.GetString("loginpin_pinDone_image_IOS"), Catalog.GetString("loginpin_pinDone_image_Andr"), Catalog.GetString("loginpin_pinDone_image_Win"));
         }
 
         private BoxView ProgressSpacer()

@@ -90,8 +90,7 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
 
 			var iconrow = new StackLayout { Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Center };
 			iconrow.Children.Add(icon);
-			var layout = iconrow;
-			return layout;
+			return iconrow;
 		}
 
 		StackLayout AddBusinessInfoStackLayout()

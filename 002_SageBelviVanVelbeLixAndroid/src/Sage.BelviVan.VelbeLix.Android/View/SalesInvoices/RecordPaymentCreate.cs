@@ -1331,8 +1331,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         /// <param name="width">Width.</param>
         AlignEntry InitializeEntryControl(string placeHolder, double width)
         {
-            var entryItem = new AlignEntry { Placeholder = placeHolder, WidthRequest = width };
-            return entryItem;
+            return new AlignEntry { Placeholder = placeHolder, WidthRequest = width };
         }
 
         /// <summary>
@@ -1378,14 +1377,12 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         #region Private Helpers
         string InvoicePaymentRecordPaymentButtonOff()
         {
-            var buttonOffString = Device.OnPlatform<string>(Catalog.GetString("InvoicePayment_RecordPayment_Button_Off_IOS"), Catalog.GetString("InvoicePayment_RecordPayment_Button_Off_Andr"), Catalog.GetString("InvoicePayment_RecordPayment_Button_Off_Win"));
-            return buttonOffString;
+            return Device.OnPlatform<string>(Catalog.GetString("InvoicePayment_RecordPayment_Button_Off_IOS"), Catalog.GetString("InvoicePayment_RecordPayment_Button_Off_Andr"), Catalog.GetString("InvoicePayment_RecordPayment_Button_Off_Win"));
         }
 
         string InvoicePaymentRecordPaymentButtonOn()
         {
-            var buttonOn = Device.OnPlatform<string>(Catalog.GetString("InvoicePayment_RecordPayment_Button_On_IOS"), Catalog.GetString("InvoicePayment_RecordPayment_Button_On_Andr"), Catalog.GetString("InvoicePayment_RecordPayment_Button_On_Win"));
-            return buttonOn;
+            return Device.OnPlatform<string>(Catalog.GetString("InvoicePayment_RecordPayment_Button_On_IOS"), Catalog.GetString("InvoicePayment_RecordPayment_Button_On_Andr"), Catalog.GetString("InvoicePayment_RecordPayment_Button_On_Win"));
         }
         #endregion
     }

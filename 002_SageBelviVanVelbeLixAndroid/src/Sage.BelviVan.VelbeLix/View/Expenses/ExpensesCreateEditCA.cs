@@ -392,7 +392,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             //Contact Icon
             var icon = new Image
             {
-                Source = (string)Device.OnPlatform(Catalog.GetString("Add_Expense_NewContactIcon_IOS"),
+                Source = Device.OnPlatform(Catalog.GetString("Add_Expense_NewContactIcon_IOS"),
                     Catalog.GetString("Add_Expense_NewContactIcon_Andr"),
                     Catalog.GetString("Add_Expense_NewContactIcon_Win")),
                 HorizontalOptions = LayoutOptions.EndAndExpand,
@@ -2007,9 +2007,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
         #region Common Methods
         private string GetAllItemsIconString()
         {
-            var iconString = string.Empty;
-            iconString = (string)Device.OnPlatform(Catalog.GetString("AllInvoiceIcon_IOS"), Catalog.GetString("AllInvoiceIcon_Andr"), Catalog.GetString("AllInvoiceIcon_Win"));
-            return iconString;
+            return Device.OnPlatform(Catalog.GetString("AllInvoiceIcon_IOS"), Catalog.GetString("AllInvoiceIcon_Andr"), Catalog.GetString("AllInvoiceIcon_Win"));
         }
         //Show delete expense confirmation
         private async void GetDeleteConfirmation(Expenditures expenses)

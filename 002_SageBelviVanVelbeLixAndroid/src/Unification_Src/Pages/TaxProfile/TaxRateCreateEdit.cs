@@ -629,8 +629,7 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
         protected StackLayout ListSeparator()
         {
             var separator = new BoxView { Color = BrandingManager.VeryLightGrey(), HeightRequest = 1, IsVisible = true };
-            var layout = new StackLayout { Children = { separator }, Padding = new Thickness(Device.OnPlatform(10, 20, 0), 0, Device.OnPlatform(0, 20, 0), 0), IsVisible = true };
-            return layout;
+            return new StackLayout { Children = { separator }, Padding = new Thickness(Device.OnPlatform(10, 20, 0), 0, Device.OnPlatform(0, 20, 0), 0), IsVisible = true };
         }
 
         protected override void OnDisappearing()

@@ -580,8 +580,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
 
         private string GetTaxAmountLabel(bool isProvincial = false)
         {
-            var taxProfileName = TaxProfiles.GetTaxNameByTaxProfileId(_viewModel.SalesInvoice.TaxProfile.Id, isProvincial);
-            return taxProfileName;
+            return TaxProfiles.GetTaxNameByTaxProfileId(_viewModel.SalesInvoice.TaxProfile.Id, isProvincial);
         }
 
         private void AddOutStandingAmount(StackLayout layout)
@@ -891,8 +890,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
                 WidthRequest = _width * 0.5
             };
             recordPaymentButton.Clicked += this.RecordPaymentButton_Clicked;
-            var stackLayout = new StackLayout { Children = { recordPaymentButton } };
-            return stackLayout;
+            return new StackLayout { Children = { recordPaymentButton } };
         }
 
         private void RecordPaymentButton_Clicked(object sender, EventArgs e)

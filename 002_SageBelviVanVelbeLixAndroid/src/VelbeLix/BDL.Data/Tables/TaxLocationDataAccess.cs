@@ -89,8 +89,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Data.Tables
         {
             string sql = string.Format("SELECT {0}, {1} FROM {2} WHERE {0} NOT IN (SELECT {4} FROM {3} WHERE {0} !=0) ORDER BY {1}",
                 Columns.ID, Columns.Name, Tables.TaxLocations, Tables.TaxProfiles, Columns.TaxLocationId);
-            IReadOnlyList<TaxLocations> taxLocations = PerformQuery(sql, GetTaxLocationsFromReader);
-            return taxLocations;
+            return PerformQuery(sql, GetTaxLocationsFromReader);
         }
     }
 }

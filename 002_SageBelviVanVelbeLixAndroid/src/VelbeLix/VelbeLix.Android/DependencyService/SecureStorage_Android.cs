@@ -67,8 +67,7 @@ namespace Sage.BelviVan.VelbeLix.Android.DependencyService
 			{
 				hash = hmac.ComputeHash(valueBytes);
 			}
-			var stringValue = Convert.ToBase64String(hash);
-			return stringValue;
+			return Convert.ToBase64String(hash);
 		}
 
 		public bool ComparePasscodeforKey (string key, string passcode)

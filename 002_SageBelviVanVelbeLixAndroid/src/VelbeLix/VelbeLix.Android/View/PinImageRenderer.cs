@@ -91,7 +91,7 @@ namespace Sage.BelviVan.VelbeLix.Android.View
 			double inSampleSize = 1D;
 
 			if ((height > reqHeight) || width > reqWidth) {
-				inSampleSize = width > height ? (float) height / (float) reqHeight : (float) width / (float) reqWidth;
+				inSampleSize = width > height ? height / reqHeight : width / reqWidth;
 			}
 
 			return (int) inSampleSize;

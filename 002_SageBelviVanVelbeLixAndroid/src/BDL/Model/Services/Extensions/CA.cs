@@ -17,8 +17,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
                      .AddValue(x => x.PeriodRatePrice, withComma: true)
                      .Add(x => x.ServiceCode, withComma: true); }
 
-            var result = strbldr.ToString();
-            return result; 
+            return strbldr.ToString();
         } 
     }
 }

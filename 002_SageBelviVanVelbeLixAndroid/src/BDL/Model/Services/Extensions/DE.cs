@@ -17,8 +17,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
                 .AddValue(x => x.PeriodRatePrice, withComma: true)
                 .AddNullable(x => x.SalesPriceIncludesTax, "period_rate_price_includes_tax"); }
 
-            var result = strbldr.ToString();
-            return result;
+            return strbldr.ToString();
         }
     }
 }

@@ -19,8 +19,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
                      .AddNullable(x => x.SalesPriceIncludesTax, "rate_includes_tax")
                      .AddNullable(x => x.TaxId); }
 
-            var result = strbldr.ToString();
-            return result;
+            return strbldr.ToString();
         }
     }
 }

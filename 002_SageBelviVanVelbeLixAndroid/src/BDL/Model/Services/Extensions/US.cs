@@ -21,8 +21,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Services.Extensions
                      .AddValue(x => x.PeriodTypeId, withComma: true)
                      .AddNullable(x => x.TaxId,"tax_rate_id"); }
 
-            var result = strbldr.ToString();
-            return result;
+            return strbldr.ToString();
         }
     }
 }

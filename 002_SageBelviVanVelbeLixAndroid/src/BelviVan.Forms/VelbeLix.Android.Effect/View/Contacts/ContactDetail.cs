@@ -439,8 +439,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
             emailLabel.SetBinding(Label.TextProperty, "Contact.Email");
             mailLayout = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Start, Children = { new Label { Text = Catalog.GetString("Email"), TextColor = Color.Gray, FontSize = Font.SystemFontOfSize(16).FontSize }, emailLabel } };
             var emailImg = new Image { Source = Device.OnPlatform<string>(Catalog.GetString("EmailIcon_IOS"), Catalog.GetString("EmailIcon_Andr"), Catalog.GetString("EmailIcon_Win")), VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.EndAndExpand };
-            var sepLayout = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { mailLayout, emailImg }, Padding = new Thickness(20, 10, 20, 10) };
-            return sepLayout;
+            return new StackLayout { Orientation = StackOrientation.Horizontal, Children = { mailLayout, emailImg }, Padding = new Thickness(20, 10, 20, 10) };
         }
 
         private StackLayout BuildContactItemCellFoPhone(string label, string phoneNo)
@@ -456,8 +455,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
             { Command = new Command(() => this.OnMessageClicked(phoneNo)) });
             var phSepImg = new BoxView { Color = BrandingManager.SpacerGrey(), HeightRequest = Device.OnPlatform(50, 50, 50), WidthRequest = 1, VerticalOptions = LayoutOptions.Center };
             var sepLayout = new StackLayout { IsVisible = this._ideviceDetails.HasTelephonyFeature(), Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.EndAndExpand, Children = { phoneImg, phSepImg, msgImg } };
-            var phsepLayout = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { phlayout, sepLayout }, Padding = new Thickness(20, 10, 20, 10) };
-            return phsepLayout;
+            return new StackLayout { Orientation = StackOrientation.Horizontal, Children = { phlayout, sepLayout }, Padding = new Thickness(20, 10, 20, 10) };
         }
 
         private async void OnCallClicked(string phoneNo)

@@ -93,7 +93,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
             {
                 if (_contactViewModel.TaxRates.Count > 0)
                 {
-                    var pickerView = new PickerView(_contactViewModel.TaxRates.Where(s => s.AllowSalesTax).ToList(), (string)_contactViewModel.Contact.TaxRate.Name, true);
+                    var pickerView = new PickerView(_contactViewModel.TaxRates.Where(s => s.AllowSalesTax).ToList(), _contactViewModel.Contact.TaxRate.Name, true);
                     pickerView.OnClosed += (o, args) =>
                     {
                         if (o is Button && (string)((Button)o).CommandParameter != "Clear")

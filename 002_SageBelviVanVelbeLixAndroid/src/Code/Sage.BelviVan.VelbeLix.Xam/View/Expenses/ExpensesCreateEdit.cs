@@ -539,8 +539,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
         string GetAllInvoiceIconString()
         {
-            var icon = Device.OnPlatform(Catalog.GetString("AllInvoiceIcon_IOS"), Catalog.GetString("AllInvoiceIcon_Andr"), Catalog.GetString("AllInvoiceIcon_Win"));
-            return icon;
+            return Device.OnPlatform(Catalog.GetString("AllInvoiceIcon_IOS"), Catalog.GetString("AllInvoiceIcon_Andr"), Catalog.GetString("AllInvoiceIcon_Win"));
         }
     }
 }

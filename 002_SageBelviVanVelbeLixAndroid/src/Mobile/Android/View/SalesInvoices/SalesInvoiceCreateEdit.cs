@@ -133,8 +133,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         /// <returns>return image file with path</returns>
         private string GetAllInvoiceIconString()
         {
-            var allInvoiceIconString = Device.OnPlatform(Catalog.GetString("AllInvoiceIcon_IOS"), Catalog.GetString("AllInvoiceIcon_Andr"), Catalog.GetString("AllInvoiceIcon_Win"));
-            return allInvoiceIconString;
+            return Device.OnPlatform(Catalog.GetString("AllInvoiceIcon_IOS"), Catalog.GetString("AllInvoiceIcon_Andr"), Catalog.GetString("AllInvoiceIcon_Win"));
         }
 
 		/// <summary>

@@ -441,8 +441,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices
         {
             var strings = Enumerable.Range(0, count).ToArray().ToList().ConvertAll(i => i.ToString(CultureInfo.InvariantCulture)).ToArray();
             Array.Sort(strings);
-            var sortedIndices = Array.ConvertAll(strings, Convert.ToInt32);
-            return sortedIndices;
+            return Array.ConvertAll(strings, Convert.ToInt32);
         }
 
         /// <summary>

@@ -221,14 +221,12 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
 		protected BoxView SingleSeperator()
 		{
-			var separator = new BoxView { Color = BrandingManager.LightGrey(), HeightRequest = 1 };
-			return separator;
+			return new BoxView { Color = BrandingManager.LightGrey(), HeightRequest = 1 };
 		}
 
 		protected BoxView SpacedSeperator()
 		{
-			var separator = new BoxView{ Color = BrandingManager.LightGrey(), HeightRequest = Device.OnPlatform(25, 30, 30) };
-			return separator;
+			return new BoxView{ Color = BrandingManager.LightGrey(), HeightRequest = Device.OnPlatform(25, 30, 30) };
 		}
 
 		protected StackLayout ListSeparator()

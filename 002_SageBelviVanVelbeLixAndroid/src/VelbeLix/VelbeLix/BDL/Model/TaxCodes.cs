@@ -30,8 +30,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public TaxCodes GetRestoreData()
         {
-            TaxCodes restoreData = ((TaxCodes)ShallowCopy());
-            return restoreData;
+            return (TaxCodes)ShallowCopy();
         }
 
         #region Overrides of APIObject

@@ -28,8 +28,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model
 
         public TaxLocations GetRestoreData()
         {
-            TaxLocations restoreData = ((TaxLocations)ShallowCopy());
-            return restoreData;
+            return (TaxLocations)ShallowCopy();
         }
 
         #region Overrides of APIObject

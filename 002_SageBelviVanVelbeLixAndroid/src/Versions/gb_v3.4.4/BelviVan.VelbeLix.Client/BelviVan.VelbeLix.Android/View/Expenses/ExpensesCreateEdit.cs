@@ -179,9 +179,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
 
         private string GetAllItemsIconString()
         {
-            string ssd = string.Empty;
-            ssd = Device.OnPlatform<string >(Vernacular.Catalog.GetString("AllInvoiceIcon_IOS"), Vernacular.Catalog.GetString("AllInvoiceIcon_Andr"), Vernacular.Catalog.GetString("AllInvoiceIcon_Win"));
-            return ssd;
+            return Device.OnPlatform<string >(Vernacular.Catalog.GetString("AllInvoiceIcon_IOS"), Vernacular.Catalog.GetString("AllInvoiceIcon_Andr"), Vernacular.Catalog.GetString("AllInvoiceIcon_Win"));
         }
 
 

@@ -32,8 +32,7 @@ namespace Sage.BelviVan.VelbeLix.Support.Config
                 using (JsonReader reader = new JsonTextReader(sr))
                 {
                     var serializer = new JsonSerializer {ContractResolver = new JSONResolver()};
-                    T result = serializer.Deserialize<T>(reader);
-                    return result;
+                    return serializer.Deserialize<T>(reader);
                 }
             }
             catch
