@@ -154,7 +154,7 @@ namespace Sage.BelviVan.VelbeLix.Android.ActivityPage
 		{
 			var contact = new BDL.Model.Contacts.Contact();
 
-			if (requestCode == 1 && resultCode == Result.Ok) {
+			if (requestCode == DeviceDetails_Android.REQUEST_SELECT_CONTACT && resultCode == Result.Ok) {
 				
 				try {
 					var ContactData = data.Data;

@@ -95,7 +95,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 
 		void CopyMainAddressToDeliveryAddress()
 		{
-			if (App.Country == CountryEnum.DE && _contactViewModel.Contact.ContactType.Id == 2)
+			if (App.Country == CountryEnum.DE && _contactViewModel.Contact.ContactType.Id == (int)ContactTypeEnum.Supplier)
 				return;
 
 			_contactViewModel.Contact.DeliveryAddress.Street1 = _contactViewModel.Contact.MainAddress.Street1;

@@ -377,7 +377,7 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
                 string input = ((Entry)sender).Text.Replace("%", string.Empty);
 
                 //Checks if the entered taxrate has at most 4 digits after the decimal point.
-                if (CultureUtilities.NumberOfDigitsAfterDecimal(input) <= 4)
+                if (CultureUtilities.NumberOfDigitsAfterDecimal(input) <= CultureUtilities.DIGITS_AFTER_DECIMAL_TAXRATE)
                 {
                     decimal result;
 
@@ -483,7 +483,7 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
             }
             else
             {
-                _taxRateViewModel.TaxRate.Percentage = Math.Round(CultureUtilities.FormatCustomDecimals(Convert.ToDecimal(((Entry)sender).Text), 4), 4);
+                _taxRateViewModel.TaxRate.Percentage = Math.Round(CultureUtilities.FormatCustomDecimals(Convert.ToDecimal(((Entry)sender).Text), CultureUtilities.DIGITS_AFTER_DECIMAL_TAXRATE), CultureUtilities.DIGITS_AFTER_DECIMAL_TAXRATE);
                 ((Entry)sender).Text = AddPercentage(_taxRateViewModel.TaxRate.Percentage);
 
                 // Sets the tax rate to be valid
@@ -578,7 +578,7 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
                                                 _taxRateViewModel.IsEffectiveDateVisible ? 
                                                    _taxRateViewModel.TaxRate.TaxRateEffectiveDate : default(DateTime?);
 
-                    _taxRateViewModel.TaxRate.Percentage = Math.Round(_taxRateViewModel.TaxRate.Percentage, 4);
+                    _taxRateViewModel.TaxRate.Percentage = Math.Round(_taxRateViewModel.TaxRate.Percentage, CultureUtilities.DIGITS_AFTER_DECIMAL_TAXRATE);
                     _taxRateViewModel.TaxRate.IsDirty = !_isCreate;
 
                     APIObject apiObject = await _taxRateViewModel.TaxRate.Save();

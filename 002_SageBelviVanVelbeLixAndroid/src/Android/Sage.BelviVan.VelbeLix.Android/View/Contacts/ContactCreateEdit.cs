@@ -18,7 +18,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         {
             if (App.Country == CountryEnum.DE) {
                 if (_contactViewModel.IsExistingContact) {
-                    if (_contactViewModel.Contact.ContactType.Id == 2) {
+                    if (_contactViewModel.Contact.ContactType.Id == (int)ContactTypeEnum.Supplier) {
                         return;
                     }
                 }

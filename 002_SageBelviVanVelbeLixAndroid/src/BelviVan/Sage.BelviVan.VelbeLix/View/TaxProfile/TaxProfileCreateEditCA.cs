@@ -159,11 +159,11 @@ namespace Sage.BelviVan.VelbeLix.View.TaxProfile
                 {
                     switch (_taxProfileViewModel.TaxProfile.TaxLocation.Id)
                     {
-                        case 1:
-                        case 3:
-                        case 4:
-                        case 6:
-                            if (_taxProfileViewModel.TaxProfile.TaxLocation.Id == 6)
+                        case (int)Support.Common.TaxLocationEnum.BritishColumbia:
+                        case (int)Support.Common.TaxLocationEnum.Saskatchewan:
+                        case (int)Support.Common.TaxLocationEnum.Manitoba:
+                        case (int)Support.Common.TaxLocationEnum.Quebec:
+                            if (_taxProfileViewModel.TaxProfile.TaxLocation.Id == (int)Support.Common.TaxLocationEnum.Quebec)
                             {
                                 _taxProfileViewModel.PstQstLabel = Vernacular.Catalog.GetString("TaxProfileCanada_QSTUser_Label");
                                 _taxProfileViewModel.PstQstNumberLabel = Vernacular.Catalog.GetString("TaxProfileCanada_QSTNumber_Label");

@@ -11,7 +11,7 @@ namespace Sage.BelviVan.VelbeLix.ViewModel.Contacts.Extensions
 
         public override bool CompareAddress(Address mainAddress, Address deliveryAddress)
         {
-            if (this.ViewModel.Contact.ContactType.Id == 2)
+            if (this.ViewModel.Contact.ContactType.Id == (int)Support.Common.ContactTypeEnum.Supplier)
             {
                 //if it is a prospective client and main address including any deliveryAddress is hidden, its ok to assume that the main and delivery are the same
                 return true;

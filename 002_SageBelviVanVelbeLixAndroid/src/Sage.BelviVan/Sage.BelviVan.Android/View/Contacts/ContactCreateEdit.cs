@@ -440,7 +440,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
         //Update Surcharge_Cash Criteria visibility
         private void UpdateSurchargeCashCriteriaVisibility()
         {
-            if (_contactViewModel.Contact.ContactType.Id == 2) //Supplier Contact
+            if (_contactViewModel.Contact.ContactType.Id == (int)ContactTypeEnum.Supplier) //Supplier Contact
             {
                 if (_switchCashchargeFinalLayout != null && !_switchCashchargeFinalLayout.IsVisible)
                 {
