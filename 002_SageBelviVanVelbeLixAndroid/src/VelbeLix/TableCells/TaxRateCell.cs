@@ -8,7 +8,7 @@ namespace Sage.BelviVan.VelbeLix.TableCells
     {
         public TaxRateCell()
         {
-			//CA-42371 Use App screen width instead of device screen width as it can change due to USB binding
+			//Use App screen width instead of device screen width as it can change due to USB binding
 			var width = App.Instance.DeviceDetails.ScreenWidth() * 0.5;
 
             var taxName = new Label
@@ -17,7 +17,7 @@ namespace Sage.BelviVan.VelbeLix.TableCells
 				XAlign = TextAlignment.Start,
 				TextColor = BrandingManager.TextDarkGrey(),
 				FontSize = Font.SystemFontOfSize(14).FontSize,
-				WidthRequest = width - 20, //CA-42609: fix overlfow
+				WidthRequest = width - 20, //fix overlfow
 				LineBreakMode = LineBreakMode.TailTruncation
 			};
             taxName.SetBinding (Label.TextProperty, "Name");
@@ -29,14 +29,14 @@ namespace Sage.BelviVan.VelbeLix.TableCells
 				TextColor = BrandingManager.TextColorGrey(),
 				FontSize = Font.SystemFontOfSize(14).FontSize,
             };
-            taxValue.SetBinding (Label.TextProperty, "FormatPercentage"); //CA-42310: ends in space if null
+            taxValue.SetBinding (Label.TextProperty, "FormatPercentage"); //ends in space if null
             
 			var imageIcon = string.Empty;
-			imageIcon = Device.OnPlatform<string>(Catalog.GetString("PlaceIcon_IOS"), Catalog.GetString("PlaceIcon_Andr"), Catalog.GetString("PlaceIcon_Win")); //CA-42825: UI fixes.
+			imageIcon = Device.OnPlatform<string>(Catalog.GetString("PlaceIcon_IOS"), Catalog.GetString("PlaceIcon_Andr"), Catalog.GetString("PlaceIcon_Win")); //UI fixes.
 
 			var indicatorImage = new Image
 			                     {			
-				Source = imageIcon, //CA-42825: UI fixes.
+				Source = imageIcon, //UI fixes.
 				HorizontalOptions = LayoutOptions.EndAndExpand,
 				VerticalOptions = LayoutOptions.Center
 			};
@@ -49,7 +49,7 @@ namespace Sage.BelviVan.VelbeLix.TableCells
 				Children = { taxName, taxValue, indicatorImage },
 				Padding = new Thickness (15, 15, 24, 15),
 				Spacing = 3,
-				WidthRequest = width - 24 //CA-42371 needed for auto stack - but will mean we need to also ellipsies
+				WidthRequest = width - 24 //needed for auto stack - but will mean we need to also ellipsies
 			};
 
             this.View = view;

@@ -9,8 +9,8 @@ namespace Sage.BelviVan.VelbeLix.TableCells
         public TaxRateListEditableCell()
         { 
 
-			//CA-42371 Use App screen width instead of device screen width as it can change due to USB binding
-            var width = App.Instance.DeviceDetails.ScreenWidth(); //CA-42968: Fix orientation issue
+			//Use App screen width instead of device screen width as it can change due to USB binding
+            var width = App.Instance.DeviceDetails.ScreenWidth(); //Fix orientation issue
 
 			var taxRateId = new Label
 			{
@@ -24,7 +24,7 @@ namespace Sage.BelviVan.VelbeLix.TableCells
                 XAlign = TextAlignment.Start,
                 TextColor = BrandingManager.TextDarkGrey(),
                 FontSize = Device.OnPlatform(Font.SystemFontOfSize(18).FontSize, Font.SystemFontOfSize(18).FontSize, Font.SystemFontOfSize(14).FontSize),
-                WidthRequest = (0.8 * width) - 20, //CA-42609: fix overlfow  Was 200 //CA-42698: Fixed width //CA-42968 was 180
+                WidthRequest = (0.8 * width) - 20, //fix overlfow  Was 200 //Fixed width //was 180
 						LineBreakMode = LineBreakMode.TailTruncation
 					};
             taxName.SetBinding (Label.TextProperty, "Symbol");
@@ -34,7 +34,7 @@ namespace Sage.BelviVan.VelbeLix.TableCells
 				HorizontalOptions = LayoutOptions.StartAndExpand,
 				TextColor = BrandingManager.TextColorGrey(),
 				FontSize = Device.OnPlatform(Font.SystemFontOfSize(14).FontSize, Font.SystemFontOfSize(14).FontSize, Font.SystemFontOfSize(14).FontSize),
-				WidthRequest = (0.8 * width) - 20, //CA-42698: Fixed width
+				WidthRequest = (0.8 * width) - 20, //Fixed width
 				Text = Catalog.GetString("taxRate_CombinedTax_Text", "Combined Rate"),
 			};
 			combinedTaxTextField.SetBinding(VisualElement.IsVisibleProperty, "IsCombinedTax");
@@ -42,13 +42,13 @@ namespace Sage.BelviVan.VelbeLix.TableCells
             var taxValue = new Label
             {			
                 HorizontalOptions = LayoutOptions.EndAndExpand,
-                XAlign = TextAlignment.End, //CA-42371
+                XAlign = TextAlignment.End,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
                 TextColor = BrandingManager.TextDarkGrey(),
                 FontSize = Device.OnPlatform(Font.SystemFontOfSize(14).FontSize, Font.SystemFontOfSize(14).FontSize, Font.SystemFontOfSize(14).FontSize),
-                WidthRequest = (0.3 * width) - 10, //Was 75 //CA-42371
+                WidthRequest = (0.3 * width) - 10, //Was 75
             };
-            taxValue.SetBinding (Label.TextProperty, "FormatPercentage"); //CA-42310 - cannot use percentage - Percentage - can be null
+            taxValue.SetBinding (Label.TextProperty, "FormatPercentage"); //cannot use percentage - Percentage - can be null
             
 			var taxNameAndValue = new StackLayout
 			{
@@ -57,10 +57,10 @@ namespace Sage.BelviVan.VelbeLix.TableCells
 			    Orientation = StackOrientation.Vertical,
 			    Children = { taxRateId, taxName, combinedTaxTextField },
 			    Spacing = 0,
-			    WidthRequest = (0.8 * width) - 10 //CA-42818 reduced from 20.
+			    WidthRequest = (0.8 * width) - 10 //reduced from 20.
 			};
 
-			//CA-42764: Roll back to old icons.
+			//Roll back to old icons.
 			var imageIcon = Device.OnPlatform<string>(Catalog.GetString("AllInvoiceIcon_IOS"), Catalog.GetString("SalesInvoiceCreateEdit_OverFlowIcon"), null);
 
 			var indicatorImage = new Image
@@ -70,7 +70,7 @@ namespace Sage.BelviVan.VelbeLix.TableCells
 				VerticalOptions = LayoutOptions.Center
 			};
 
-            //CA-42861: Added to stack layout to allow border to show around image
+            //Added to stack layout to allow border to show around image
 			var stackEditIndicator = new StackLayout
 			{
 				Orientation = StackOrientation.Horizontal,

@@ -264,7 +264,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.Expenditures
         public bool IsMultilineExpense { get; set; }
 
         /// <summary>
-        /// VAT amount to facilitate to get the VAT amount for GBP localization BEST-22382
+        /// VAT amount to facilitate to get the VAT amount for GBP localization
         /// </summary>
         [JsonProperty(PropertyName = "vat_value")]
         public decimal? VatAmount { get; set; }

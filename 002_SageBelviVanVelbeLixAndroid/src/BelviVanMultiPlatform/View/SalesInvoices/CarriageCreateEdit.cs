@@ -206,7 +206,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
             });
         }
 
-        //fix for find CE-563,Entry flicking back and forth
+        //fix for Entry flicking back and forth
         void _amountEntry_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (string.IsNullOrEmpty(_amountEntry.Text))

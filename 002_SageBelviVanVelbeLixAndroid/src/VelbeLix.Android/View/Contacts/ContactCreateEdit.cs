@@ -54,7 +54,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
 
                 if (pickerCountry.SelectedIndex >= 0 && countries.FirstOrDefault(s => s.Name == pickerCountry.Items[pickerCountry.SelectedIndex]) != null)
                 {
-                    // #3763 regional issues setting country
+                    // regional issues setting country
                     address.Country.Id = countries.FirstOrDefault(s => s.Name == pickerCountry.Items[pickerCountry.SelectedIndex])
                                                   .Id;
                 }
@@ -63,7 +63,7 @@ namespace Sage.BelviVan.VelbeLix.View.Contacts
             pickerCountry.SelectedIndexChanged += (sender, e) =>
             {
                                         IsFormValid();
-                // #3763 regional issues setting country
+                // regional issues setting country
                 address.Country.Id = countries.FirstOrDefault(s => s.Name == pickerCountry.Items[pickerCountry.SelectedIndex])
                                               .Id;
             };

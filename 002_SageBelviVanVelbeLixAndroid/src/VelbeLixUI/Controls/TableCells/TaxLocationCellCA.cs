@@ -6,7 +6,7 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
 {
     public class TaxLocationCellCA : ViewCell
     {
-        //CA-42674: Showing wrong label on Taxation screen
+        //Showing wrong label on Taxation screen
         public TaxLocationCellCA()
         {
 			var taxLocationName = new Label
@@ -37,7 +37,7 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
 			    Spacing = 0,
 			};
 
-            var cell = new StackLayout //CA-42705: Changed to stack layout to allow colour change on tap
+            var cell = new StackLayout //Changed to stack layout to allow colour change on tap
             {
                 Orientation =  StackOrientation.Horizontal,
                 BackgroundColor = Color.White,

@@ -6,10 +6,10 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
 {
     public class TaxProfileCellCA : ViewCell
     {
-        //CA-42674: Showing wrong label on Taxation screen
+        //Showing wrong label on Taxation screen
         public TaxProfileCellCA()
         {
-            var width = App.Instance.DeviceDetails.ScreenWidth(); //CA-42968: Fix orientation issue
+            var width = App.Instance.DeviceDetails.ScreenWidth(); //Fix orientation issue
 
             var taxProfileId = new Label
             {
@@ -25,7 +25,7 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
                 FontSize =
                     Device.OnPlatform(Font.SystemFontOfSize(18).FontSize, Font.SystemFontOfSize(18).FontSize,
                         Font.SystemFontOfSize(14).FontSize),
-                WidthRequest = (0.8 * width) - 20, //CA-42609: fix overlfow  Was 200 //CA-42698: Fixed width
+                WidthRequest = (0.8 * width) - 20, //fix overlfow  Was 200 //Fixed width
                 LineBreakMode = LineBreakMode.TailTruncation
             };
 			taxProfileName.SetBinding(Label.TextProperty, "TaxLocation.Name");
@@ -37,9 +37,9 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
 				FontSize =
 					Device.OnPlatform(Font.SystemFontOfSize(14).FontSize, Font.SystemFontOfSize(14).FontSize,
 						Font.SystemFontOfSize(14).FontSize),
-				WidthRequest = (0.8 * width) - 20, //CA-42609: fix overlfow  Was 200 //CA-42698: Fixed width
+				WidthRequest = (0.8 * width) - 20, //fix overlfow  Was 200 //Fixed width
 			};
-			taxProfileType.SetBinding(Label.TextProperty, "TaxCodeName"); //CA-42825: UI fixes.
+			taxProfileType.SetBinding(Label.TextProperty, "TaxCodeName"); //UI fixes.
 
             var taxProfileCell = new StackLayout
                                      {
@@ -48,10 +48,10 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
 										Orientation = StackOrientation.Vertical,
 										Children = { taxProfileId, taxProfileName, taxProfileType},
 										Spacing = 0,
-										WidthRequest = (0.8 * width) - 10 //CA-42818 reduced from 20.
+										WidthRequest = (0.8 * width) - 10 //reduced from 20.
 									};
 
-			//CA-42764: Roll back to old icons.
+			//Roll back to old icons.
 			var imageIcon = Device.OnPlatform<string>(Catalog.GetString("AllInvoiceIcon_IOS"), Catalog.GetString("SalesInvoiceCreateEdit_OverFlowIcon"), null);
 
 			var indicatorImage = new Image
@@ -73,11 +73,11 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
             var tapGesture = new TapGestureRecognizer();
             tapGesture.Tapped += (sender, args) =>
                                  {
-                                     //CA-42982: CommitChangesToDataStore error on hide/unhide Taxation Location
+                                     //CommitChangesToDataStore error on hide/unhide Taxation Location
                                      MessagingCenter.Send(this, "TaxProfileId", taxProfileId.Text);
                                  };
             stackEditIndicator.GestureRecognizers.Add(tapGesture);
-			var cell = new StackLayout //CA-42705: Changed to stack layout to allow colour change on tap
+			var cell = new StackLayout //Changed to stack layout to allow colour change on tap
 			{
                 Orientation =  StackOrientation.Horizontal,
                 BackgroundColor = Color.White,

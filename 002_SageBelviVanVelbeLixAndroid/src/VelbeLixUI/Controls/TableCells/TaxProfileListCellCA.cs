@@ -8,7 +8,7 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
     {
         public TaxProfileListCellCA()
         {		
-		    var width = App.Instance.DeviceDetails.ScreenWidth(); //CA-42968: Fix orientation issue
+		    var width = App.Instance.DeviceDetails.ScreenWidth(); //Fix orientation issue
 
 		    var taxProfileName = new Label
             {
@@ -18,7 +18,7 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
                 FontSize =
                     Device.OnPlatform(Font.SystemFontOfSize(18).FontSize, Font.SystemFontOfSize(18).FontSize,
                         Font.SystemFontOfSize(14).FontSize),
-                WidthRequest = (0.8 * width) - 20, //CA-42609: fix overlfow  Was 200 //CA-42968 was 155
+                WidthRequest = (0.8 * width) - 20, //fix overlfow  Was 200 //was 155
                 LineBreakMode = LineBreakMode.TailTruncation
             };
 			taxProfileName.SetBinding(Label.TextProperty, "TaxLocation.Name");
@@ -30,9 +30,9 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
 				FontSize =
 					Device.OnPlatform(Font.SystemFontOfSize(14).FontSize, Font.SystemFontOfSize(14).FontSize,
 						Font.SystemFontOfSize(14).FontSize),
-				WidthRequest = (0.8 * width) - 20, //CA-42609: fix overlfow  Was 200 //CA-42968 was 155
+				WidthRequest = (0.8 * width) - 20, //fix overlfow  Was 200 //was 155
 			};
-			taxProfileType.SetBinding(Label.TextProperty, "TaxCodeName"); //CA-42825: UI fixes.
+			taxProfileType.SetBinding(Label.TextProperty, "TaxCodeName"); //UI fixes.
 
             var taxProfileCell = new StackLayout
                                      {
@@ -41,7 +41,7 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
 										Orientation = StackOrientation.Vertical,
 										Children = { taxProfileName, taxProfileType},
 										Spacing = 0,
-		                                WidthRequest = (0.8 * width) - 10 //CA-42818 reduced from 20.
+		                                WidthRequest = (0.8 * width) - 10 //reduced from 20.
 									};
 
 			var imageIcon = Device.OnPlatform<string>(Catalog.GetString("Filter_CheckIcon_IOS"), Catalog.GetString("Filter_CheckIcon_Andr"), Catalog.GetString("Filter_CheckIcon_Win"));
@@ -63,7 +63,7 @@ namespace Sage.BelviVan.VelbeLix.Controls.TableCells
 				Children = { taxProfileCell, indicatorImage },
 				Padding = new Thickness (15, Device.OnPlatform<double>(0,8,8), 15, Device.OnPlatform<double>(0,8,8)),
 				Spacing = 0,
-			    WidthRequest = (0.8 * width) - 10 //CA-42818 reduced from 20.
+			    WidthRequest = (0.8 * width) - 10 //reduced from 20.
 			};
 
             this.View = taxProfileCheckIndicator;

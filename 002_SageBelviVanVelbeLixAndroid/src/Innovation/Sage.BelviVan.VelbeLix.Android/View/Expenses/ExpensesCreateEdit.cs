@@ -376,7 +376,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
             }
             if(IsExistingExpense)
             {
-                // Ticket:FSA-1062, when payment method is changed, old selected bank should be, if present bank is greater then last bank, present one will be taken into consideration.
+                // when payment method is changed, old selected bank should be, if present bank is greater then last bank, present one will be taken into consideration.
                 if (_expensesViewModel.Expenses.PaymentMethod != null)
                 {
                     var presentIndex = _expensesViewModel.PaymentMethods == null ? -1 : Array.IndexOf(

@@ -1588,7 +1588,7 @@ namespace Sage.BelviVan.VelbeLix.View.ProductsAndServices
         {
             _deviceDetails.HideKeyboard();
             IsFormValid();
-            //CR-ProEx-218:Alert displayed on tap of save without entering values
+            //Alert displayed on tap of save without entering values
             if (_isFormValid)
             {
                 if (!HasInternet)

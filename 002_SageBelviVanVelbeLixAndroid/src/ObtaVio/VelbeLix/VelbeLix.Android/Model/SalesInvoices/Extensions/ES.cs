@@ -12,7 +12,7 @@ namespace Sage.BelviVan.VelbeLix.BDL.Model.SalesInvoices.Extensions
 	{
 		#region Properties
 
-        // Total == Net + Tax + E/S - WH (see CO74404)
+        // Total == Net + Tax + E/S - WH
         /// <summary>
         /// Gets the total of the sales invoice.
         /// 

@@ -489,7 +489,7 @@ namespace Sage.BelviVan.VelbeLix.View.Settings
             var viaTypeLabel = new Label { XAlign = TextAlignment.Start, Text = Catalog.GetString("Setting_Address_Via_Type", "ES - Via Type*"), TextColor = BrandingManager.Black(), FontSize = Font.SystemFontOfSize(16).FontSize, VerticalOptions = LayoutOptions.Center, YAlign = TextAlignment.Center, WidthRequest = Device.OnPlatform(0.45*_width, 0.35*_width, 0.35*_width) };
 
             _viaTypePicker = InitializePicker(Catalog.GetString("RequiredPlaceholder"), Device.OnPlatform(0.5 * _width, 0.47 * _width, 0.47 * _width), _viewModel.ViaTypeList.Select(s => s.Name));
-            //C0979 - Use Id instead of Name string value in ES
+            //Use Id instead of Name string value in ES
             if (_viewModel.BusinessSettings.Address.ViaType.Id > 0)
             {
                 string viaType = string.Empty;
