@@ -207,7 +207,7 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                         App.Instance.CheckDetails();
 
                                         App.Instance.isForceUpdate = true;
-#if OTHER_APP_VERSION // App.CheckForConnection and App.NavigateToHomepage exist nowhere in the tree; HasInternet and OnPasscodeSuccess in xmd/Sage.BelviVan.VelbeLix.Android/App.cs are built in their place
+#if OTHER_APP_VERSION // App.CheckForConnection and App.NavigateToHomepage exist nowhere in the tree; HasInternet and OnPasscodeSuccess in App.cs are built in their place
                                         var canConnect = App.Instance.CheckForConnection();
                                         if (canConnect)
                                         {
@@ -279,7 +279,7 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                         App.Instance.CheckDetails();
 
                                         App.Instance.isForceUpdate = true;
-#if OTHER_APP_VERSION // App.CheckForConnection and App.NavigateToHomepage exist nowhere in the tree; HasInternet and OnPasscodeSuccess in xmd/Sage.BelviVan.VelbeLix.Android/App.cs are built in their place
+#if OTHER_APP_VERSION // App.CheckForConnection and App.NavigateToHomepage exist nowhere in the tree; HasInternet and OnPasscodeSuccess in App.cs are built in their place
                                         var canConnect = App.Instance.CheckForConnection();
                                         if (canConnect)
                                         {
@@ -380,7 +380,7 @@ namespace Sage.BelviVan.VelbeLix.View.Login
                                     if (_firstString.Equals(_pinString))
                                     {
                                         //Save Pin
-#if OTHER_APP_VERSION // ISecureStorage (Sage.BelviVan.VelbeLix.Android/DependencyService/ISecureStorage.cs) declares neither DeletePassword nor SetPassword; its SavePassword is built in their place
+#if OTHER_APP_VERSION // ISecureStorage (Support/DependencyService/ISecureStorage.cs) declares neither DeletePassword nor SetPassword; its SavePassword is built in their place
                                         _isecureStaorage.DeletePassword(App.Instance.GlobalSettings.PinKey);
                                         _isecureStaorage.SetPassword(App.Instance.GlobalSettings.PinKey, _pinString);
 #else
