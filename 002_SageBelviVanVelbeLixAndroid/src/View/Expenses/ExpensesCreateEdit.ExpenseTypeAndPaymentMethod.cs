@@ -272,12 +272,12 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                             _paymentMethodPicker.Items.IndexOf(foundMethod.Name);
                     if (_paymentMethodPicker.SelectedIndex >= 0)
                     {
-                    _paymethod = _paymentMethods.FirstOrDefault(
-                                s =>
-                                    s.Name ==
-                                    _paymentMethodPicker.Items[
-                                        _paymentMethodPicker.SelectedIndex]);
-                    _expensesViewModel.Expenses.PaymentMethodUs = _paymethod;
+                        _paymethod = _paymentMethods.FirstOrDefault(
+                                    s =>
+                                        s.Name ==
+                                        _paymentMethodPicker.Items[
+                                            _paymentMethodPicker.SelectedIndex]);
+                        _expensesViewModel.Expenses.PaymentMethodUs = _paymethod;
                     }
                 }
             }else // This will set default value of the payment method in picker if one is set in settings
@@ -291,12 +291,12 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
                         _paymentMethodPicker.Items.IndexOf(foundMethod.Name);
                 if (_paymentMethodPicker.SelectedIndex >= 0)
                 {
-                foundMethod = _expensemethods.FirstOrDefault(
-                            s =>
-                                s.Name ==
-                                _paymentMethodPicker.Items[
-                                    _paymentMethodPicker.SelectedIndex]);
-                _expensesViewModel.Expenses.PaymentMethod = foundMethod;
+                    foundMethod = _expensemethods.FirstOrDefault(
+                                s =>
+                                    s.Name ==
+                                    _paymentMethodPicker.Items[
+                                        _paymentMethodPicker.SelectedIndex]);
+                    _expensesViewModel.Expenses.PaymentMethod = foundMethod;
                 }
             }
 
