@@ -1,5 +1,6 @@
 using Sage.BelviVan.VelbeLix.BDL.Data.Tables;
 using Sage.BelviVan.VelbeLix.Helpers;
+using Sage.BelviVan.VelbeLix.Support.Helpers;
 using Sage.BelviVan.VelbeLix.Support.DependencyService;
 using System;
 using System.Linq;
@@ -114,7 +115,7 @@ namespace Sage.BelviVan.VelbeLix.ViewModel
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debug.WriteLine(ex);
+                Logger.LogError(ex);
             }
             finally
             {
