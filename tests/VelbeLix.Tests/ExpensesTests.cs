@@ -39,11 +39,14 @@ namespace VelbeLix.Tests
             var screens = new TestPhone(_server, "en-GB").Run(Then(
                 "tap 4", "tap 2", "tap 1",
                 "type 3 Acme", "tap 6", "tap 1",
+                "type 3 Acm", "type 3 Acme",                               // the new supplier's name typed again: the form comes back
                 "type 6 120", "pick 10 Standard (20)%", "pick 14 Travel", "pick 16 Bank transfer",
                 "tap 2", "back"));
 
             Assert.Contains("\"Please fill in all required fields.\"", screens);
             Assert.Contains("+-- ContactCreateEdit \"New contact\"", screens);
+            var retyped = screens.Substring(screens.LastIndexOf("> type 3 Acme\n"));
+            Assert.Contains("label \"Total\"", retyped.Substring(0, retyped.IndexOf("> type 6 120")));
             Assert.Contains("entry \"\" = \"£24.00\"", screens);
             Assert.Contains("+-- ExpensesDetail", screens);
             Assert.Contains("label \"£144.00\"", screens);

@@ -43,11 +43,13 @@ namespace VelbeLix.Tests
             var created = phone.Run(Steps(NewPhone,
                 "tap 14",                                                   // New invoice
                 "tap 4", "tap 3", "type 5 Alice Smith", "type 7 Acme Ltd", "tap 1", // a new contact from the picker
+                "type 3 Acme Lt", "type 3 Acme Ltd",                        // its name typed again: the form comes back
                 "tap 9", "tap 4", "tap 4", "type 5 Widget", "pick 7 Sales (4000)", "type 9 100", "pick 13 Standard (20)%", "tap 2", "back", "tap 6", "tap 1",
                 "tap 14", "tap 4", "tap 4", "tap 4", "type 5 Consulting", "pick 7 Sales (4000)", "type 9 50", "pick 11 Hour", "pick 15 Standard (20)%", "tap 2", "back", "tap 6", "tap 1",
                 "tap 23", "type 4 10", "pick 6 Standard (20)%", "tap 2",  // carriage
                 "tap 1"));                                                  // Save
 
+            Assert.Contains("tap-area \"Add item | * Required\"", After(created, "type 3 Acme Ltd"));
             var detail = After(created, "tap 1");
             Assert.Contains("+-- SalesInvoiceDetail \"SI-1\"", detail);
             Assert.Contains("label \"Widget\"", detail);

@@ -50,7 +50,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
          
         private void ContactCancelDelegate()
         {
-            if (_expensesViewModel.TotalContacts.All(x => x.Name != _descEntry.Text || x.CompanyName != _descEntry.Text))
+            if (_expensesViewModel.TotalContacts.All(x => x.Name != _descEntry.Text && x.CompanyName != _descEntry.Text))
                 _descEntry.Text = string.Empty;
         }
         #endregion

@@ -421,7 +421,7 @@ namespace Sage.BelviVan.VelbeLix.View.Expenses
         private void contactName_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (!string.IsNullOrEmpty(e.NewTextValue) && !string.IsNullOrEmpty(e.OldTextValue) &&
-                e.OldTextValue != e.NewTextValue && _expensesViewModel.TotalContacts.All(x => x.Name !=e.NewTextValue  || x.CompanyName !=e.NewTextValue))
+                e.OldTextValue != e.NewTextValue && _expensesViewModel.TotalContacts.All(x => x.Name !=e.NewTextValue  && x.CompanyName !=e.NewTextValue))
             {
                 ShowContactList(e);
             }

@@ -321,7 +321,7 @@ namespace Sage.BelviVan.VelbeLix.View.SalesInvoices
         private void contactName_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (!String.IsNullOrEmpty(e.NewTextValue) && !String.IsNullOrEmpty(e.OldTextValue) &&
-                 e.OldTextValue != e.NewTextValue && _viewModel.TotalContacts.All(x => x.Name != e.NewTextValue || x.CompanyName != e.NewTextValue))
+                 e.OldTextValue != e.NewTextValue && _viewModel.TotalContacts.All(x => x.Name != e.NewTextValue && x.CompanyName != e.NewTextValue))
             {
                 _customerIsValid = false;
                 ShowContactList(e);
