@@ -49,7 +49,8 @@ namespace VelbeLix.Tests
                 "tap 23", "type 4 10", "pick 6 Standard (20)%", "tap 2",  // carriage
                 "tap 1"));                                                  // Save
 
-            Assert.Contains("tap-area \"Add item | * Required\"", After(created, "type 3 Acme Ltd"));
+            var retyped = After(created, "type 3 Acme Ltd");
+            Assert.Contains("tap-area \"Add item | * Required\"", retyped.Substring(0, retyped.IndexOf("> tap 9")));
             var detail = After(created, "tap 1");
             Assert.Contains("+-- SalesInvoiceDetail \"SI-1\"", detail);
             Assert.Contains("label \"Widget\"", detail);
